@@ -1,0 +1,42 @@
+using Valdelor.Etailer.Helpers;
+using Valdelor.Etailer.Services;
+using Valdelor.Etailer.Views.Etailer;
+using System;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace Valdelor.Etailer
+{
+    public partial class AppShell : Shell
+    {
+        public static bool IsCartAdded = false;
+        public AppShell()
+        {
+            if (!string.IsNullOrEmpty(Utils.GetStringPreferences(Constants.keyLanguageCulture)))
+            {
+                TranslateExtension.setAppResourse(Utils.GetStringPreferences(Constants.keyLanguageCulture));
+            }
+            else
+            {
+                LanguageHelper.SetLanguages();
+            }
+
+            InitializeComponent();
+
+            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+        }
+
+        private async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            if(e.NetworkAccess == NetworkAccess.None)
+            {
+                await Navigation.PushModalAsync(new NoConnectionPage(true), true);
+            }
+        }
+
+        public async void ShowTutorialPage()
+        {
+            await Shell.Current.Navigation.PushModalAsync(new TutorialPage(true));
+        }
+    }
+}

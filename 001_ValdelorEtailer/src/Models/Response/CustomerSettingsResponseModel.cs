@@ -1,0 +1,10 @@
+namespace Valdelor.Etailer.Models.Response
+{
+    /// <summary>
+    /// Holds customer form settings plus ResponseInfo.
+    /// </summary>
+    public class CustomerSettingsResponseModel : BaseResponInfoModel
+    {
+        public CustomerSettingsModel CustomerSettings { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Valdelor.Etailer.Models.Response
+{
+    /// <summary>
+    /// Holds the cart payload plus ResponseInfo.
+    /// </summary>
+    public class ShoppingCartResponseModel : BaseResponInfoModel
+    {
+        public ShoppingCartModel Cart { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using Valdelor.Etailer.CustomControl;
+using Valdelor.Etailer.Services.Constants;
+using Valdelor.Etailer.Views.Partial;
+using Xamarin.Forms;
+using Xamarin.Forms.PancakeView;
+using Xamarin.Forms.Xaml;
+namespace Valdelor.Etailer.Themes
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ZalmeraTheme : ResourceDictionary
+    {
+		public ZalmeraTheme()
+		{
+			InitializeComponent();
+		}
+	}
+}
