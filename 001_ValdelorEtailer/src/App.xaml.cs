@@ -15,6 +15,7 @@ using Plugin.InputKit.Shared.Controls;
 using Scandit.BarcodePicker.Unified;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using TranslateExtension = Valdelor.Etailer.Helpers.TranslateExtension;
 
 namespace Valdelor.Etailer
 {
@@ -39,7 +40,6 @@ namespace Valdelor.Etailer
             InitializeComponent();
             SetDisplayLanguages();
             SetCustomerTheme();
-            DependencyService.Register<IFirebaseAnalyticsService>();
            
             
             StartCustomerNotificationService(notificationData);

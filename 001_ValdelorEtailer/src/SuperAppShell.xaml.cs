@@ -1,7 +1,4 @@
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.Models.Base;
-using Valdelor.Etailer.Models.Etailer;
-using Valdelor.Etailer.Renders;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.Views.Etailer;
 using Rg.Plugins.Popup.Services;

@@ -1,5 +1,8 @@
 using System;
 using Valdelor.NotificationSDK.Interfaces;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(Valdelor.Etailer.Helpers.NotificationEventManager))]
 
 namespace Valdelor.Etailer.Helpers
 {

@@ -1,5 +1,4 @@
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
 using System;

@@ -254,7 +254,7 @@ namespace Valdelor.Etailer.Helpers
                 }
                 else
                 {
-                    response = new TaskResponse(false, null, true);
+                    response = new TaskResponse(false, null, msgShown: true);
                 }
             }
             catch (Exception ex)

@@ -15,12 +15,12 @@ namespace Valdelor.Etailer.Services
         /// Holds the raw message; reading Message gives it with HTML stripped.
         /// </summary>
         public string _Message = string.Empty;
-        public TaskResponse(bool v1, string v2, object p, bool v3 = true)
+        public TaskResponse(bool success, string msg, object data = null, bool showError = true)
         {
-            IsSucceed = v1;
-            Message = v2;
-            Data = p;
-            this.ShowError = v3;
+            IsSucceed = success;
+            Message = msg;
+            Data = data;
+            this.ShowError = showError;
         }
         public TaskResponse()
         {
@@ -28,14 +28,14 @@ namespace Valdelor.Etailer.Services
         }
 
         /// <summary>
-        /// Sets an empty message, for results that carry no text.
+        /// A failure's text, passed as data, becomes the message; a success keeps it as data only.
         /// </summary>
-        public TaskResponse(bool v1, object p, bool v3 = true)
+        public TaskResponse(bool success, object data, bool msgShown = true)
         {
-            IsSucceed = v1;
-            Message = string.Empty;
-            Data = p;
-            this.ShowError = v3;
+            IsSucceed = success;
+            Message = !success && data is string text ? text : string.Empty;
+            Data = data;
+            this.ShowError = msgShown;
         }
         public bool IsSucceed { get; set; }
         public object Data { get; set; }

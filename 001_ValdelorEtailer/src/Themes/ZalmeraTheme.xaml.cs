@@ -1,5 +1,5 @@
 using Valdelor.Etailer.CustomControl;
-using Valdelor.Etailer.Services.Constants;
+using static Valdelor.Etailer.Services.Constants;
 using Valdelor.Etailer.Views.Partial;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -1,4 +1,4 @@
-using Valdelor.Etailer.Services.Constants;
+using static Valdelor.Etailer.Services.Constants;
 using Valdelor.Etailer.Views.Partial;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Service.Proxies;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -6,7 +6,7 @@ using Valdelor.Etailer.Converters;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Models;
 using Valdelor.Etailer.Services;
-using Valdelor.Etailer.Services.Constants;
+using static Valdelor.Etailer.Services.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
