@@ -130,12 +130,14 @@ namespace Valdelor.Etailer.Helpers
             return checkProductModel;
         }
         /// <summary>
-        /// The int parameter is ignored; this overload always forces a fresh fetch and then updates
-        /// the badge.
+        /// The int parameter is ignored; this overload always forces a fresh fetch, updates the badge
+        /// and returns the cart.
         /// </summary>
-        internal async Task GetShoppingCart(ContentPage page, int value = 0, bool calculateAmountOnly = false)
+        internal async Task<ShoppingCartResponseModel> GetShoppingCart(ContentPage page, int value = 0, bool calculateAmountOnly = false)
         {
             await GetShoppingCart(page, true, calculateAmountOnly);
+            // The badge message needs a sender even when no page asked.
+            page = page ?? new ContentPage();
             if (shoppingCartResponseModel != null)
             {
                 // Cart is dereferenced here before the null check on the next line, so a response
@@ -159,6 +161,7 @@ namespace Valdelor.Etailer.Helpers
                     MessagingCenter.Send(page, "ChangeBadge", new string[] { "2", "0", LocalizationHelper.GetString("MyCart") });
                 }
             }
+            return shoppingCartResponseModel;
         }
 
         /// <summary>

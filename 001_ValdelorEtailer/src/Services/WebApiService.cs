@@ -545,7 +545,7 @@ namespace Valdelor.Etailer.Services
                 var resultString = string.Empty;
                 // The cart lookup happens before the request because both the current quantity and
                 // the cart reference are needed to build the parameters.
-                var productInBasket = await ShoppingCartHelper.GetInstance.IsProductInShoppingCart(productId);
+                var productInBasket = await ShoppingCartHelper.GetInstance.IsProductInShoppingCart(productId, false);
                 var currentHeadershoppingCart = productInBasket.InBasket;
 
                 // By default the given quantity is added to what is already in the cart. For

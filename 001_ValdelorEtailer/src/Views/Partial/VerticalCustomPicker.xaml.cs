@@ -248,10 +248,9 @@ namespace Valdelor.Etailer.Views.Partial
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"),
                         Title + " " + LocalizationHelper.GetString("IsRequired"),
-                        ToastNotificationType.Error, disableOtherMessages: true);
+                        ToastNotificationType.Error);
 
-                    // The toast is shown before the border turns red. disableOtherMessages is
-                    // passed to the toast so it is shown on its own.
+                    // The toast is shown before the border turns red.
                     ShowErrorFrame();
                     return false;
                 }
@@ -363,7 +362,7 @@ namespace Valdelor.Etailer.Views.Partial
             {
                 EntryPickerView.SelectedIndexChanged += onSelectedIndexChanged;
             }
-            else if (pickerConverter.TypeEnumValue == EntryTypeEnum.Outlined)
+            else if (pickerConverter.TypeEnumValue == EntryTypeEnum.OutLined)
             {
                 EntryPickerViewO.SelectedIndexChanged += onSelectedIndexChanged;
             }
