@@ -50,7 +50,10 @@ namespace Valdelor.NotificationSDK.Enums
         {
             Basit,
             Resim,
-            HTML
+            HTML,
+            Simple = Basit,
+            Image = Resim,
+            Interactive = HTML
         }
 
     }

@@ -53,7 +53,7 @@ namespace Valdelor.NotificationSDK.Helpers
                 {
                     try
                     {
-                        timeInDateTime.AddSeconds(unixTime);
+                        timeInDateTime = timeInDateTime.AddSeconds(unixTime);
                     }
                     catch (Exception)
                     {
@@ -95,7 +95,7 @@ namespace Valdelor.NotificationSDK.Helpers
                     {
                         try
                         {
-                            timeInDateTime.AddSeconds(unixTime);
+                            timeInDateTime = timeInDateTime.AddSeconds(unixTime);
                         }
                         catch (Exception)
                         {

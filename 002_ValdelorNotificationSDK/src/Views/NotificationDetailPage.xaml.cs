@@ -48,19 +48,6 @@ namespace Valdelor.NotificationSDK.Views
         }
 
         /// <summary>
-        /// A page built with a model is processed once in its constructor and again each time it
-        /// appears, so every step in ProcessTheNotification has to tolerate repeating, including
-        /// the read call.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-            if (model == null)
-            {
-                return;
-            }
-            ProcessTheNotification();
-        }
-        /// <summary>
         /// The switch fills labels only for known push types; an unknown type still goes through
         /// visibility, button and read handling, with the labels left empty.
         /// </summary>
@@ -165,7 +152,7 @@ namespace Valdelor.NotificationSDK.Views
         }
         /// <summary>
         /// Builds the page from a JSON payload. If the payload fails to parse, model stays null and
-        /// nothing is filled in; OnAppearing then returns early.
+        /// nothing is filled in.
         /// </summary>
         public NotificationDetailPage(string data, bool isModalPage) : this(isModalPage)
         {

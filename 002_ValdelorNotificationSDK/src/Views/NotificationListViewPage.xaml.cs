@@ -61,12 +61,15 @@ namespace Valdelor.NotificationSDK.Views
                 ViewModel = new ViewModels.NotificationItemViewModel(responsedata.Data.Notifications);
                 if (responsedata.Data.Notifications.Count != 0 )
                     HideEmptyView();
+                else
+                    ShowEmptyView();
                 this.BindingContext = ViewModel;
 
             }
             else
             {
                 ViewModel = new ViewModels.NotificationItemViewModel(new System.Collections.Generic.List<Models.Response.NotificationApiModel>() { });
+                this.BindingContext = ViewModel;
                 ShowEmptyView();
             }
         }
