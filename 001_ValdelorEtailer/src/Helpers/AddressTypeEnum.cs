@@ -1,0 +1,10 @@
+namespace Valdelor.Etailer.Helpers
+{
+    public enum AddressTypeEnum
+    {
+        Undefined,
+        None,
+        Delivery,
+        Invoice
+    }
+}

@@ -1,0 +1,8 @@
+namespace Valdelor.Etailer.Helpers
+{
+    public enum CustomerType
+    {
+        Personal = 1,
+        Organization = 2
+    }
+}

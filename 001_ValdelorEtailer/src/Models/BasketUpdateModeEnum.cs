@@ -1,0 +1,9 @@
+namespace Valdelor.Etailer.Models
+{
+    public enum BasketUpdateModeEnum
+    {
+        None,
+        Increase,
+        Decrease
+    }
+}
