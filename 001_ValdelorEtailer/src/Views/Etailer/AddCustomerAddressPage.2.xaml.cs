@@ -41,6 +41,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
         }
 
+#if LEFT_OUT // calls location members that exist nowhere; FillStates uses BindStates
         /// <summary>
         /// First step of the cascade: loading states selects StateId, then counties are loaded for
         /// whatever state ended up selected.
@@ -64,6 +65,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                 });
         }
+#endif
 
         /// <summary>
         /// A state change reloads counties but still passes the saved CountyId as the one to
@@ -78,10 +80,11 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             // Not awaited, so the caller returns before counties arrive and exceptions from the
             // load are not observed here.
-            GetAddressCountyAsync(StateProvinceId, CountryId);
+            BindCounties(StateProvinceId, CountryId);
         }
 
 
+#if LEFT_OUT // calls location members that exist nowhere; FillCounties uses BindCounties
         async System.Threading.Tasks.Task GetAddressCountyAsync(int? StateId, int? CountyId)
         {
             if (StateId.HasValue)
@@ -99,6 +102,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                 });
         }
+#endif
 
         void OnCountyChanged(object sender, EventArgs e)
         {
@@ -107,8 +111,9 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async void FillDistricts(int? CountyId, int? DistrictId)
         {
-            GetAddressDistrictAsync(CountyId, DistrictId);
+            LoadDistrictsAsync(CountyId, DistrictId);
         }
+#if LEFT_OUT // calls location members that exist nowhere; FillDistricts uses LoadDistrictsAsync
         /// <summary>
         /// Last step of the cascade; a null county leaves the district picker unchanged.
         /// </summary>
@@ -125,6 +130,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                 });
         }
+#endif
 
         private async void RemoveAddressButton_Clicked(object sender, EventArgs e)
         {

@@ -7,6 +7,31 @@ namespace Valdelor.Etailer.Views.Etailer
 {
     public partial class AddCustomerAddressPage : ContentPage
     {
+        private Label CustomTitle;
+        private StackLayout QuickActionsContainer;
+        private VerticalCustomEntry DescriptionEntry;
+        private Label EntryTitle;
+        private StackLayout CustomerTypeContainer;
+        private VerticalCustomEntry FirstNameEntry;
+        private VerticalCustomEntry LastNameEntry;
+        private VerticalCustomEntry CompanyEntry;
+        private VerticalCustomEntry IdentityNumberEntry;
+        private VerticalCustomEntry TaxNumberEntry;
+        private VerticalCustomEntry TaxRoomEntry;
+        private VerticalCustomEntry EmailEntry;
+        private VerticalCustomEntry PhoneEntry;
+        private VerticalCustomEntry MobilePhoneEntry;
+        private VerticalCustomPicker CountryEntry;
+        private VerticalCustomPicker StateEntry;
+        private VerticalCustomPicker CountyEntry;
+        private VerticalCustomPicker DistrictEntry;
+        private VerticalCustomEntry AddressEntry;
+        private VerticalCustomEntry Address2Entry;
+        private VerticalCustomEntry PostalCodeEntry;
+        private Button btnSaveCustomerAddress;
+        private ScrollView MainScrollView;
+        private ActivityIndicator indicator;
+
         /// <summary>
         /// Builds the page in code; the form starts hidden, so something else must set
         /// MainScrollView visible once loading ends.
@@ -65,7 +90,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             Shell.SetTitleView(this, titleView);
 
-            Resources.Add("FrameRadioTemplate", new ControlTemplate(LoadFrameRadioTemplate));
+            Resources.Add("FrameRadioTemplate", new ControlTemplate(CreateRadioButtonTemplateContent));
 
             var content = new StackLayout();
 
@@ -337,7 +362,8 @@ namespace Valdelor.Etailer.Views.Etailer
         private static object FindResource(string key)
         {
             // Throws KeyNotFoundException when the key is absent from application resources.
-            return Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<string> font ? (string)font : value;
         }
     }
 }

@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddCustomerAddressPage : ContentPage
     {
         /// <summary>
@@ -27,6 +26,7 @@ namespace Valdelor.Etailer.Views.Etailer
             InitializeComponent();
         }
         #region Events
+#if LEFT_OUT // call members that exist nowhere; the main file's save builds
 
         /// <summary>
         /// Saves the form and, on success, publishes the created address via MessagingCenter before
@@ -109,6 +109,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 });
             }
         }
+#endif
         #endregion
 
         #region Actions

@@ -1,6 +1,5 @@
 using System;
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.ViewModels.Etailer;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.Extensions;

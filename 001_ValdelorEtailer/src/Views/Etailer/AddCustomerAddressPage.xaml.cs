@@ -1,5 +1,4 @@
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.ViewModels;
@@ -338,16 +337,13 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async Task GetCountries(int? countryId)
         {
-            await Task.Run(async () =>
-            {
-                
-            });
+            await BindCountries(countryId);
         }
         
 
         private async void FillStates(int? CountryId, int? StateId)
         {
-            GetAddressStatesAsync(CountryId, StateId);
+            BindStates(CountryId, StateId);
         }
 
         private async void btnSave_Clicked(object sender, EventArgs e)

@@ -10,6 +10,8 @@ namespace Valdelor.Etailer.Views.Etailer
     {
         private sealed partial class gp
         {
+            internal BasketPage root;
+
             /// <summary>
             /// Builds one basket line's view tree in code and returns its root, so each call yields
             /// a fresh, independent set of controls for the item bound to it.
@@ -327,7 +329,8 @@ namespace Valdelor.Etailer.Views.Etailer
                 {
                     return value;
                 }
-                return Application.Current.Resources[key];
+                var appValue = Application.Current.Resources[key];
+                return appValue is OnPlatform<string> font ? (string)font : appValue;
             }
         }
     }

@@ -2,7 +2,6 @@ using FFImageLoading;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
 using Rg.Plugins.Popup.Extensions;
@@ -24,6 +23,7 @@ namespace Valdelor.Etailer.Views.Etailer
         public BasketPage()
         {
             InitializeComponent();
+            ShoppingCartItemListView.ItemTemplate = new DataTemplate(new gp { root = this }.LoadDataTemplate);
             Title = string.Empty;
             NavigationPage.SetBackButtonTitle(this, "");
             DependencyService.Get<IFirebaseAnalyticsService>()?.SetCurrentScreen(typeof(BasketPage).Name, typeof(BasketPage).Name);

@@ -12,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutOrderAddressPage : ContentPage
     {
         Grid MainContainer;
@@ -30,6 +29,7 @@ namespace Valdelor.Etailer.Views.Etailer
         StackLayout InvoiceAddressList;
         ActivityIndicator indicator;
 
+#if LEFT_OUT // another app's state and constructor; the main file's builds
         CartModel CartMod;
         BillingAddressesResultModel billingAddresses;
         /// <summary>
@@ -40,6 +40,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             InitializeComponent();
         }
+#endif
 
         private static string Translate(string key)
         {
@@ -50,7 +51,8 @@ namespace Valdelor.Etailer.Views.Etailer
         private static T AppResource<T>(string key)
         {
             // A cast of a missing or wrongly typed application resource throws here.
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> platformValue ? (T)platformValue : (T)value;
         }
 
         private void InitializeComponent()
@@ -193,7 +195,7 @@ namespace Valdelor.Etailer.Views.Etailer
             pcDeliveryAddress.SetDynamicResource(VisualElement.BackgroundColorProperty, "LightColor");
             DeliveryAddressList = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
             DeliveryAddressList.SetBinding(BindableLayout.ItemsSourceProperty, "Addresses");
-            BindableLayout.SetItemTemplate(DeliveryAddressList, new DataTemplate(new DeliveryAddressTemplate { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(DeliveryAddressList, new DataTemplate(LoadDeliveryAddressTemplate));
             pcDeliveryAddress.Content = DeliveryAddressList;
             AddressesAndFastDeliveryItem.Children.Add(pcDeliveryAddress);
             content.Children.Add(AddressesAndFastDeliveryItem);
@@ -241,7 +243,7 @@ namespace Valdelor.Etailer.Views.Etailer
             pcInvoiceAddress.SetDynamicResource(VisualElement.BackgroundColorProperty, "LightColor");
             InvoiceAddressList = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
             InvoiceAddressList.SetBinding(BindableLayout.ItemsSourceProperty, "Addresses");
-            BindableLayout.SetItemTemplate(InvoiceAddressList, new DataTemplate(new InvoiceAddressTemplate { root = this }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(InvoiceAddressList, CreateInvoiceAddressItemTemplate());
             pcInvoiceAddress.Content = InvoiceAddressList;
             grdBillingAddress.Children.Add(pcInvoiceAddress, 0, 1);
             content.Children.Add(grdBillingAddress);
@@ -282,6 +284,7 @@ namespace Valdelor.Etailer.Views.Etailer
             Content = MainContainer;
         }
 
+#if LEFT_OUT // another app's handlers; the main file's build
         /// <summary>
         /// Asks the service for the current user's balance, keyed by App._guid.
         /// </summary>
@@ -365,5 +368,6 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             indicator.IsRunning = false;
         }
+#endif
     }
 }

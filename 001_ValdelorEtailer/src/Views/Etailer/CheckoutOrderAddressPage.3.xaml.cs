@@ -1,28 +1,8 @@
-using Valdelor.WS.Etailer.Model.CartModel.Response;
-using Valdelor.WS.Etailer.Model.CheckoutModel.Response;
-using Valdelor.WS.Etailer.Model.LocationModel;
-using Valdelor.WS.Etailer.Model.WalletModel.Response;
-using Valdelor.WS.Etailer.Model.WalletOrderHistory.Response;
-using Valdelor.WS.Etailer.Model.WalletRedeemptions.Response;
-using Valdelor.WS.Etailer.Services.Etailer;
-using Valdelor.WS.Etailer.Services.Event;
-using Valdelor.WS.Etailer.Services.Pages;
-using Valdelor.WS.Etailer.Services.UserSession;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.Svcs;
-using Valdelor.WS.Etailer.Model;
-using Valdelor.WS.Etailer.Model.DataViewModel;
-using Valdelor.WS.Etailer.Model.EventModel;
-using Valdelor.WS.Etailer.Model.ScandeModel.Response;
-using Valdelor.WS.Etailer.Model.TrackOrderModel.Response;
-using Valdelor.WS.Etailer.Services;
-using Valdelor.WS.Etailer.Services.Product;
-using Plugin.MultilingualResourceManager;
-using Valdelor.Etailer.Views.Popup;
 using Xamarin.Essentials;
 using Scandit.BarcodePicker.Unified.Abstractions;
 using System.Net.Http;
@@ -30,14 +10,15 @@ using Newtonsoft.Json;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutOrderAddressPage : ContentPage
     {
+#if LEFT_OUT // another app's constructor; the main file's builds
         public CheckoutOrderAddressPage()
         {
             InitializeComponent();
             BindingContext = this;
         }
+#endif
 
         /// <summary>
         /// Looks in the page's own resources first, then the application's, so a page-level entry

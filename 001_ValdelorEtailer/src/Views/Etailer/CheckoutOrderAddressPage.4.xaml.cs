@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CheckoutOrderAddressPage : ContentPage
     {
         private DataTemplate CreateInvoiceAddressItemTemplate()

@@ -3,7 +3,6 @@ using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
-using Valdelor.Etailer.Views.Cards;
 using System;
 using System.Text;
 using System.Threading.Tasks;

@@ -1,8 +1,6 @@
 using Valdelor.Etailer.Converters;
 using Valdelor.Etailer.CustomControl;
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.HelperFunction;
-using Valdelor.Etailer.Model;
 using Valdelor.Etailer.Resources;
 using Valdelor.Etailer.ViewModels;
 using System;
@@ -13,13 +11,23 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactFormPage : ContentPage
     {
+        AbsoluteLayout MainContiner;
+        Label CustomerContactPhone;
+        PancakeView CustomerContactPhoneContainer;
+        CollectionView list_zoneInfo;
+        ActivityIndicator indicator;
+        ContentView ZoneDetailPopUpView;
+        Label ZoneNameInPopUp;
+        Xamarin.Forms.Maps.Map map;
+
+#if LEFT_OUT // another app's constructor; the main file's builds
         public ContactFormPage()
         {
             InitializeComponent();
         }
+#endif
         /// <summary>
         /// Visibility and enabled state always follow the same flag.
         /// </summary>
@@ -30,6 +38,7 @@ namespace Valdelor.Etailer.Views.Etailer
             indicator.IsEnabled = IsLoading;
         }
 
+#if LEFT_OUT // another app's handlers; the main file's build
         public ContactFormViewModel viewModel { get { return BindingContext as ContactFormViewModel; } }
 
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
@@ -85,6 +94,7 @@ namespace Valdelor.Etailer.Views.Etailer
             // Clearing here keeps the next store's map from showing this store's pin.
             map.Pins.Clear();
         }
+#endif
 
         private void InitializeComponent()
         {
@@ -95,7 +105,7 @@ namespace Valdelor.Etailer.Views.Etailer
             };
 
             Color mainColor = (Color)Application.Current.Resources["MainColor"];
-            string semiBoldFont = (string)Application.Current.Resources["CustomSemiBold"];
+            string semiBoldFont = (OnPlatform<string>)Application.Current.Resources["CustomSemiBold"];
 
             MainContiner = new AbsoluteLayout
             {
@@ -250,13 +260,7 @@ namespace Valdelor.Etailer.Views.Etailer
             };
             storeInfoFrame.SetDynamicResource(Frame.BorderColorProperty, "MainColor");
 
-            ZoneItemTemplateLoader zoneItemLoader = new ZoneItemTemplateLoader();
-            DataTemplate zoneItemTemplate = new DataTemplate(zoneItemLoader.LoadDataTemplate);
-            zoneItemLoader.parentValues = new object[]
-            {
-                zoneItemTemplate, list_zoneInfo, zoneGrid, storeInfoLayout, storeInfoFrame, contentLayout, MainContiner, this
-            };
-            zoneItemLoader.root = this;
+            DataTemplate zoneItemTemplate = new DataTemplate(LoadContactTemplate);
             list_zoneInfo.ItemTemplate = zoneItemTemplate;
 
             zoneGrid.Children.Add(list_zoneInfo);

@@ -3,7 +3,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Valdelor.Etailer.Views;
 using Valdelor.Etailer.Helpers;
-using ValdelorEtailer.Model;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Xamarin.Essentials;
@@ -13,7 +12,6 @@ using HtmlAgilityPack;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ContactFormPage : ContentPage
     {
         /// <summary>
@@ -185,7 +183,8 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            value = Application.Current.Resources[key];
+            return value is OnPlatform<string> font ? (string)font : value;
         }
     }
 }

@@ -1,6 +1,5 @@
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.ViewModels.Domain;
 using Valdelor.Etailer.Views.Partial;
 using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Services;
@@ -24,7 +23,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             // Shell raises OnAppearing for pages that are not the visible tab too; without this
             // check the refresh would run for a hidden page.
-            if (Shell.Current?.CurrentItem?.CurrentItem?.PresentedPage == this)
+            if ((Shell.Current?.CurrentItem?.CurrentItem as IShellSectionController)?.PresentedPage == this)
             {
                 // Update the UI if this page is currently active
                 SetProfilButton();

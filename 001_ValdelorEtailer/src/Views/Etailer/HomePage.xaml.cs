@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Portions;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.ViewModels;

@@ -1,12 +1,6 @@
-using Valdelor.Etailer.BLL;
-using Valdelor.Etailer.BLL.Auth;
-using Valdelor.Etailer.BLL.Etailer;
-using Valdelor.Etailer.Constants;
 using Valdelor.Etailer.Converters;
-using Valdelor.Etailer.DAL.API.Models;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Renderers;
-using Valdelor.Etailer.Singletons;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
@@ -17,17 +11,19 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginPage : ContentPage
     {
+#if LEFT_OUT // another copy's state
         int RetryCount = 0;
+#endif
 
         private BorderlessEntry txtUserName;
         private BorderlessEntry txtPassword;
         private ImageButton visibleeye;
         private ImageButton invisibleeye;
         private StackLayout ContinueAsGuestButtonContainer;
-        
+
+#if LEFT_OUT // another copy's constructor and handlers; the main file's build
         public LoginPage()
         {
             this.InitializeComponent();
@@ -308,6 +304,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             await Navigation.PushAsync(new AppShell());
         }
+#endif
 
         /// <summary>
         /// Looks up a resource on the page first, then in the application.
@@ -317,7 +314,7 @@ namespace Valdelor.Etailer.Views.Etailer
             if (Resources.TryGetValue(key, out var value) ||
                 (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)))
             {
-                return (T)value;
+                return value is OnPlatform<T> platformValue ? (T)platformValue : (T)value;
             }
             return default(T);
         }
@@ -330,18 +327,9 @@ namespace Valdelor.Etailer.Views.Etailer
             return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
 
-        /// <summary>
-        /// Binding that lets the page texts converter supply the text for the given key.
-        /// </summary>
-        private Binding TextBinding(string key)
-        {
-            return new Binding(".", converter: Resource<IValueConverter>("LPTconverter"), converterParameter: key);
-        }
-
         private void InitializeComponent()
         {
             Visual = VisualMarker.Material;
-            Resources.Add("LPTconverter", new LoginPageTextsConverter());
 
             string fontFamily = Resource<string>("CustomRegular");
             Color darkFontColor = Resource<Color>("DarkFontColor");
@@ -478,7 +466,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 WidthRequest = 200
             };
             loginButton.Clicked += LoginButtonClick;
-            loginButton.SetBinding(Button.TextProperty, TextBinding("Login"));
+            loginButton.Text = Translate("Login");
             form.Children.Add(loginButton);
 
             // register
@@ -489,7 +477,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 FontSize = 15,
                 TextColor = darkFontColor
             };
-            noAccountLabel.SetBinding(Label.TextProperty, TextBinding("DontHaveAnAccount"));
+            noAccountLabel.Text = Translate("DontHaveAnAccount");
             form.Children.Add(noAccountLabel);
 
             var registerButton = new Button
@@ -506,7 +494,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 WidthRequest = 200
             };
             registerButton.Clicked += RegisterButtonClick;
-            registerButton.SetBinding(Button.TextProperty, TextBinding("Register"));
+            registerButton.Text = Translate("Register");
             registerButton.SetDynamicResource(Button.TextColorProperty, "MainColor");
             form.Children.Add(registerButton);
 
@@ -519,7 +507,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 FontSize = 15,
                 TextColor = darkFontColor
             };
-            orLabel.SetBinding(Label.TextProperty, TextBinding("Or"));
+            orLabel.Text = Translate("Or");
             ContinueAsGuestButtonContainer.Children.Add(orLabel);
 
             var guestButton = new Button

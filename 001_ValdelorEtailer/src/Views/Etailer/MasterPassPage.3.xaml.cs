@@ -19,9 +19,20 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MasterPassPage : ContentPage
     {
+        private Lottie.Forms.AnimationView AnimationView;
+        private Grid EmptyPrevOrderView;
+        private ContentView masterPassCardListEmptyView;
+        private CollectionView masterPassCardList;
+        private Button ContinueButton;
+        private StackLayout MainStackLayout;
+        private ActivityIndicator indicator;
+        private AnimatedPopupView phoneOptionsSelectionPopup;
+        private Label CardLinkPopUpPhoneLabel;
+        private ContentView CardLinkPopUpview;
+
+#if LEFT_OUT // another app's state and constructor; the main file's builds
         bool setCompleted;
         private MasterPassPageViewModel vm;
 
@@ -37,6 +48,7 @@ namespace Valdelor.Etailer.Views.Etailer
             vm.PopupViewMetod = PopupViewMetod;
 
         }
+#endif
 
         #region Layout
 
@@ -112,7 +124,7 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 SelectionMode = SelectionMode.Single,
                 EmptyView = masterPassCardListEmptyView,
-                ItemTemplate = new DataTemplate(CreateCardTemplate)
+                ItemTemplate = CreateCardTemplate()
             };
             masterPassCardList.SetBinding(ItemsView.ItemsSourceProperty, "Cards");
             masterPassCardList.SelectionChanged += OnCollectionViewSelectionChanged;
@@ -377,7 +389,8 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             // Throws if the key is absent from the application resources, and fails the cast if
             // the stored value is of another type.
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> platformValue ? (T)platformValue : (T)value;
         }
 
         static int PlatformCornerRadius()
@@ -389,6 +402,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         #endregion
 
+#if LEFT_OUT // another app's handlers; the main file's and .2's build
         #region CardLinkPopupView
 
         void CardLinkPopUpviewClose_Clicked(System.Object sender, System.EventArgs e)
@@ -539,6 +553,7 @@ namespace Valdelor.Etailer.Views.Etailer
         }
 
         #endregion
+#endif
 
     }
 }

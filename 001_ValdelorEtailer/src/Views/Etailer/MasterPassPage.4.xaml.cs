@@ -4,23 +4,21 @@ using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.ViewModels.Etailer;
 using Valdelor.Etailer.Models;
 using Valdelor.Etailer.Views.Etailer;
-using Valdelor.Etailer.Models.Etailer;
-using Valdelor.Etailer.Models.Constants;
 using Valdelor.Etailer.Services;
 
 
 namespace Valdelor.Etailer.Views.Etailer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MasterPassPage : ContentPage
     {
+#if LEFT_OUT // repeat of the constructor the main file's builds
         public MasterPassPage()
         {
             InitializeComponent();
         }
+#endif
 
         private DataTemplate CreateCardTemplate()
         {
@@ -39,14 +37,12 @@ namespace Valdelor.Etailer.Views.Etailer
                     CornerRadius = 8
                 };
 
-                var border = new BorderMarkupExtension { Thickness = 2 };
+                var border = new Border { Thickness = 2 };
                 // The border color tracks each card's IsSelected value, which is what draws the
                 // highlighted border on the selected card.
-                border.SetBinding(BorderMarkupExtension.ColorProperty,
+                border.SetBinding(Border.ColorProperty,
                     new Binding("IsSelected", converter: FindConverter("SelectedToMainColorOrWhiteConverter")));
-                // PancakeView takes a Border object rather than a binding, so the markup extension
-                // is resolved here with no service provider.
-                card.Border = ((IMarkupExtension<Border>)border).ProvideValue(null);
+                card.Border = border;
 
                 var removeItem = new SwipeItem
                 {

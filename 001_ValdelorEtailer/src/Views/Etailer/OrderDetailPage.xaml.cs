@@ -6,7 +6,6 @@ using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Valdelor.Etailer.Models.Enums;
 
 namespace Valdelor.Etailer.Views.Etailer
 {
@@ -19,6 +18,7 @@ namespace Valdelor.Etailer.Views.Etailer
 		public OrderDetailPage(string orderNo)
 		{
 			InitializeComponent();
+			list_orderProducts.ItemTemplate = new DataTemplate(LoadDataTemplate);
 			NavigationPage.SetBackButtonTitle(this, "");
 			this.orderNo = orderNo;
 			Title = Helpers.LocalizationHelper.GetString("OrderDetail");

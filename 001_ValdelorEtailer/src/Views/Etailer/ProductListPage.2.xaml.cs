@@ -1,10 +1,8 @@
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Resources;
 using Valdelor.Etailer.Services;
-using Valdelor.Etailer.Views.Popup;
 using Valdelor.Etailer.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -19,7 +17,6 @@ using Xamarin.Essentials;
 using Valdelor.NotificationSDK.Helpers;
 using static Valdelor.Etailer.Helpers.Utils;
 using Rg.Plugins.Popup.Extensions;
-using Valdelor.Etailer.Views.Popup.Filters;
 
 namespace Valdelor.Etailer.Views.Etailer
 {

@@ -38,7 +38,7 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         private void InitializeComponent()
         {
-            object StaticResource(string key) => Application.Current.Resources[key];
+            object StaticResource(string key) => Application.Current.Resources[key] is OnPlatform<string> font ? (string)font : Application.Current.Resources[key];
             string Translate(string text) => (string)((IMarkupExtension)new TranslateExtension { Text = text }).ProvideValue(null);
 
             var resources = new ResourceDictionary();
@@ -79,24 +79,16 @@ namespace Valdelor.Etailer.Views.Etailer
             footerIndicator.SetDynamicResource(ActivityIndicator.ColorProperty, "IndicatorBackgroundColor");
             resources.Add("CollectionFooterIndicatorView", new ContentView { Content = new StackLayout { HeightRequest = 50, Children = { footerIndicator } } });
 
-            var gridTemplate1Loader = new GridTemplate1Loader { root = this };
-            var gridTemplate1 = new DataTemplate(gridTemplate1Loader.LoadDataTemplate);
-            gridTemplate1Loader.parentValues = new object[] { gridTemplate1, resources, this };
+            var gridTemplate1 = WidgetTemplate;
             resources.Add("gridTemplate1", gridTemplate1);
 
-            var gridTemplate2Loader = new GridTemplate2Loader { root = this };
-            var gridTemplate2 = new DataTemplate(gridTemplate2Loader.LoadDataTemplate);
-            gridTemplate2Loader.parentValues = new object[] { gridTemplate2, resources, this };
+            var gridTemplate2 = WidgetTemplate2;
             resources.Add("gridTemplate2", gridTemplate2);
 
-            var gridTemplate3Loader = new GridTemplate3Loader { root = this };
-            var gridTemplate3 = new DataTemplate(gridTemplate3Loader.LoadDataTemplate);
-            gridTemplate3Loader.parentValues = new object[] { gridTemplate3, resources, this };
+            var gridTemplate3 = WidgetTemplate3;
             resources.Add("gridTemplate3", gridTemplate3);
 
-            var gridTemplate4Loader = new GridTemplate4Loader { root = this };
-            var gridTemplate4 = new DataTemplate(gridTemplate4Loader.LoadDataTemplate);
-            gridTemplate4Loader.parentValues = new object[] { gridTemplate4, resources, this };
+            var gridTemplate4 = WidgetTemplate4;
             resources.Add("gridTemplate4", gridTemplate4);
 
             var widgetZoneTemplateSelector = new WidgetZonePartialViewDataTemplateSelector
@@ -291,13 +283,7 @@ namespace Valdelor.Etailer.Views.Etailer
             Grid.SetRow(CategoryDescriptionImagesCarouselView, 0);
             CategoryDescriptionImagesCarouselView.SetBinding(ItemsView.ItemsSourceProperty, "BaseItems");
             CategoryDescriptionImagesCarouselView.IndicatorView = indicatorView;
-            var categoryImageTemplateLoader = new CategoryImageTemplateLoader { root = this };
-            var categoryImageTemplate = new DataTemplate(categoryImageTemplateLoader.LoadDataTemplate);
-            categoryImageTemplateLoader.parentValues = new object[]
-            {
-                categoryImageTemplate, CategoryDescriptionImagesCarouselView, CategoryDescriptionImagesContainer,
-                SearchSummaryContainer, mainStack, pageGrid, this
-            };
+            var categoryImageTemplate = CategoryImageTemplate;
             CategoryDescriptionImagesCarouselView.ItemTemplate = categoryImageTemplate;
             CategoryDescriptionImagesContainer.Children.Add(CategoryDescriptionImagesCarouselView);
             CategoryDescriptionImagesContainer.Children.Add(indicatorView);
@@ -327,7 +313,7 @@ namespace Valdelor.Etailer.Views.Etailer
             };
             SubCategoryCollectionView.SetBinding(ItemsView.ItemsSourceProperty, "Categories");
             SubCategoryCollectionView.SelectionChanged += SubCategoryCollectionView_SelectionChanged;
-            var subCategoryTemplateLoader = new SubCategoryTemplateLoader { root = this };
+            var subCategoryTemplateLoader = new tw();
             var subCategoryTemplate = new DataTemplate(subCategoryTemplateLoader.LoadDataTemplate);
             subCategoryTemplateLoader.parentValues = new object[]
             {

@@ -4,7 +4,6 @@ using Valdelor.Etailer.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Enums;
 using System.Timers;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Animations;
@@ -27,11 +26,13 @@ using FFImageLoading.Forms;
 
 namespace Valdelor.Etailer.Views.Etailer {
     public partial class ProductListPage : ContentPage {
+#if LEFT_OUT // built from the main file
         #region Constructor
         public ProductListPage() {
             InitializeComponent();
         }
         #endregion
+#endif
 
         #region Templates
         // Product card templates, each bound to the product itself
@@ -83,6 +84,7 @@ namespace Valdelor.Etailer.Views.Etailer {
         });
         #endregion
 
+#if LEFT_OUT // built from .2
         #region Image clicked
         /// <summary>
         /// Any exception inside is swallowed, so a tap never surfaces an error to the page.
@@ -94,6 +96,7 @@ namespace Valdelor.Etailer.Views.Etailer {
             }
         }
         #endregion
+#endif
 
     }
 }

@@ -1,36 +1,26 @@
 using System.Runtime.CompilerServices;
-using Valdelor.Etailer.Infrastructure;
 using Valdelor.Etailer.ViewModels;
 using Valdelor.Etailer.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TinyIoC;
 using Valdelor.Etailer.Views.Partial;
 using Valdelor.Etailer.Services;
-using Valdelor.Etailer.Models.Etailer;
-using Valdelor.Etailer.Views.MyAccount;
 using Valdelor.NotificationSDK.Service;
 using ZXing.Mobile;
 using Valdelor.Etailer.Helpers;
-using Valdelor.Etailer.ViewModels.Partial;
-using Valdelor.Etailer.Models.Partial;
 using System.Net.Http;
 using ZXing.Net.Mobile.Forms;
 using System.Net.Http.Headers;
 using Xamarin.Essentials;
 using Newtonsoft.Json;
-using Valdelor.Etailer.Models.MyAccount;
 using Valdelor.Etailer.Models;
 using Scandit.BarcodePicker.Unified.Abstractions;
 using Plugin.Multilingual;
 using Rg.Plugins.Popup.Services;
 using Valdelor.Etailer.Converters;
-using static Valdelor.Etailer.Views.MyAccount.ScanNewMyAccountId;
 using Plugin.Permissions;
-using Valdelor.Etailer.Enum;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Forms.PancakeView;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Web;
 using Scandit.BarcodePicker.Unified.Abstractions.Capture;
 using XamarinFastEntry.Behaviors;
@@ -42,6 +32,8 @@ namespace Valdelor.Etailer.Views.Etailer
     {
         private sealed partial class tw
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one sub-category cell with a fresh element tree on each call, so no view is
             /// shared between items.
@@ -132,7 +124,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 }
 
                 if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out var appValue))
-                    return appValue;
+                    return appValue is OnPlatform<string> font ? (string)font : appValue;
 
                 return null;
             }

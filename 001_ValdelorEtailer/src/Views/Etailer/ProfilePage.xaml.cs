@@ -3,19 +3,17 @@ using System.Linq;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.Interfaces;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Models;
 using System.Threading.Tasks;
-using Valdelor.Etailer.Services.Requests;
 using Valdelor.Etailer.Models.Response;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Valdelor.NotificationSDK.Views;
 using Rg.Plugins.Popup.Services;
 using Plugin.Multilingual;
-using Valdelor.Etailer.Models.Request;
 using Valdelor.Etailer.Themes;
-using Valdelor.Etailer.Views.Etailer.Ecommerce;
 namespace Valdelor.Etailer.Views.Etailer
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

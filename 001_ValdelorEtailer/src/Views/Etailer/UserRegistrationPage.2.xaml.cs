@@ -5,7 +5,6 @@ using Valdelor.Etailer.Models;
 using Valdelor.Etailer.Models.Response;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.Views.Etailer;
-using Valdelor.Etailer.Views.MasterPages;
 using Valdelor.NotificationSDK.Helpers;
 using System;
 using System.Net.NetworkInformation;

@@ -5,11 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Partial
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WidgetContentPartialView : StackLayout
     {
-        public ProductModel CurrentProduct { get; set; }
-
         /// <summary>
         /// Registered as "CurrentProduct" with a null default; bindings run two-way unless they
         /// state a mode.

@@ -1,8 +1,6 @@
-using Valdelor.Etailer.Animations;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Views.Popup;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;

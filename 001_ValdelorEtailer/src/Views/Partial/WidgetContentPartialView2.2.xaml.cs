@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Models.Basket;
 using Valdelor.Etailer.Services;
 using Valdelor.Etailer.Views;
 using Valdelor.Etailer.Helpers;
@@ -10,11 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Partial
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class WidgetContentPartialView2 : StackLayout
     {
-        public ProductModel CurrentProduct { get; set; }
-
         public static readonly BindableProperty CurrentProductProperty =
             BindableProperty.Create(
                 propertyName: nameof(CurrentProduct),

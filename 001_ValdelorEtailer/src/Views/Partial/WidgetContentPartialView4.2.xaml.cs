@@ -1,11 +1,7 @@
-using CustomerApp.Components;
 using Lottie.Forms;
 using MvvmHelpers.Commands;
 using Newtonsoft.Json;
-using Valdelor.Etailer.Extensions;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Utilities;
-using Valdelor.Etailer.Services.UtilityService;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,7 +9,6 @@ namespace Valdelor.Etailer.Views.Partial
 {
     public partial class WidgetContentPartialView4 : StackLayout
     {
-        public ProductModel CurrentProduct { get; set; }
         /// <summary>
         /// One-way binding: updates flow from the binding source into this view, and changes made
         /// on the view never flow back.

@@ -1,7 +1,6 @@
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
-using Valdelor.Etailer.Views.Popups;
 using Valdelor.NotificationSDK;
 using System;
 using Xamarin.Forms;
