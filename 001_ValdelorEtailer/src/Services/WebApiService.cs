@@ -1367,7 +1367,7 @@ new Dictionary<object, object> { { ParameterName.ItemId, productId.ToString() },
             return result;
         }
 
-        internal static async Task<TaskResponse> SearchProductByText(string keywords, int pageNumber, bool? isPromotion, float minPrice, float maxPrice, int sortOrderId, int categoryId, List<int> categories, List<int> manufacturers, bool? isFavorite, bool? isPurchased, bool? isFeatured)
+        internal static async Task<TaskResponse> SearchProductByText(string keywords, int pageNumber, bool? isPromotion, float minPrice, float maxPrice, int sortOrderId, int categoryId, List<int> categories, List<int> manufacturers, bool? isFavorite = null, bool? isPurchased = null, bool? isFeatured = null)
         {
             var result = new TaskResponse();
 

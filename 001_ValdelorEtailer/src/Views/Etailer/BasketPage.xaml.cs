@@ -32,7 +32,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async Task GetCustomerInfo()
         {
-            CustomerInfoResponseModel data = await WebApiService.GetCustomerInfo();
+            TaskResponse data = await WebApiService.GetCustomerInfo();
         }
 
         private async void GetShoppingCartInfo()
@@ -49,7 +49,7 @@ namespace Valdelor.Etailer.Views.Etailer
         }
         private async Task GetShoppingCartInfoAsync(bool calculateAmountOnly = false)
         {
-            ShoppingCartResponseModel shoppingCartResponse = await ShoppingCartHelper.GetInstance.GetShoppingCart(this, showCartSuccessfullyAddedMessageIfNecessary: true, calculateAmountOnly);
+            ShoppingCartResponseModel shoppingCartResponse = await ShoppingCartHelper.GetInstance.GetShoppingCart(this, 0, calculateAmountOnly);
 
             if (shoppingCartResponse != null)
             {

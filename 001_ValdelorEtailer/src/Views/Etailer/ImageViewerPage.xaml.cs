@@ -1,6 +1,5 @@
 using System;
 using FFImageLoading.Forms;
-using Valdelor.Etailer.ViewModels.Domain;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -4,7 +4,6 @@ using Valdelor.Etailer.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace Valdelor.Etailer.Views.Etailer

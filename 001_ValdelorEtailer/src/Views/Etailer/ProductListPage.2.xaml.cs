@@ -148,7 +148,7 @@ namespace Valdelor.Etailer.Views.Etailer
                                 ProductListBuffer.Clear();
                             });
                             filterGroup.SelectedCategoryIds = new List<int>() { selectedItem.Id };
-                            GetSearchResults(searchText, CurrentPage);
+                            GetSearchResults(searchText, CurrentPage, -1);
 
                             // This capitalises the first letter, so "shoes" becomes "Shoes".
                             // Substring(1) needs a non-empty name, and an empty Name throws.

@@ -1,5 +1,4 @@
 using Lottie.Forms;
-using Valdelor.Etailer.Data;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
