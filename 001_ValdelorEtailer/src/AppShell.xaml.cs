@@ -36,7 +36,7 @@ namespace Valdelor.Etailer
 
         public async void ShowTutorialPage()
         {
-            await Shell.Current.Navigation.PushModalAsync(new TutorialPage(true));
+            await Shell.Current.Navigation.PushModalAsync(new NavigationPage(new TutorialPage(true)));
         }
     }
 }

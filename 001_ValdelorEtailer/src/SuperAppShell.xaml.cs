@@ -40,7 +40,7 @@ namespace Valdelor.Etailer
 
         public async void ShowTutorialPage()
         {
-            await Current.Navigation.PushModalAsync(new TutorialPage(true));
+            await Current.Navigation.PushModalAsync(new NavigationPage(new TutorialPage(true)));
         }
     }
 }

@@ -11,10 +11,7 @@ namespace Valdelor.Etailer.Helpers
     {
         private readonly TimeSpan timespan;
         private readonly Action callback;
-        /// <summary>
-        /// Static, so the running state is shared by every instance, not per cell.
-        /// </summary>
-        public static bool _IsRunning;
+        public bool _IsRunning;
 
         private CancellationTokenSource cancellation;
 

@@ -226,8 +226,7 @@ namespace Valdelor.Etailer.Helpers
         {
             await Task.Delay(delay);
             HideSuccessAnimation(currentInfos);
-            // ShowAnimation is set back to true after hiding, not false.
-            currentInfos.CurrentProduct.ShowAnimation = true;
+            currentInfos.CurrentProduct.ShowAnimation = false;
         }
 
         /// <summary>
@@ -417,13 +416,13 @@ namespace Valdelor.Etailer.Helpers
         }
 
         /// <summary>
-        /// Called on each timer tick and counts down by 5, so the delay constant must be a multiple
-        /// of 5 or time never equals 0 and no update is sent.
+        /// Called on each running cell's timer tick and counts the shared time down by 5; a cell
+        /// whose timer still runs after another cell's reached 0 sends its update on its next tick.
         /// </summary>
         internal async void OnCountDown(CurrentInfos currentInfos)
         {
             time -= 5;
-            if (time == 0)
+            if (time <= 0)
             {
                 StopCountDown(currentInfos);
                 // A zero amount is handled by the delete path, not sent as an update.

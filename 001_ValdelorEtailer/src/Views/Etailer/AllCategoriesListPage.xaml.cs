@@ -33,7 +33,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             base.OnAppearing();
 
-            if (Shell.Current?.CurrentItem?.CurrentItem?.PresentedPage == this)
+            if ((Shell.Current?.CurrentItem?.CurrentItem as IShellSectionController)?.PresentedPage == this)
             {
                 await Task.Yield();
 

@@ -329,7 +329,7 @@ namespace Valdelor.Etailer.Views.Etailer
         private async Task ShowTransferPackagingOptionAsync()
         {
             // There is one display line per option, in the same order, in the form "Description -
-            // Price Symbol". The selection handler parses the text back using this format.
+            // Price Symbol".
             string[] displayStrings = new string[transferPackagingOptions.Count]; 
 
             for (int i = 0; i < transferPackagingOptions.Count; i++)
@@ -350,13 +350,11 @@ namespace Valdelor.Etailer.Views.Etailer
                 MessagingCenter.Unsubscribe<StackLayout, PopupModel>(this, "CustomPopupSelection");
                 if (args != null)
                 {
-                    //split by '-' and get first part then remove the space at the end, then filter transferPackagingOptions by description and get the id
-                    string selectedDescription = args.Title.Split('-')[0].TrimEnd();
-
                     if (transferPackagingOptions == null)
                         return;
 
-                    int selection = transferPackagingOptions.Where(a => a.Description.Equals(selectedDescription)).FirstOrDefault().Id;                  
+                    // The popup numbers its lines from 1 in the options' order.
+                    int selection = transferPackagingOptions[args.Index - 1].Id;                  
 
                     SetTransferPackingChoose(selection);
                 }

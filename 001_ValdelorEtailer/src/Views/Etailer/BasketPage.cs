@@ -13,11 +13,7 @@ namespace Valdelor.Etailer.Views.Etailer
             private readonly Action<ShoppingCartItemModel, BasketUpdateModeEnum> callback;
             public readonly ShoppingCartItemModel selectedItem;
             public readonly BasketUpdateModeEnum mode;
-            /// <summary>
-            /// Static, so one flag is shared by every CountDownTimer instance, and any Stop clears
-            /// it for all of them.
-            /// </summary>
-            public static bool _IsRunning;
+            public bool _IsRunning;
 
             private System.Threading.CancellationTokenSource cancellation;
 

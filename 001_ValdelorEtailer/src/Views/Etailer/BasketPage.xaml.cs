@@ -79,6 +79,7 @@ namespace Valdelor.Etailer.Views.Etailer
             // The header, footer, quick actions and coupon badge are set on every path, including
             // a null response.
             SetBasketComponents(shoppingCartResponse);
+            await Utils.SaveBoolPreferences(Constants.keyBasketHasBeenRefreshed, true);
         }
         private void SetLocalwarnings(ShoppingCartResponseModel shoppingCartResponse)
         {

@@ -1,4 +1,3 @@
-using Valdelor.Etailer.CommonModels;
 using Valdelor.Etailer.Helpers;
 using Valdelor.Etailer.Interfaces;
 using Valdelor.Etailer.Models;
@@ -38,7 +37,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             // Loads only when this page is the one Shell is presenting in its current section, so
             // a page alive in another tab does not fetch.
-            if (Shell.Current?.CurrentItem?.CurrentItem?.PresentedPage == this)
+            if ((Shell.Current?.CurrentItem?.CurrentItem as IShellSectionController)?.PresentedPage == this)
             {
                 // Yielding lets OnAppearing return before the load starts.
                 await Task.Yield();

@@ -335,6 +335,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 {
                     // Replaces the changed product in the list and scrolls back to its index.
                     int index = ViewModel.OverrideProduct(arg);
+                    if (index < 0) return;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await DelayedScrollAsync(100, index, false);

@@ -98,7 +98,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     await Utils.SaveStringPreferences(Constants.keyLanguageName, item.Name);
                     await Utils.SaveStringPreferences(Constants.keyLanguageCulture, item.LanguageCulture);
 
-                    TranslateExtension.setAppResourse(Utils.GetStringPreferences(item.LanguageCulture));
+                    TranslateExtension.setAppResourse(Utils.GetStringPreferences(Constants.keyLanguageCulture));
 
                     // Cached recently viewed items and product options are cleared because they
                     // hold text from the previous language.

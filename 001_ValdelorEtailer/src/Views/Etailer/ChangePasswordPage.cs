@@ -73,8 +73,8 @@ namespace Valdelor.Etailer.Views.Etailer {
                 // changed, any other code shows the server's message.
                 if (_responseInfoModel.Code == 1)
                 {
-                    // Customer id 0 signs the user out before the sign-in page opens.
-                    UserHelper.GetInstance.SetUserCustomerId(0);
+                    // The user is signed out before the sign-in page opens.
+                    await UserHelper.GetInstance.UnRegisterUser();
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), LocalizationHelper.GetString("PasswordChangeSuccess"), ToastNotificationType.Success, 2);
                     await Shell.Current.Navigation.PushAsync(new LoginPage(false));
                     // The login page is pushed first and this page removed after, so back

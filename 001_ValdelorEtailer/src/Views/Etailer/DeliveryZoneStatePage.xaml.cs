@@ -47,7 +47,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async Task GetStatesAsync()
         {
-            var state = await WebApiService.GetStates(selectedCountry.Id, AddressTypeEnum.Delivery);
+            var state = await WebApiService.GetStates(selectedCountry.Id, AddressTypeEnum.Delivery, false);
             if (state.IsSucceed)
             {
                 // The cast assumes Data is a List<BaseItemModel>; any other type throws

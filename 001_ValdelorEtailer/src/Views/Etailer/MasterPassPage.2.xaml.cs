@@ -24,7 +24,7 @@ namespace Valdelor.Etailer.Views.Etailer
         public async void OnMasterPassOTPResultForUpdate(object sender, MasterPassEventArgs args)
         {
 
-            PaymentMethodHelper.OnMasterPassOTPResult -= OnMasterPassOTPResult;
+            PaymentMethodHelper.OnMasterPassOTPResult -= OnMasterPassOTPResultForUpdate;
             Device.BeginInvokeOnMainThread(() =>
             {
                 indicator.IsRunning = false;

@@ -133,17 +133,11 @@ namespace Valdelor.Etailer.Views.Etailer
                 MessagingCenter.Unsubscribe<StackLayout, Models.PopupModel>(this, "CustomPopupSelection");
                 if (args != null)
                 {
-                    // Popup titles may carry a suffix after '-', so only the part before the first
-                    // '-' is compared with the stored numbers. With "5551234 - Delivery",
-                    // "5551234" is compared.
-                    var selectedDescription = args.Title.Split('-')[0].TrimEnd();
                     if (phoneOptions == null)
                         return;
 
-                    // If no option matches, FirstOrDefault yields null and null is saved as the
-                    // guest phone. The next CheckMasterpass then finds no phone and shows the
-                    // picker again.
-                    var Rule = phoneOptions.Where(a => a.Equals(selectedDescription)).FirstOrDefault();
+                    // The popup numbers its lines from 1 in the options' order.
+                    var Rule = phoneOptions[args.Index - 1];
                     Utils.SaveStringPreferences(Constants.keyGuestSelectedMobilePhone, Rule);
 
                     CheckMasterpass();

@@ -336,11 +336,8 @@ namespace Valdelor.Etailer.Views.Etailer
 					MessagingCenter.Unsubscribe<StackLayout, Models.PopupModel>(this, "CustomPopupSelection");
 					if (args != null)
 					{						
-						// Only the text before the first '-' is kept, with trailing spaces
-						// trimmed. It must then equal a reason Name exactly to find the matching
-						// item.
-						var selectedDescription = args.Title.Split('-')[0].TrimEnd();
-						var item = result.ReasonList.Where(a => a.Name.Equals(selectedDescription)).FirstOrDefault();
+						// The popup numbers its lines from 1 in the reasons' order.
+						var item = result.ReasonList[args.Index - 1];
 						// The chosen reason id is kept in a field because the editor popup's
 						// continue handler needs it later.
 						itemId = item.Id;

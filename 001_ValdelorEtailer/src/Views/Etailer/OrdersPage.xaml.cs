@@ -56,7 +56,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             else
             {
-                ViewModel = new GroupedOrderListViewModel(new OrderGroup(0, 0, new List<OrderListModel>()));
+                ViewModel = new GroupedOrderListViewModel(new List<OrderListModel>());
                 if (response.ShowError)
                 {
                     await DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));

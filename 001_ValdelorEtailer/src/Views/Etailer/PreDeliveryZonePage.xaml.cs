@@ -59,7 +59,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 // offers a real choice.
                 if (itemList.Count > 1)
                 {
-                    await Shell.Current.Navigation.PushAsync(new DeliveryZoneCountryPage());
+                    await Navigation.PushAsync(new DeliveryZoneCountryPage());
                 }
                 else if (itemList.Count == 1)
                 {

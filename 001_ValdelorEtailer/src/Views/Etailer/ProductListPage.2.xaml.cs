@@ -34,6 +34,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 {
                      //arg => productModel
                     int index = ViewModel.OverrideProduct(arg);
+                    if (index < 0) return;
                     // The scroll is posted to the main thread with a 100 ms delay, so the list can
                     // re-render the replaced product before scrolling to the index returned by
                     // OverrideProduct.

@@ -35,7 +35,7 @@ namespace Valdelor.Etailer.Views.Etailer
             base.OnAppearing();
             // Shell can raise OnAppearing while another tab's page is shown; only the page the
             // current shell section presents reloads history and takes focus.
-            if (Shell.Current?.CurrentItem?.CurrentItem?.PresentedPage != this)
+            if ((Shell.Current?.CurrentItem?.CurrentItem as IShellSectionController)?.PresentedPage != this)
                 return;
             // Yields once so the page finishes appearing before the history loads and the search
             // bar is focused.

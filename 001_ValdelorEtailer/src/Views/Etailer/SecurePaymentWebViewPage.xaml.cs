@@ -137,10 +137,8 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             else if (e.Url.ToLowerInvariant().Contains("haserror") && paymentMethod == Valdelor.Etailer.Models.PaymentMethodModel.MultiNetCartType)
             {
-                var checkUri = new Uri(e.Url.ToLowerInvariant());
+                var checkUri = new Uri(e.Url);
                 string hasError = System.Web.HttpUtility.ParseQueryString(checkUri.Query).Get("haserror");
-                // Key is mixed case while the query was lowercased, so this lookup cannot match a
-                // lowercased key.
                 string resultMessage = System.Web.HttpUtility.ParseQueryString(checkUri.Query).Get("resultMessage");
                 // An absent or non-boolean value leaves the navigation to continue and the
                 // indicator running.

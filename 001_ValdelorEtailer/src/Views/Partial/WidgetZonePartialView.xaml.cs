@@ -79,9 +79,9 @@ namespace Valdelor.Etailer.Views.Partial
 
                 if (arg != null)
                 {
-                    // Returns -1 if the product is not in the row; DelayedScrollAsync then indexes
-                    // WidgetSource with -1 and throws.
+                    // Returns -1 if the product is not in the row; then there is nothing to scroll to.
                     int index = OverrideProduct(arg);
+                    if (index < 0) return;
 
                     Device.BeginInvokeOnMainThread(async () =>
                     {

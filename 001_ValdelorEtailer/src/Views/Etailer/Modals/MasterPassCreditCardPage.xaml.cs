@@ -159,7 +159,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals {
             }
                 
             CreditCartModel.Cvc = CryptionHelper.Encrypt(viewModel.CardCvv);
-            CreditCartModel.ExpireYearAndMouth = CryptionHelper.Encrypt(year.ToString() + mouth.ToString());
+            CreditCartModel.ExpireYearAndMouth = CryptionHelper.Encrypt(year.ToString() + mouth.ToString("00"));
             return "";
         }
         

@@ -79,7 +79,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
         {
             return MultiSelectionEnabled;
         }
-        void OnListViewSelectionChanged(object sender, SelectionChangedEventArgs e)
+        void OnListViewSelectionChanged(object sender, SelectedItemChangedEventArgs e)
         {
             var selectedItem = (SelectableBaseItemModel)OptionsListView.SelectedItem;
             if (OptionsListView.SelectionMode == ListViewSelectionMode.Single)
