@@ -1,6 +1,7 @@
 using System;
 using Valdelor.Etailer.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MelnoBex.Droid.AndroidTabBarManager))]
 namespace MelnoBex.Droid
 {
     /// <summary>

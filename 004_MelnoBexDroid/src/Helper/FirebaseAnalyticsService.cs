@@ -5,6 +5,7 @@ using Firebase.Analytics;
 using Valdelor.Etailer.Interfaces;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MelnoBex.Droid.Helper.FirebaseAnalyticsService))]
 namespace MelnoBex.Droid.Helper
 {
     /// <summary>

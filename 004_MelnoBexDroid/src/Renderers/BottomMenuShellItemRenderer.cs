@@ -7,7 +7,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(ContentPage), typeof(BottomMenuShellItemRenderer))]
 namespace MelnoBex.Droid.Renderers
 {
     /// <summary>

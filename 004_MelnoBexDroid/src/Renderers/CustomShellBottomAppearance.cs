@@ -13,7 +13,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(Shell), typeof(CustomShellBottomAppearance))]
 namespace MelnoBex.Droid.Renderers
 {
     /// <summary>

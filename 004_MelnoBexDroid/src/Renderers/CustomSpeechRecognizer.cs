@@ -32,7 +32,7 @@ namespace MelnoBex.Droid.Renderers
             this._context = _context;
            
 
-            if (PackageManager.FeatureMicrophone == "android.hardware.microphone")
+            if (_context.PackageManager.HasSystemFeature(PackageManager.FeatureMicrophone))
             {
                 Words = "";
 
@@ -111,6 +111,7 @@ namespace MelnoBex.Droid.Renderers
         {
             // Matches are ordered by confidence, so the first entry is the best guess.
             IList<string> matches = results.GetStringArrayList(SpeechRecognizer.ResultsRecognition);
+            if (matches == null || matches.Count == 0) { OnError(SpeechRecognizerError.NoMatch); return; }
 
             Words = matches[0].ToString();
             MessagingCenter.Send<ISpeechResultSender, string>(this, "SpeechRecognition", Words);

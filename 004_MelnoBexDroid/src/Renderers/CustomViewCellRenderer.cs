@@ -6,6 +6,7 @@ using Valdelor.Etailer.CustomControl;
 using MelnoBex.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using View = Android.Views.View;
 
 [assembly: ExportRenderer(typeof(CustomViewCell), typeof(CustomViewCellRenderer))]
 namespace MelnoBex.Droid.Renderers

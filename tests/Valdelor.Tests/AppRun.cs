@@ -1,0 +1,36 @@
+extern alias server;
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Valdelor.Tests
+{
+    /// <summary>
+    /// Starts the app through MainActivity as the host does, on a fresh data folder (or a given one),
+    /// against one store server running in the test process, and drives it with the host's commands.
+    /// </summary>
+    public sealed class AppRun : IDisposable
+    {
+        static readonly Lazy<string> ServerUrl = new Lazy<string>(() => server::EtailerServer.Server.StartAsync().GetAwaiter().GetResult().Url);
+
+        public readonly AndroidHost.Host Host = new AndroidHost.Host();
+        public readonly string DataDir;
+        public string Screen;
+
+        public AppRun(string dataDir = null, params string[] extras)
+        {
+            Environment.SetEnvironmentVariable("ETAILER_REST_URL", ServerUrl.Value);
+            DataDir = dataDir ?? Directory.CreateTempSubdirectory("etailer-test").FullName;
+            Environment.SetEnvironmentVariable("ETAILER_DATA_DIR", DataDir);
+            Screen = Host.Start(extras);
+        }
+
+        public string Do(string command) => Screen = Host.Execute(command);
+
+        public string WaitFor(string text) => Screen = Host.WaitFor(text);
+
+        public void Dispose() => Host.Dispose();
+    }
+}

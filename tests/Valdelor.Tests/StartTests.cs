@@ -1,0 +1,24 @@
+using Xunit;
+
+namespace Valdelor.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartShowsTutorialAndSecondStartAsksForTheDeliveryZone()
+        {
+            string dataDir;
+            using (var app = new AppRun())
+            {
+                Assert.Contains("SplashScreenPage", app.Screen);
+                app.WaitFor("TutorialPage");
+                dataDir = app.DataDir;
+                app.Do("tap SkipButton");
+            }
+            using (var app = new AppRun(dataDir))
+            {
+                Assert.Contains("PreDeliveryZonePage", app.WaitFor("PreDeliveryZonePage"));
+            }
+        }
+    }
+}
