@@ -31,7 +31,7 @@ namespace Valdelor.Etailer
         private async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
 
-            if (e.NetworkAccess == NetworkAccess.None)
+            if (e.NetworkAccess == NetworkAccess.None && Application.Current.MainPage == this)
             {
                 await Navigation.PushModalAsync(new NoConnectionPage(true), true);
             }

@@ -161,9 +161,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             if (addressSettings.PhoneEnabled)
             {
-                // The phone is formatted with the mobile phone field's mask, so both phone fields
-                // show the same format.
-                PhoneEntry.Text = Utils.ApplyMask(addressModel.PhoneNumber, MobilePhoneEntry.TextMask);
+                PhoneEntry.Text = Utils.ApplyMask(addressModel.PhoneNumber, PhoneEntry.TextMask);
                 PhoneEntry.IsRequired = addressSettings.PhoneRequired;
             }
             PhoneEntry.IsVisible = addressSettings.PhoneEnabled;

@@ -416,13 +416,13 @@ namespace Valdelor.Etailer.Views.Etailer
                         }
                         else
                         {
-                            // On "No", the quantity returns to the stored baseline and is stepped
-                            // back up, which undoes the decrement that triggered the alert.
+                            // On "No", the quantity returns to the stored baseline, or without one
+                            // is stepped back up, which undoes the decrement that triggered the alert.
                             if (LastKnownAmount.ContainsKey(selectedItem.ProductId))
                             {
                                 selectedItem.Quantity = LastKnownAmount[selectedItem.ProductId];
                             }
-                            IncreaseQuantity(selectedItem);
+                            else IncreaseQuantity(selectedItem);
                         }
                         DeleteDisplayAlertIsOpen = false;
                     }
@@ -448,7 +448,7 @@ namespace Valdelor.Etailer.Views.Etailer
                             {
                                 selectedItem.Quantity = LastKnownAmount[selectedItem.ProductId];
                             }
-                            IncreaseQuantity(selectedItem);
+                            else IncreaseQuantity(selectedItem);
                         }
                         DeleteDisplayAlertIsOpen = false;
                     }

@@ -200,7 +200,7 @@ namespace Valdelor.Etailer.Views.Etailer
             AddressesAndFastDeliveryItem.Children.Add(pcDeliveryAddress);
             content.Children.Add(AddressesAndFastDeliveryItem);
 
-            grdBillingAddress = new Grid { VerticalOptions = LayoutOptions.StartAndExpand };
+            grdBillingAddress = new Grid { IsVisible = false, VerticalOptions = LayoutOptions.StartAndExpand };
             grdBillingAddress.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             grdBillingAddress.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             grdBillingAddress.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });

@@ -229,6 +229,8 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         private void chckChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            if (e.PropertyName != CheckBox.IsCheckedProperty.PropertyName)
+                return;
             if (App.AppCustomer != ValdelorMobileEtailerCustomerEnum.FenreVio)
             {
                 if (DeliveryViewModel != null && DeliveryViewModel.GetSelectedItem() != null && DeliveryViewModel.GetSelectedItem().Id == -1)

@@ -441,12 +441,15 @@ namespace Valdelor.Etailer.Views.Etailer
                 else
                 {
                     await DisplayAlert(LocalizationHelper.GetString("Info"), responseModel.ResponseInfo.Message, LocalizationHelper.GetString("Ok"));
+                    EnableToggle(btnApprove);
                 }
 
             }
-            else if (response.ShowError)
+            else
             {
-                await DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));
+                if (response.ShowError)
+                    await DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));
+                EnableToggle(btnApprove);
             }
 
             Device.BeginInvokeOnMainThread(() =>

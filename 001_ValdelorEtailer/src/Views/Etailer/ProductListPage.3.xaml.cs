@@ -27,8 +27,7 @@ namespace Valdelor.Etailer.Views.Etailer
         private CollectionView SubCategoryCollectionView;
         private CollectionView ProductListView;
         /// <summary>
-        /// Added to the page grid after the main stack, so it draws over the list in the same cell;
-        /// it starts hidden.
+        /// Added to the page grid after the main stack, so it draws over the list in the same cell.
         /// </summary>
         private ActivityIndicator indicator;
 
@@ -343,7 +342,6 @@ namespace Valdelor.Etailer.Views.Etailer
 
             indicator = new ActivityIndicator
             {
-                IsVisible = false,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
                 WidthRequest = 25,

@@ -224,20 +224,18 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         private async Task UpdateCustomerInfo()
         {
-            // Each picker id is stored as 0 when nothing is selected and 1 when anything is
-            // selected, whatever the selected item is.
-            customerModel.BirthCityId = spnBirthCity.SelectedItem == null ? 0 : 1;
-            customerModel.BirthCountryId = spnBirthCountry.SelectedItem == null ? 0 : 1;
+            customerModel.BirthCityId = spnBirthCity.SelectedItem is ComboLookupModel city ? int.Parse(city.Value) : customerModel.BirthCityId;
+            customerModel.BirthCountryId = spnBirthCountry.SelectedItem is ComboLookupModel country ? int.Parse(country.Value) : customerModel.BirthCountryId;
             customerModel.Company = CompanyEntry.Text;
-            customerModel.EducationStatus = spnEducationStatus.SelectedItem == null ? 0 : 1;
+            customerModel.EducationStatus = spnEducationStatus.SelectedItem is ComboLookupModel education ? int.Parse(education.Value) : customerModel.EducationStatus;
             customerModel.Fax = Utils.RemoveSpecialCharacters(MobilePhoneEntry.Text);
             customerModel.FirstName = FirstNameEntry.Text;
             // Gender becomes "M" when nothing is selected or the item's text is "M". Any other
             // selection becomes "F".
             customerModel.Gender = rowGender.SelectedItem != null ? rowGender.SelectedItem.ToString() == "M" ? "M" : "F" : "M";
-            customerModel.JobId = spnJob.SelectedItem == null ? 0 : 1;
+            customerModel.JobId = spnJob.SelectedItem is ComboLookupModel job ? int.Parse(job.Value) : customerModel.JobId;
             customerModel.LastName = LastNameEntry.Text;
-            customerModel.MaritalStatus = spnMaritalStatus.SelectedItem == null ? 0 : 1;
+            customerModel.MaritalStatus = spnMaritalStatus.SelectedItem is ComboLookupModel marital ? int.Parse(marital.Value) : customerModel.MaritalStatus;
             customerModel.Phone = Utils.RemoveSpecialCharacters(PhoneEntry.Text);
             customerModel.Username = UserNameEntry.Text;
             customerModel.LoyaltyCardNumber = LoyaltyCardNumberEntry.Text;

@@ -465,11 +465,11 @@ namespace Valdelor.Etailer.Views.Etailer
       var valid = await ValidateFormAsync(requiredModel);
       if (valid)
       {
-        // Only new sign-ups must tick the contract box; registered users get it pre-checked and
+        // Only new sign-ups must tick the contract box while it is shown; registered users get it pre-checked and
         // disabled in SetVisibility.
         if (!UserHelper.GetInstance.IsRegister)
         {
-          if (!chkContracts.IsChecked)
+          if (Contracts.IsVisible && !chkContracts.IsChecked)
           {
             await DisplayAlert(LocalizationHelper.GetString("Info"), LocalizationHelper.GetString("SignUpContractWarning"), LocalizationHelper.GetString("Ok"));
             // Re-enable before returning, or the button stays disabled after the warning.
