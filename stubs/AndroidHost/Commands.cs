@@ -1,5 +1,6 @@
 // The host's touch: what a finger (and the back key, tabs, toolbar, dialogs) does on Android, through Xamarin.Forms' own API.
 using System;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -12,6 +13,7 @@ namespace AndroidHost
         // A tap lands on the element and goes up to the first one that takes it, as Android's touch dispatch does.
         void Tap(Target t)
         {
+            if (t.El is SwipeItem si) { ((ISwipeItem)si).OnInvoked(); return; }
             for (Element e = t.El; e != null && !(e is Page); e = e.Parent)
             {
                 if (e is Cell && itemOf.TryGetValue(e, out var item) && TapItem(item)) return;
@@ -35,13 +37,12 @@ namespace AndroidHost
             throw new CommandError("nothing takes a tap at " + t.Text);
         }
 
-        // A list's own answer to a tap on an item: ListView's row tap, CarouselView's position, CollectionView's selection.
+        // A list's own answer to a tap on an item: ListView's row tap, CollectionView's selection.
         bool TapItem(Item it)
         {
             switch (it.List)
             {
                 case ListView lv: lv.NotifyRowTapped(it.Index, (Cell)it.View); return true;
-                case Xamarin.Forms.CarouselView cv: cv.Position = it.Index; return true;
                 case SelectableItemsView sv when sv.SelectionMode == SelectionMode.Single: sv.SelectedItem = it.Data; return true;
                 case SelectableItemsView sv when sv.SelectionMode == SelectionMode.Multiple:
                     if (!sv.SelectedItems.Remove(it.Data)) sv.SelectedItems.Add(it.Data);
@@ -56,7 +57,7 @@ namespace AndroidHost
         void Type(Target t, string text)
         {
             if (t.El is XFPINView.PINView pin) { pin.PINValue = text; return; }
-            if (!(t.El is InputView i)) throw new CommandError(t.Text + " takes no typing");
+            if (!(t.El is InputView i) || i.IsReadOnly || !i.IsEnabled) throw new CommandError(t.Text + " takes no typing");
             Focus(i, true);
             i.Text = i.MaxLength >= 0 && text.Length > i.MaxLength ? text[..i.MaxLength] : text;
             if (i is Entry en) ((IEntryController)en).SendCompleted();
@@ -74,8 +75,8 @@ namespace AndroidHost
                     if (n < 0 || n >= p.Items.Count) throw new CommandError("no item " + value);
                     p.SelectedIndex = n;
                     break;
-                case DatePicker d: d.Date = DateTime.Parse(value); break;
-                case TimePicker tp: tp.Time = TimeSpan.Parse(value); break;
+                case DatePicker d: d.Date = DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : throw new CommandError("not a date: " + value); break;
+                case TimePicker tp: tp.Time = TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var time) ? time : throw new CommandError("not a time: " + value); break;
                 default: throw new CommandError(t.Text + " is not a picker");
             }
         }
@@ -84,7 +85,13 @@ namespace AndroidHost
         {
             var items = Items(t.El);
             if (n < 1 || n > items.Count) throw new CommandError("no item " + n);
-            if (!TapItem(items[n - 1])) Tap(new Target { El = items[n - 1].View, Text = "item " + n });
+            if (t.El is Xamarin.Forms.CarouselView cv)
+            {
+                // A swipe moves the carousel and the platform reports the scroll.
+                cv.Position = n - 1;
+                cv.SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = n - 1, CenterItemIndex = n - 1, LastVisibleItemIndex = n - 1 });
+            }
+            else if (!TapItem(items[n - 1])) Tap(new Target { El = items[n - 1].View, Text = "item " + n });
         }
 
         void Toggle(Target t)
@@ -93,7 +100,8 @@ namespace AndroidHost
             else throw new CommandError(t.Text + " does not toggle");
         }
 
-        // The back key: an open dialog is cancelled; else the page on top (modal first) handles it; else the activity finishes.
+        // The back key: an open dialog is cancelled; else the page on top (modal first) handles it; else the app goes to the
+        // background (Android 12+ keeps the root activity).
         void Back()
         {
             if (dialogs.Count > 0) { Close(null); return; }
@@ -101,7 +109,7 @@ namespace AndroidHost
             var stack = app.NavigationProxy.ModalStack;
             if (!(stack.Count > 0 ? stack[stack.Count - 1] : app.MainPage).SendBackButtonPressed())
             {
-                AndroidStandIn.Host.Print("[finish]");
+                AndroidStandIn.Host.Print("[background]");
                 app.SendSleep();
             }
         }

@@ -55,7 +55,8 @@ namespace AndroidHost
             Emit("[unhandled] " + e.GetType().Name + ": " + e.Message);
         }
 
-        // Launches MainActivity as Android does: an Intent with the given extras (key=value), OnCreate, then the app's start.
+        // Launches MainActivity as Android does: an Intent with the given extras (key=value), OnCreate, then the app's start;
+        // answers the first screen (timers not waited for: a splash shows).
         public string Start(params string[] extras)
         {
             lock (gate)
@@ -68,8 +69,9 @@ namespace AndroidHost
                     activity = new MelnoBex.Droid.MainActivity { Intent = intent };
                     activity.PerformCreate(null);
                     Application.Current?.SendStart();
+                    Sync(); // the first page appears at once, before any queued work (the splash's delay) replaces it
                 });
-                return Output(true);
+                return Output(true, false);
             }
         }
 
@@ -93,7 +95,7 @@ namespace AndroidHost
                     case "tab": Ui(() => Tab(rest)); break;
                     case "toolbar": Ui(() => Toolbar(rest)); break;
                     case "answer": Ui(() => Answer(rest)); break;
-                    case "push": Worker(() => new FCMClient.ValdelorFirebaseMessagingService().PerformMessageReceived(Message(rest))); break;
+                    case "push": { var m = Message(rest); if (m != null) Worker(() => new FCMClient.ValdelorFirebaseMessagingService().PerformMessageReceived(m)); break; }
                     case "token": Worker(() => new FCMClient.ValdelorFirebaseMessagingService().PerformNewToken(rest)); break;
                     case "open-notification": Ui(() => OpenNotification(Number(rest))); break;
                     case "link": Ui(() => activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(rest)))); break;
@@ -142,9 +144,9 @@ namespace AndroidHost
             }
         }
 
-        string Output(bool withScreen)
+        string Output(bool withScreen, bool timers = true)
         {
-            Settle();
+            Settle(timers);
             var sb = new StringBuilder();
             lock (events) { foreach (var e in events) sb.AppendLine(e); events.Clear(); }
             if (withScreen)
@@ -177,31 +179,49 @@ namespace AndroidHost
             t.Join();
         }
 
-        // Idle: the UI queue is empty, no HTTP request is under way and no pool thread is working, for a few checks running;
-        // then the platform pass runs (appearing, web views) and the wait repeats until that pass has nothing to do.
-        void Settle()
+        // Settled: the UI queue is empty, no HTTP request is under way, no pool thread is working and no timer started since
+        // the last settle is still pending (the app's short Task.Delay pauses; not slow StartTimer clocks; at most 2.5 s),
+        // for a few checks running;
+        // then the platform pass runs (appearing, web views, tab bar) and the wait repeats until that pass has nothing to do.
+        void Settle(bool timers = true)
         {
             for (int round = 0; round < 100; round++)
             {
-                WaitIdle();
+                WaitIdle(timers);
                 if (!OnUi(Sync)) return;
             }
         }
 
-        static void WaitIdle()
+        // What the process holds when the app is idle (others' blocked pool threads, long timers), so only the app's own
+        // new work is waited for; a level that stays up longer than the wait allows becomes the new floor.
+        static long timerBase = Timers, busyBase = Busy;
+
+        static long Timers => Timer.ActiveCount - UiThread.SlowTimers;
+
+        static long Busy
         {
-            var sw = Stopwatch.StartNew();
-            long busySince = -1;
-            for (int quiet = 0; quiet < 4 && sw.ElapsedMilliseconds < 60000; Thread.Sleep(5))
+            get
             {
                 ThreadPool.GetAvailableThreads(out int free, out _);
                 ThreadPool.GetMaxThreads(out int max, out _);
-                long busy = max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0) + ThreadPool.PendingWorkItemCount;
-                bool waiting = UiThread.IsIdle && HttpWatch.InFlight == 0;
-                if (waiting && busy > 0 && busySince < 0) busySince = sw.ElapsedMilliseconds;
-                if (!waiting || busy == 0) busySince = -1;
-                quiet = waiting && (busy == 0 || sw.ElapsedMilliseconds - busySince > 2000) ? quiet + 1 : 0;
+                return max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0) + ThreadPool.PendingWorkItemCount;
             }
+        }
+
+        static void WaitIdle(bool timers)
+        {
+            var sw = Stopwatch.StartNew();
+            long busySince = -1, busy = 0;
+            for (int quiet = 0; quiet < 4 && sw.ElapsedMilliseconds < 60000; Thread.Sleep(5))
+            {
+                busy = Busy;
+                bool waiting = UiThread.IsIdle && HttpWatch.InFlight == 0 && (!timers || Timers <= timerBase || sw.ElapsedMilliseconds > 2500);
+                if (waiting && busy > busyBase && busySince < 0) busySince = sw.ElapsedMilliseconds;
+                if (!waiting || busy <= busyBase) busySince = -1;
+                quiet = waiting && (busy <= busyBase || sw.ElapsedMilliseconds - busySince > 2000) ? quiet + 1 : 0;
+            }
+            timerBase = Timers;
+            busyBase = busySince >= 0 ? busy : Math.Min(busyBase, busy);
         }
 
         static (string, string) SplitFirst(string s)
@@ -220,12 +240,20 @@ namespace AndroidHost
         static int Number(string s) => int.TryParse(s.TrimStart('#'), out var n) ? n : throw new CommandError("not a number: " + s);
 
         // An FCM message: a flat JSON object is its data; "from" is the sender.
-        static Firebase.Messaging.RemoteMessage Message(string json)
+        Firebase.Messaging.RemoteMessage Message(string json)
         {
-            var data = JsonDocument.Parse(json).RootElement.EnumerateObject()
-                .ToDictionary(p => p.Name, p => p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText());
-            data.Remove("from", out var from);
-            return new Firebase.Messaging.RemoteMessage(data, from);
+            try
+            {
+                var data = JsonDocument.Parse(json).RootElement.EnumerateObject()
+                    .ToDictionary(p => p.Name, p => p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText());
+                data.Remove("from", out var from);
+                return new Firebase.Messaging.RemoteMessage(data, from);
+            }
+            catch (Exception e) when (e is JsonException || e is InvalidOperationException)
+            {
+                Emit("? push takes a JSON object: " + e.Message);
+                return null;
+            }
         }
     }
 }

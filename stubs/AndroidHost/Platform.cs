@@ -17,6 +17,7 @@ namespace AndroidHost
     {
         readonly List<object> dialogs = new List<object>();
         readonly ConditionalWeakTable<WebView, Web> webs = new ConditionalWeakTable<WebView, Web>();
+        readonly ConditionalWeakTable<ScrollView, object> scrolls = new ConditionalWeakTable<ScrollView, object>();
         readonly ConditionalWeakTable<Shell, ShellRenderer> shells = new ConditionalWeakTable<Shell, ShellRenderer>();
         List<Page> displayed = new List<Page>();
 
@@ -44,15 +45,19 @@ namespace AndroidHost
             return pages;
         }
 
-        // Renderers come and go with the page on top: Disappearing/Appearing, the platform flag (which releases pending
-        // alerts) and a loading web view for each WebView of the page. Answers whether it did anything.
+        // Renderers come and go with the page on top: the Shell's content page made, Disappearing/Appearing, the platform flag
+        // (which releases pending alerts), the Shell's tab bar, a loading web view for each WebView, scrolls that end at once.
+        // Answers whether it did anything.
         bool Sync()
         {
+            bool did = false;
+            foreach (var s in Chain().OfType<Shell>())
+                if (s.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController c && c.Page == null) { c.GetOrCreateContent(); did = true; }
             var chain = OnScreen();
             var old = displayed;
-            bool did = false;
             displayed = chain;
-            foreach (var p in old.Where(p => !chain.Contains(p)).Reverse()) { p.SendDisappearing(); did = true; }
+            // Android sends it before a modal lands; a container whose current page is now the modal must not pass it on
+            foreach (var p in old.Where(p => !chain.Contains(p) && !(p is IPageContainer<Page> c && chain.Contains(c.CurrentPage))).Reverse()) { p.SendDisappearing(); did = true; }
             foreach (var p in chain.Where(p => !p.IsPlatformEnabled)) { p.IsPlatformEnabled = true; did = true; }
             foreach (var p in chain.Where(p => !old.Contains(p))) { p.SendAppearing(); did = true; }
             foreach (var s in chain.OfType<Shell>().Where(s => s.CurrentItem != null && TabBar(s)?.ShellItem != s.CurrentItem))
@@ -63,6 +68,9 @@ namespace AndroidHost
             }
             if (chain.Count > 0)
                 foreach (var w in Descendants(Chain().Last()).OfType<WebView>().Where(w => !webs.TryGetValue(w, out _)).ToList()) { webs.Add(w, new Web(w)); did = true; }
+            if (chain.Count > 0)
+                foreach (var v in Descendants(Chain().Last()).OfType<ScrollView>().Where(v => !scrolls.TryGetValue(v, out _)).ToList())
+                { scrolls.Add(v, null); ((IScrollViewController)v).ScrollToRequested += (o, e) => ((IScrollViewController)o).SendScrollFinished(); } // a scroll ends at once
             return did || !OnScreen().SequenceEqual(chain);
         }
 

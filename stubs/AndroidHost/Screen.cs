@@ -16,7 +16,7 @@ namespace AndroidHost
     public sealed partial class Host
     {
         sealed class Target { public object Item; public Element El; public string Name, Text, Alt; public int N; }
-        sealed class Item { public Element List; public int Index; public object Data; public Element View; }
+        sealed class Item { public Element List; public int Index; public object Data, Group; public Element View; }
 
         List<Target> shown = new List<Target>(), entries = new List<Target>();
         readonly Dictionary<Element, Item> itemOf = new Dictionary<Element, Item>();
@@ -100,6 +100,8 @@ namespace AndroidHost
                 else if (!string.IsNullOrEmpty(text)) texts.Add(text);
             }
             foreach (var c in Children(e)) Walk(c, indent, sb, texts, nested);
+            if (e is SwipeView sw) // Android shows a swipe's items once swiped; here they are listed and take a tap
+                foreach (var x in new[] { sw.LeftItems, sw.RightItems, sw.TopItems, sw.BottomItems }.Where(i => i != null).SelectMany(i => i).OfType<SwipeItem>()) Walk(x, indent, sb, texts, nested);
         }
 
         void List(Element e, string indent, StringBuilder sb)
@@ -108,8 +110,16 @@ namespace AndroidHost
             Line(sb, Add(e, null, null, null), indent + e.GetType().Name + (e.StyleId == null ? "" : " " + e.StyleId) + ": " + items.Count + " items");
             if ((e as ListView)?.HeaderElement is View lh) Walk(lh, indent + "  ", sb, null, null);
             if ((e as StructuredItemsView)?.Header is View h) Walk(h, indent + "  ", sb, null, null);
+            object group = null;
             foreach (var it in items)
             {
+                if (it.Group != group && (group = it.Group) != null && (e as GroupableItemsView)?.GroupHeaderTemplate?.CreateContent() is View gh)
+                {
+                    var ht = new List<string>();
+                    gh.BindingContext = group;
+                    Walk(gh, "", null, ht, new List<Element>());
+                    sb.AppendLine(indent + "  [" + string.Join(" · ", ht) + "]");
+                }
                 var texts = new List<string>();
                 var nested = new List<Element>();
                 if (it.View is TextCell tc) texts.AddRange(new[] { tc.Text, tc.Detail }.Where(x => !string.IsNullOrEmpty(x)));
@@ -152,7 +162,7 @@ namespace AndroidHost
                             iv.AddLogicalChild(view);
                             map[x] = view;
                         }
-                        r.Add(new Item { List = iv, Index = r.Count, View = view, Data = x });
+                        r.Add(new Item { List = iv, Index = r.Count, View = view, Data = x, Group = grouped ? d : null });
                     }
                 foreach (var gone in map.Keys.Where(k => !keep.Contains(k)).ToList()) { iv.RemoveLogicalChild(map[gone]); map.Remove(gone); }
             }
@@ -179,6 +189,7 @@ namespace AndroidHost
         {
             Label l => ("Label", l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text),
             Button b => ("Button", b.Text ?? Source(b.ImageSource)),
+            SwipeItem s => ("SwipeItem", s.Text),
             ImageButton b => ("ImageButton", Source(b.Source)),
             SearchBar s => ("SearchBar", Input(s.Text, s.Placeholder, false)),
             Entry t => ("Entry", Input(t.Text, t.Placeholder, t.IsPassword)),
@@ -229,7 +240,7 @@ namespace AndroidHost
             return System.Net.WebUtility.HtmlDecode(text.Length > 300 ? text[..300] + "…" : text);
         }
 
-        // A command's target: #n from the last print (#n/T: T inside it), else an x:Name, a text, a placeholder, a part of a text.
+        // A command's target: #n from the last print (#n/T: T inside it), else an x:Name, a text, a placeholder, a part of a text or name.
         Target Find(string target)
         {
             target = target.Trim().Trim('"');
@@ -246,6 +257,7 @@ namespace AndroidHost
             var list = pool.ToList();
             return list.FirstOrDefault(x => Eq(x.Name, target)) ?? list.FirstOrDefault(x => Eq(x.Text, target) || Eq(x.Alt, target))
                 ?? list.FirstOrDefault(x => x.Text?.Contains(target, StringComparison.OrdinalIgnoreCase) == true)
+                ?? list.FirstOrDefault(x => x.Name?.Contains(target, StringComparison.OrdinalIgnoreCase) == true)
                 ?? throw new CommandError("nothing on the screen is called " + target);
         }
 

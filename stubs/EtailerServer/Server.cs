@@ -107,6 +107,7 @@ namespace EtailerServer
                 else
                 {
                     var j = JObject.FromObject(r);
+                    foreach (var f in j.Descendants().OfType<JProperty>().Where(f => f.Name.StartsWith("_")).ToList()) f.Remove(); // the app's backing members (_Items) are not the API's
                     if (j["ResponseInfo"] is JObject ri) ri["CurrentCustomerId"] = x.C.Guest ? x.C.Id : 0;
                     text = j.ToString(Formatting.None);
                 }

@@ -287,7 +287,7 @@ namespace EtailerServer
             // addresses
             On("api/address/addresssettings", x => new { ResponseInfo = Info(), AddressSettings = Data["AddressSettings"] });
             On("api/address/customeraddresses", x => Ok(new CustomerAddressesResponseModel { Addresses = x.C.Addresses }));
-            On("api/address/getaddress", x => Ok(new AddressDetailResponseModel { Address = Addr(x.C, x.I("AddressId")) }));
+            On("api/address/getaddress", x => Ok(new AddressDetailResponseModel { Address = x.I("AddressId") == 0 ? new AddressModel { FirstName = x.C.Info.FirstName, LastName = x.C.Info.LastName, Email = x.C.Info.Email } : Addr(x.C, x.I("AddressId")) }));
             On("api/address/saveaddress", SaveAddress);
             On("api/address/removeaddress", x =>
             {

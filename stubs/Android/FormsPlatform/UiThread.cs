@@ -42,15 +42,19 @@ namespace AndroidStandIn
         // Like Android's Handler.PostDelayed repeated while the callback answers true.
         public static void StartTimer(TimeSpan interval, Func<bool> callback)
         {
+            bool slow = interval >= TimeSpan.FromSeconds(1);
             Timer timer = null;
             timer = new Timer(_ => Post(() =>
             {
                 if (callback()) timer.Change(interval, Timeout.InfiniteTimeSpan);
-                else lock (timers) timers.Remove(timer);
+                else lock (timers) if (timers.Remove(timer) && slow) SlowTimers--;
             }));
-            lock (timers) timers.Add(timer);
+            lock (timers) { timers.Add(timer); if (slow) SlowTimers++; }
             timer.Change(interval, Timeout.InfiniteTimeSpan);
         }
+
+        // Timers ticking at a second or more (a page's clock or carousel): a host need not wait for them.
+        public static int SlowTimers { get; private set; }
 
         static void Loop()
         {
