@@ -31,6 +31,21 @@ namespace Valdelor.Tests
 
         public string WaitFor(string text) => Screen = Host.WaitFor(text);
 
+        // A fresh guest past the tutorial and the delivery zone (İstanbul, Kadıköy, Moda), on HomePage.
+        public static AppRun AtHome()
+        {
+            var app = new AppRun();
+            app.WaitFor("TutorialPage");
+            app.Do("tap SkipButton");
+            app.Do("tap btnSaveCustomer");
+            foreach (var next in new[] { "DeliveryZoneCountyPage", "DeliveryZoneDistrictPage", "== HomePage" })
+            {
+                app.Do("select listView 1");
+                app.WaitFor(next);
+            }
+            return app;
+        }
+
         public void Dispose() => Host.Dispose();
     }
 }
