@@ -62,7 +62,4 @@ namespace Xamarin.Forms.PancakeView
         public DropShadow ProvideValue(System.IServiceProvider serviceProvider) => new DropShadow { Color = Color };
         object IMarkupExtension.ProvideValue(System.IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
-
-    // {pancakeView:Shadow …} in XAML.
-    public class ShadowExtension : ShadowMarkupExtension { }
 }
