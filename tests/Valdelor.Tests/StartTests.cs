@@ -13,7 +13,8 @@ namespace Valdelor.Tests
                 Assert.Contains("SplashScreenPage", app.Screen);
                 app.WaitFor("TutorialPage");
                 dataDir = app.DataDir;
-                app.Do("tap SkipButton");
+                Assert.Contains("Button StartButton", app.Do("select #1 6"));
+                app.Do("tap StartButton");
             }
             using (var app = new AppRun(dataDir))
             {
