@@ -46,6 +46,23 @@ namespace Valdelor.Tests
             return app;
         }
 
+        // The seeded customer logged in from Home, with the cart left from earlier tests emptied, back on HomePage.
+        public static AppRun SeededCustomerWithEmptyCart()
+        {
+            var app = AtHome();
+            app.Do("tap btnUnregistredUserProfile");
+            app.Do("tap Giriş Yap");
+            app.Do("type #3 deniz@shop.example");
+            app.Do("type #6 Deniz123");
+            app.Do("tap #8");
+            app.WaitFor("btnRegistredUserProfile");
+            app.Do("tab Sepetim");
+            if (app.WaitFor("BasketPage").Contains("recycling_bin") && app.Do("tap recycling_bin.png").Contains("alert"))
+                app.Do("answer Tamam");
+            app.Do("tab Ana Sayfa");
+            return app;
+        }
+
         public void Dispose() => Host.Dispose();
     }
 }

@@ -26,17 +26,7 @@ namespace Valdelor.Tests
 
         static AppRun LoggedIn(params string[] names)
         {
-            var app = AppRun.AtHome();
-            app.Do("tap btnUnregistredUserProfile");
-            app.Do("tap Giriş Yap");
-            app.Do("type #3 deniz@shop.example");
-            app.Do("type #6 Deniz123");
-            app.Do("tap #8");
-            app.WaitFor("btnRegistredUserProfile");
-            app.Do("tab Sepetim");
-            if (app.WaitFor("BasketPage").Contains("recycling_bin") && app.Do("tap recycling_bin.png").Contains("alert"))
-                app.Do("answer Tamam");
-            app.Do("tab Ana Sayfa");
+            var app = AppRun.SeededCustomerWithEmptyCart();
             foreach (var name in names) Add(app, name);
             app.Do("tab Sepetim");
             app.WaitFor("Devam Et");

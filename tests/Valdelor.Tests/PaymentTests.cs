@@ -11,17 +11,7 @@ namespace Valdelor.Tests
         // Logged in as the seeded customer with one Beyaz Peynir in an otherwise empty cart, through address and tomorrow's delivery hour (today's may be past), on the payment methods.
         static AppRun AtPaymentMethods()
         {
-            var app = AppRun.AtHome();
-            app.Do("tap btnUnregistredUserProfile");
-            app.Do("tap Giriş Yap");
-            app.Do("type #3 deniz@shop.example");
-            app.Do("type #6 Deniz123");
-            app.Do("tap #8");
-            app.WaitFor("btnRegistredUserProfile");
-            app.Do("tab Sepetim");
-            if (app.WaitFor("BasketPage").Contains("recycling_bin") && app.Do("tap recycling_bin.png").Contains("alert"))
-                app.Do("answer Tamam");
-            app.Do("tab Ana Sayfa");
+            var app = AppRun.SeededCustomerWithEmptyCart();
             app.WaitFor("Beyaz Peynir");
             app.Do("tap #25/Sepete Ekle");
             app.Do("tab Sepetim");
