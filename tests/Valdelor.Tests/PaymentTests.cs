@@ -135,7 +135,7 @@ namespace Valdelor.Tests
                 Srv.PaymentsApproved = true;
                 app.Do("sleep");
                 app.Do("resume");
-                app.WaitFor("WaitingForPaymentPage");
+                Assert.Contains("Sipariş numaranız:", app.WaitFor("OrderCompletedPage"));
                 Assert.Empty(kept());
             }
             finally { installed.Clear(); Srv.PaymentsApproved = false; }

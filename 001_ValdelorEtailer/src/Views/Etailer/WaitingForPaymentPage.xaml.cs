@@ -61,10 +61,10 @@ namespace Valdelor.Etailer.Views.Etailer
                 {
                     if (Shell.Current != null)
                     {
-                        // Not awaited: the result page is pushed onto the Shell stack, then this
-                        // modal is popped so the pushed page is what remains visible.
-                        Shell.Current.Navigation.PushAsync(new OrderCompletedPage(orderNo));
+                        // This modal is popped first: a page pushed while it is shown would land
+                        // above it as another modal, and the pop would take that page instead.
                         await Shell.Current.Navigation.PopModalAsync();
+                        await Shell.Current.Navigation.PushAsync(new OrderCompletedPage(orderNo));
                     }
                     else
                         Application.Current.MainPage = new NavigationPage(new OrderCompletedPage(orderNo));
@@ -79,8 +79,8 @@ namespace Valdelor.Etailer.Views.Etailer
                         Application.Current.MainPage = new NavigationPage(new CreditCardResultPage("2", orderNo));
                     else
                     {
-                        Shell.Current.Navigation.PushAsync(new CreditCardResultPage("2", orderNo, true));
                         await Shell.Current.Navigation.PopModalAsync();
+                        await Shell.Current.Navigation.PushAsync(new CreditCardResultPage("2", orderNo, true));
                     }
                 }
             }
@@ -92,8 +92,8 @@ namespace Valdelor.Etailer.Views.Etailer
                     Application.Current.MainPage = new NavigationPage(new CreditCardResultPage("2", orderNo));
                 else
                 {
-                    Shell.Current.Navigation.PushAsync(new CreditCardResultPage("2", orderNo, true));
                     await Shell.Current.Navigation.PopModalAsync();
+                    await Shell.Current.Navigation.PushAsync(new CreditCardResultPage("2", orderNo, true));
                 }
             }
 
