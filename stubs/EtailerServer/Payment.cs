@@ -21,7 +21,8 @@ namespace EtailerServer
 
         static void Wallet()
         {
-            Accounts = new Dictionary<string, Account>(); Tokens = new Dictionary<string, DateTime>(); Otps = new Dictionary<string, Otp>();
+            // Wallets that exist at the provider before this store links them (data.json's "MasterPass")
+            Accounts = Data["MasterPass"].ToObject<List<Account>>().ToDictionary(a => a.Phone); Tokens = new Dictionary<string, DateTime>(); Otps = new Dictionary<string, Otp>();
             Results = new Dictionary<string, CheckMasterPassResponseModel>(); Smss.Clear(); NextOrder = 1000;
         }
 

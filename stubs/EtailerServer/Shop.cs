@@ -126,7 +126,7 @@ namespace EtailerServer
             {
                 var (self, m) = CheckProfile(x);
                 string phone = Digits(m.Fax);
-                if ((bool)Data["Sms"]["OnRegister"] && (self == null || Digits(self.Info.Fax) != phone))
+                if ((bool)Data["Sms"]["OnRegister"] && self == null) // the app saves a registered customer's profile without an SMS step
                 {
                     var v = Smss.FirstOrDefault(k => k.Value.Action == 0 && k.Value.Verified && k.Value.Phone == phone);
                     if (v.Value == null) throw Refuse("The mobile phone number is not verified yet.");

@@ -46,14 +46,14 @@ namespace Valdelor.Tests
             return app;
         }
 
-        // The seeded customer logged in from Home, with the cart left from earlier tests emptied, back on HomePage.
-        public static AppRun SeededCustomerWithEmptyCart()
+        // A seeded customer (Deniz by default) logged in from Home, with the cart left from earlier tests emptied, back on HomePage.
+        public static AppRun SeededCustomerWithEmptyCart(string email = "deniz@shop.example", string password = "Deniz123")
         {
             var app = AtHome();
             app.Do("tap btnUnregistredUserProfile");
             app.Do("tap Giriş Yap");
-            app.Do("type #3 deniz@shop.example");
-            app.Do("type #6 Deniz123");
+            app.Do("type #3 " + email);
+            app.Do("type #6 " + password);
             app.Do("tap #8");
             app.WaitFor("btnRegistredUserProfile");
             app.Do("tab Sepetim");

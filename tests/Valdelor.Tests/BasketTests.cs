@@ -163,6 +163,27 @@ namespace Valdelor.Tests
         }
 
         [Fact]
+        public void AddressAddedFromTheAddressStepComesBackSelected()
+        {
+            using var app = AppRun.SeededCustomerWithEmptyCart("ali@shop.example", "Ali12345");
+            Add(app, "Beyaz Peynir");
+            app.Do("tab Sepetim");
+            app.WaitFor("Devam Et");
+            app.Do("tap Devam Et");
+            app.WaitFor("Plastik poşet");
+            app.Do("select cvContent 1");
+            app.WaitFor("1. off · Mağazadan Teslim Al");
+            app.Do("tap add_green");
+            app.WaitFor("AddCustomerAddressPage");
+            app.Do("type #4 İş");
+            app.Do("type #29 Bahariye Cad. No:10");
+            app.Do("tap Kaydet");
+            Assert.Contains("2. on · İş · Bahariye Cad. No:10", app.WaitFor("CheckoutOrderAddressPage"));
+            app.Do("tap Devam Et");
+            app.WaitFor("DeliveryTimeSummaryPage");
+        }
+
+        [Fact]
         public void DeliveryHourIsSavedAndCapacityModeOnlyShows()
         {
             using (var app = AtAddress())

@@ -38,10 +38,10 @@ namespace Valdelor.Tests
             app.Do("answer Devam Et");
         }
 
-        // Back from the approve page when the payment methods page removed itself: the delivery hour again.
-        static void HourAgain(AppRun app, string until = "TokenFlex")
+        // Back from the approve page when the payment methods page removed itself (or on from the address step): the delivery hour again.
+        static void HourAgain(AppRun app, string until = "TokenFlex", bool back = true)
         {
-            app.Do("back");
+            if (back) app.Do("back");
             app.WaitFor("4. 18:00");
             app.Do("tap #7");
             app.Do("tap 15:00 - 18:00");
@@ -141,12 +141,19 @@ namespace Valdelor.Tests
             finally { installed.Clear(); Srv.PaymentsApproved = false; }
         }
 
+        // The last MasterPass code the server texted, with its phone; Listen answers the printer to put back.
+        static string code, codePhone;
+        static Action<string> Listen()
+        {
+            var print = Srv.Print;
+            Srv.Print = line => { var m = Regex.Match(line, "sms (\\d+)\\] MasterPass code: (\\d+)"); if (m.Success) (codePhone, code) = (m.Groups[1].Value, m.Groups[2].Value); print(line); };
+            return print;
+        }
+
         [Fact]
         public void MasterPassRegistersWithOtpWrongThenRightListsRemovesAndPaysWithoutSaving()
         {
-            var print = Srv.Print;
-            string code = null;
-            Srv.Print = line => { var m = Regex.Match(line, "MasterPass code: (\\d+)"); if (m.Success) code = m.Groups[1].Value; print(line); };
+            var print = Listen();
             try
             {
                 using var app = AtPaymentMethods();
@@ -191,6 +198,52 @@ namespace Valdelor.Tests
                 app.WaitFor("CheckoutOrderApprovePage");
                 Approve(app);
                 app.WaitFor("CreditCardResultPage");
+            }
+            finally { Srv.Print = print; }
+        }
+
+        [Fact]
+        public void MasterPassLinksThePhonesWalletAndMovesItToAChangedPhone()
+        {
+            var print = Listen();
+            try
+            {
+                using var app = AppRun.SeededCustomerWithEmptyCart("ali@shop.example", "Ali12345");
+                app.WaitFor("Beyaz Peynir");
+                app.Do("tap #25/Sepete Ekle");
+                app.Do("tab Sepetim");
+                app.WaitFor("Devam Et");
+                app.Do("tap Devam Et");
+                app.WaitFor("Plastik poşet");
+                app.Do("select cvContent 1");
+                app.WaitFor("Mağazadan Teslim Al");
+                app.Do("tap Mağazadan Teslim Al");
+                app.Do("tap Fatura istemiyorum");
+                app.Do("tap Devam Et");
+                HourAgain(app, "TokenFlex", false);
+                app.Do("select payment_method_list 4");
+                Assert.Contains("Label: 5369998877", app.WaitFor("Kartlarımı Bağla"));
+                app.Do("tap Kartlarımı Bağla");
+                app.WaitFor("MasterPassSmsValidationPage");
+                app.Do("type PINView " + code);
+                app.WaitFor("Bankam · 540061******0006");
+                app.Do("tab Ana Sayfa");
+                app.Do("tap btnRegistredUserProfile");
+                app.Do("tap Profil Bilgileri");
+                app.WaitFor("btnSaveCustomer");
+                app.Do("type #16 5361112233");
+                app.Do("pick DateTimePickerView 1990-05-01");
+                app.Do("tap btnSaveCustomer");
+                app.Do("tab Sepetim");
+                app.Do("back");
+                app.WaitFor("TokenFlex");
+                app.Do("select payment_method_list 4");
+                app.WaitFor("[Evet]");
+                app.Do("answer Evet");
+                app.WaitFor("MasterPassSmsValidationPage");
+                Assert.Equal("5361112233", codePhone);
+                app.Do("type PINView " + code);
+                app.WaitFor("Bankam · 540061******0006");
             }
             finally { Srv.Print = print; }
         }
