@@ -112,7 +112,8 @@ namespace EtailerServer
             Status(o, 10);
             foreach (var i in o.D.ShoppingCart.Items) P((int)i.ProductId).Stock -= (decimal)i.Quantity;
             if (c == null) return;
-            c.Cart.Clear(); c.Coupon = c.Note = c.Payment = null; c.Hour = c.Packing = 0; c.Fast = false;
+            c.Points -= o.D.ShoppingCart.RedeemedRewardPoints;
+            c.Cart.Clear(); c.Coupon = c.Note = c.Payment = null; c.Hour = c.Packing = 0; c.Fast = c.UseReward = false;
         }
 
         static object CheckOrder(Ctx x)

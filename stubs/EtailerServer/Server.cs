@@ -70,7 +70,7 @@ namespace EtailerServer
             foreach (JObject j in Data["Customers"])
             {
                 var c = new Cust { Id = (int)j["Id"], Guest = false, Pw = CryptionHelper.Encrypt((string)j["Password"]), Info = j.ToObject<CustomerModel>() };
-                c.Info.Password = null;
+                c.Info.Password = null; c.Points = (decimal?)j["RewardPoints"] ?? 0;
                 c.Addresses = j["Addresses"].ToObject<List<AddressModel>>();
                 c.Addresses.ForEach(Names);
                 Customers[c.Id] = c;
@@ -171,7 +171,8 @@ namespace EtailerServer
             public List<AddressModel> Addresses = new List<AddressModel>();
             public List<ShoppingListModel> Lists = new List<ShoppingListModel>();
             public int Billing, Shipping, Packing, Alt, Hour;
-            public DateTime Day; public bool Fast;
+            public DateTime Day; public bool Fast, UseReward;
+            public decimal Points;
         }
         sealed class Line { public long Id; public int P, Alt; public decimal Q; public string Note; }
         sealed class Order { public OrderDetailModel D; public int Cust, Hour, State; public long Parent; public DateTime Day; public string Kind; }
@@ -265,6 +266,10 @@ namespace EtailerServer
             decimal packing = (decimal?)Data["TransferPackagingOptions"].FirstOrDefault(o => (int)o["Id"] == c.Packing)?["Price"] ?? 0;
             if (items.Count > 0 && !additional && sub < (decimal)zone["MinOrder"]) warnings.Add("The minimum order amount is " + F((decimal)zone["MinOrder"]) + ".");
             decimal total = sub - discount + shipping + fee + packing;
+            // The store's reward points: offered when their worth covers the order, used while the summary asked for it
+            decimal worth = Math.Round(c.Points * (decimal)Data["RewardPointsRate"], 2), redeem = Math.Min(worth, total);
+            bool enough = !additional && items.Count > 0 && worth >= total;
+            if (enough && c.UseReward) total -= redeem;
             return new ShoppingCartModel
             {
                 Items = items, Warnings = warnings, SubTotal = (float)sub, FormattedSubTotal = F(sub), FormattedShipping = F(shipping),
@@ -278,6 +283,8 @@ namespace EtailerServer
                 GuestAddToCartEnable = (bool)Data["GuestAddToCart"], TaxRates = new List<TaxeRateModel>(),
                 FormattedOrderTotalFriendlyName = "Total", PaymentMethodAdditionalFeeFriendlyName = "Payment fee", FormattedShippingFriendlyName = "Delivery",
                 FormattedSubTotalFriendlyName = "Subtotal", OrderTotalDiscountFriendlyName = "Discount",
+                RewardPointsEnoughToPayForOrder = enough, CustomerRewardPointsBalance = c.Points, CustomerRewardPointsAmount = F(worth),
+                RedeemedRewardPoints = enough && c.UseReward ? Math.Round(redeem / (decimal)Data["RewardPointsRate"]) : 0, RedeemedRewardPointsAmount = "-" + F(redeem),
             };
         }
     }

@@ -381,7 +381,7 @@ namespace EtailerServer
                         PaymentMethodSystemName = (string)m["PaymentMethodSystemName"], Name = (string)m["Name"], IsOnline = (bool)m["IsOnline"],
                         Fee = (decimal)m["Fee"] > 0 ? "+" + F((decimal)m["Fee"]) : "", Selected = (string)m["PaymentMethodSystemName"] == x.C.Payment,
                     }).ToList(),
-                    TreeDRequired = (bool)Data["TreeDRequired"], GarantiPayAndroidPackageName = (string)Data["GarantiPay"]["AndroidPackageName"], GarantiPayIOSDeepLink = (string)Data["GarantiPay"]["IOSDeepLink"],
+                    TreeDRequired = (bool)Data["TreeDRequired"], UseCreditCardRewardPoints = (bool)Data["UseCreditCardRewardPoints"], GarantiPayAndroidPackageName = (string)Data["GarantiPay"]["AndroidPackageName"], GarantiPayIOSDeepLink = (string)Data["GarantiPay"]["IOSDeepLink"],
                 }));
             On("api/checkout/savepaymentmethods", x =>
             {
@@ -391,11 +391,14 @@ namespace EtailerServer
             On("api/checkout/ordersummary", x =>
             {
                 if (x.C.Cart.Count == 0) throw Refuse("Your cart is empty.");
+                x.C.UseReward = x.Bo("UseReward");
                 return Ok(new GetOrderSummaryModel { OrderDetail = Summary(x, x.C) });
             });
             On("api/checkout/orderconfirm", Confirm);
             On("api/checkout/checkorder", CheckOrder);
-            On("api/checkout/getreward", x => Ok(new PaymentMethodResponseModel { RewardAmount = 0, PaymentMethods = new List<PaymentMethodModel>() }));
+            // The bank's bonus points on the card, by its first digits
+            On("api/checkout/getreward", x => Ok(new PaymentMethodResponseModel { PaymentMethods = new List<PaymentMethodModel>(),
+                RewardAmount = (double?)Data["CardRewardPoints"].FirstOrDefault(r => (Digits(Dec(x.S("CreditCardNumber"))) ?? "").StartsWith((string)r["Prefix"]))?["Points"] ?? 0 }));
         }
 
         static bool Same(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);

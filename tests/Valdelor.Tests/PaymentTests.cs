@@ -84,25 +84,28 @@ namespace Valdelor.Tests
         }
 
         [Fact]
-        public void ApproveAtTheDoorShowsTheSummaryAndCompletes()
+        public void ApproveAtTheDoorShowsTheSummaryUsesRewardPointsAndCompletes()
         {
             using var app = AtPaymentMethods();
             app.Do("select payment_method_list 1");
             var s = app.WaitFor("lblTotalRowValue");
             Assert.Contains("lblDeliveryAddressText: Şair Nefi Sok. No:5 D:3", s);
             Assert.Contains("lblDeliveryInfoSummary:", s);
+            Assert.Contains("UseRewardDescription: 8000.0 puanınız var (400,00 ₺)", s);
+            Assert.Contains("lblTotalRowValue: 0,00 ₺", app.Do("toggle UseRewardCheckBox"));
             Approve(app);
             Assert.Contains("Sipariş numaranız:", app.WaitFor("OrderCompletedPage"));
         }
 
         [Fact]
-        public void ApproveWithAnOnlineCardEndsOnTheUnpaidResult()
+        public void OnlineCardOffersItsBonusPointsAndEndsOnTheUnpaidResult()
         {
             using var app = AtPaymentMethods();
             app.Do("select payment_method_list 3");
             app.WaitFor("CreditCardPage");
-            Card(app, "4111111111111111", "0830");
-            app.Do("tap ContinueButton");
+            Card(app, "5555555555554444", "0830");
+            Assert.Contains("40 bonus puan var", app.Do("tap ContinueButton"));
+            app.Do("answer Puanları Kullan");
             app.WaitFor("CheckoutOrderApprovePage");
             Approve(app);
             Assert.Contains("btnTryAgain", app.WaitFor("CreditCardResultPage"));
