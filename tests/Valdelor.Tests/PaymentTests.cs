@@ -284,6 +284,8 @@ namespace Valdelor.Tests
             app.Do("tap btnApprove");
             app.WaitFor("mesafeli satış sözleşmesini onaylayın");
             app.Do("answer Tamam");
+            Assert.Contains("Satıcı ile alıcı arasındaki sözleşmedir.", app.Do("tap SellingAgreement"));
+            Assert.DoesNotContain("Satıcı ile alıcı", app.Do("tap Kapat"));
             app.Do("toggle chkContrat");
             app.Do("tap btnApprove");
             app.WaitFor("ön bilgilendirme formunu onaylayın");
