@@ -104,11 +104,20 @@ namespace Valdelor.Tests
             app.Do("select payment_method_list 3");
             app.WaitFor("CreditCardPage");
             Card(app, "5555555555554444", "0830");
-            Assert.Contains("40 bonus puan var", app.Do("tap ContinueButton"));
-            app.Do("answer Puanları Kullan");
-            app.WaitFor("CheckoutOrderApprovePage");
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Contains("40 bonus puan var", app.Do("tap ContinueButton"));
+                app.Do("answer Puanları Kullan");
+                app.WaitFor("CheckoutOrderApprovePage");
+                if (i == 1) break;
+                app.Do("back");
+                app.Do("select payment_method_list 3");
+                Assert.Contains("\"08/30\" (AA/YY)", app.WaitFor("CreditCardPage"));
+                app.Do("type CVVEntry 123");
+            }
             Approve(app);
             Assert.Contains("btnTryAgain", app.WaitFor("CreditCardResultPage"));
+            Assert.Contains("== HomePage", app.Do("tap Ana Sayfa"));
         }
 
         [Fact]

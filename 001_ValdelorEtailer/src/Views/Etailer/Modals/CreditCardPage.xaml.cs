@@ -46,7 +46,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             // passed through without decryption.
             viewModel.CardUser = !string.IsNullOrEmpty(CreditCartModel.OwnerName) ? CryptionHelper.Decrypt(CreditCartModel.OwnerName) : CreditCartModel.OwnerName;
             viewModel.CardNumber = !string.IsNullOrEmpty(CreditCartModel.CreditCardNo) ? Utils.ApplyMask(CryptionHelper.Decrypt(CreditCartModel.CreditCardNo), "XXXX-XXXX-XXXX-XXXX") : CreditCartModel.CreditCardNo;
-            viewModel.CardExpirationDate = !string.IsNullOrEmpty(CreditCartModel.ExpireMouth.ToString()) && !string.IsNullOrEmpty(CreditCartModel.ExpireYear.ToString()) ? Utils.ApplyMask(CryptionHelper.Decrypt(CreditCartModel.ExpireMouth.ToString()) + CryptionHelper.Decrypt(CreditCartModel.ExpireYear.ToString()), "XX/XX") : "";
+            viewModel.CardExpirationDate = !string.IsNullOrEmpty(CreditCartModel.ExpireMouth.ToString()) && !string.IsNullOrEmpty(CreditCartModel.ExpireYear.ToString()) ? CryptionHelper.Decrypt(CreditCartModel.ExpireMouth.ToString()) + "/" + CryptionHelper.Decrypt(CreditCartModel.ExpireYear.ToString()) : "";
         }
 
         protected override void OnDisappearing()
@@ -204,8 +204,8 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             }
 
             // Pads the month to two digits, so 3 is stored as "03". The constructor joins the
-            // decrypted month and year and applies the "XX/XX" mask, which relies on this fixed
-            // width. The year is stored as parsed, without padding.
+            // decrypted month and year with "/" (ApplyMask would drop the month's leading zero).
+            // The year is stored as parsed, without padding.
             if (month < 10)
             {
                 CreditCartModel.ExpireMouth = CryptionHelper.Encrypt("0" + month.ToString());
