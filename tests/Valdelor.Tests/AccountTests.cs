@@ -27,12 +27,7 @@ namespace Valdelor.Tests
 
         static AppRun LoggedIn(string user, string password)
         {
-            var app = Profile();
-            app.Do("tap Giriş Yap");
-            app.Do("type #3 " + user);
-            app.Do("type #6 " + password);
-            app.Do("tap #8");
-            app.WaitFor("btnRegistredUserProfile");
+            var app = AppRun.LoggedIn(user, password);
             app.Do("tap btnRegistredUserProfile");
             return app;
         }

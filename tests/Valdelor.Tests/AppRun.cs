@@ -46,8 +46,8 @@ namespace Valdelor.Tests
             return app;
         }
 
-        // A seeded customer (Deniz by default) logged in from Home, with the cart left from earlier tests emptied, back on HomePage.
-        public static AppRun SeededCustomerWithEmptyCart(string email = "deniz@shop.example", string password = "Deniz123")
+        // A customer logged in from Home, back on HomePage.
+        public static AppRun LoggedIn(string email, string password)
         {
             var app = AtHome();
             app.Do("tap btnUnregistredUserProfile");
@@ -56,11 +56,42 @@ namespace Valdelor.Tests
             app.Do("type #6 " + password);
             app.Do("tap #8");
             app.WaitFor("btnRegistredUserProfile");
+            return app;
+        }
+
+        // A seeded customer (Deniz by default) logged in, with the cart left from earlier tests emptied, back on HomePage.
+        public static AppRun SeededCustomerWithEmptyCart(string email = "deniz@shop.example", string password = "Deniz123")
+        {
+            var app = LoggedIn(email, password);
             app.Do("tab Sepetim");
             if (app.WaitFor("BasketPage").Contains("recycling_bin") && app.Do("tap recycling_bin.png").Contains("alert"))
                 app.Do("answer Tamam");
             app.Do("tab Ana Sayfa");
             return app;
+        }
+
+        // That customer with one Beyaz Peynir, the first packaging chosen: the checkout's address step, its list loaded.
+        public static AppRun AtAddressStep(string email = "deniz@shop.example", string password = "Deniz123")
+        {
+            var app = SeededCustomerWithEmptyCart(email, password);
+            app.WaitFor("Beyaz Peynir");
+            app.Do("tap #25/Sepete Ekle");
+            app.Do("tab Sepetim");
+            app.WaitFor("Devam Et");
+            app.Do("tap Devam Et");
+            app.WaitFor("Plastik poşet");
+            app.Do("select cvContent 1");
+            app.WaitFor("Mağazadan Teslim Al");
+            return app;
+        }
+
+        // On the delivery time page: tomorrow's hour (today's may be past), then the payment methods, until they show the text.
+        public void TomorrowAt(string hour, string until = "TokenFlex")
+        {
+            WaitFor("4. 18:00");
+            Do("tap #7");
+            Do("tap " + hour);
+            WaitFor(until);
         }
 
         public void Dispose() => Host.Dispose();

@@ -33,27 +33,12 @@ namespace Valdelor.Tests
             return app;
         }
 
-        // Logged in, one Beyaz Peynir, packaging chosen: the address step.
-        static AppRun AtAddress()
-        {
-            var app = LoggedIn("Beyaz Peynir");
-            app.Do("tap Devam Et");
-            app.WaitFor("Plastik poşet");
-            app.Do("select cvContent 1");
-            return Wait(app, "2. off · Ev");
-        }
-
-        static AppRun Wait(AppRun app, string text) { app.WaitFor(text); return app; }
-
         // A cash order from the address step; answers the completed page's text.
         static string Order(AppRun app)
         {
             app.Do("tap Şair Nefi");
             app.Do("tap Devam Et");
-            app.WaitFor("4. 18:00");
-            app.Do("tap #7");
-            app.Do("tap 15:00 - 18:00");
-            app.WaitFor("TokenFlex");
+            app.TomorrowAt("15:00 - 18:00");
             app.Do("select payment_method_list 1");
             app.WaitFor("btnApprove");
             app.Do("toggle chkContrat");
@@ -149,7 +134,7 @@ namespace Valdelor.Tests
         [Fact]
         public void AddressStepNeedsSelectionsAndOffersPickupNoInvoiceAndFastDelivery()
         {
-            using var app = AtAddress();
+            using var app = AppRun.AtAddressStep();
             Assert.Contains("Mağazadan Teslim Al", app.Screen);
             Assert.Contains("Hızlı Teslimat", app.Screen);
             Assert.DoesNotContain("Fatura istemiyorum", app.Screen);
@@ -165,14 +150,7 @@ namespace Valdelor.Tests
         [Fact]
         public void AddressAddedFromTheAddressStepComesBackSelected()
         {
-            using var app = AppRun.SeededCustomerWithEmptyCart("ali@shop.example", "Ali12345");
-            Add(app, "Beyaz Peynir");
-            app.Do("tab Sepetim");
-            app.WaitFor("Devam Et");
-            app.Do("tap Devam Et");
-            app.WaitFor("Plastik poşet");
-            app.Do("select cvContent 1");
-            app.WaitFor("1. off · Mağazadan Teslim Al");
+            using var app = AppRun.AtAddressStep("ali@shop.example", "Ali12345");
             app.Do("tap add_green");
             app.WaitFor("AddCustomerAddressPage");
             app.Do("type #4 İş");
@@ -186,14 +164,11 @@ namespace Valdelor.Tests
         [Fact]
         public void DeliveryHourIsSavedAndCapacityModeOnlyShows()
         {
-            using (var app = AtAddress())
+            using (var app = AppRun.AtAddressStep())
             {
                 app.Do("tap Şair Nefi");
                 app.Do("tap Devam Et");
-                app.WaitFor("4. 18:00");
-                app.Do("tap #7");
-                app.Do("tap 18:00 - 21:00");
-                app.WaitFor("TokenFlex");
+                app.TomorrowAt("18:00 - 21:00");
                 app.Do("select payment_method_list 1");
                 Assert.Contains("18:00 - 21:00", app.WaitFor("lblDeliveryInfoSummary"));
                 app.Do("tab Ana Sayfa");
@@ -207,7 +182,7 @@ namespace Valdelor.Tests
         [Fact]
         public void OrderIsCompletedListedAndManagedFromItsDetail()
         {
-            using var app = AtAddress();
+            using var app = AppRun.AtAddressStep();
             var number = Regex.Match(Order(app), @"Sipariş numaranız: (\d+)").Groups[1].Value;
             Assert.Contains("== HomePage", app.Do("tap Alışverişe Devam Et"));
             Assert.Contains("Gösterilecek ürün yok.", app.Do("tab Sepetim"));
@@ -238,7 +213,7 @@ namespace Valdelor.Tests
         [Fact]
         public void AdditionalOrderKeepsTheParentAndGoesStraightToPayment()
         {
-            using var app = AtAddress();
+            using var app = AppRun.AtAddressStep();
             Order(app);
             app.Do("tap Alışverişe Devam Et");
             app.Do("tap btnRegistredUserProfile");

@@ -11,21 +11,10 @@ namespace Valdelor.Tests
         // Logged in as the seeded customer with one Beyaz Peynir in an otherwise empty cart, through address and tomorrow's delivery hour (today's may be past), on the payment methods.
         static AppRun AtPaymentMethods()
         {
-            var app = AppRun.SeededCustomerWithEmptyCart();
-            app.WaitFor("Beyaz Peynir");
-            app.Do("tap #25/Sepete Ekle");
-            app.Do("tab Sepetim");
-            app.WaitFor("Devam Et");
-            app.Do("tap Devam Et");
-            app.WaitFor("Plastik poşet");
-            app.Do("select cvContent 1");
-            app.WaitFor("2. off · Ev");
+            var app = AppRun.AtAddressStep();
             app.Do("tap Şair Nefi");
             app.Do("tap Devam Et");
-            app.WaitFor("4. 18:00");
-            app.Do("tap #7");
-            app.Do("tap 15:00 - 18:00");
-            app.WaitFor("TokenFlex");
+            app.TomorrowAt("15:00 - 18:00");
             return app;
         }
 
@@ -38,14 +27,11 @@ namespace Valdelor.Tests
             app.Do("answer Devam Et");
         }
 
-        // Back from the approve page when the payment methods page removed itself (or on from the address step): the delivery hour again.
-        static void HourAgain(AppRun app, string until = "TokenFlex", bool back = true)
+        // Back from the approve page when the payment methods page removed itself: the delivery hour again.
+        static void HourAgain(AppRun app, string until = "TokenFlex")
         {
-            if (back) app.Do("back");
-            app.WaitFor("4. 18:00");
-            app.Do("tap #7");
-            app.Do("tap 15:00 - 18:00");
-            app.WaitFor(until);
+            app.Do("back");
+            app.TomorrowAt("15:00 - 18:00", until);
         }
 
         // Owner and number by position: the card picture above them repeats their placeholders as labels.
@@ -220,19 +206,11 @@ namespace Valdelor.Tests
             var print = Listen();
             try
             {
-                using var app = AppRun.SeededCustomerWithEmptyCart("ali@shop.example", "Ali12345");
-                app.WaitFor("Beyaz Peynir");
-                app.Do("tap #25/Sepete Ekle");
-                app.Do("tab Sepetim");
-                app.WaitFor("Devam Et");
-                app.Do("tap Devam Et");
-                app.WaitFor("Plastik poşet");
-                app.Do("select cvContent 1");
-                app.WaitFor("Mağazadan Teslim Al");
+                using var app = AppRun.AtAddressStep("ali@shop.example", "Ali12345");
                 app.Do("tap Mağazadan Teslim Al");
                 app.Do("tap Fatura istemiyorum");
                 app.Do("tap Devam Et");
-                HourAgain(app, "TokenFlex", false);
+                app.TomorrowAt("15:00 - 18:00");
                 app.Do("select payment_method_list 4");
                 Assert.Contains("Label: 5369998877", app.WaitFor("Kartlarımı Bağla"));
                 app.Do("tap Kartlarımı Bağla");
