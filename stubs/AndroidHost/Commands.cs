@@ -34,6 +34,9 @@ namespace AndroidHost
                 if (taps.Count > 0) { foreach (var g in taps) g.SendTapped(v); return; }
                 if (itemOf.TryGetValue(e, out item) && TapItem(item)) return;
             }
+            // A whole list item that takes no tap itself: the finger lands on its content, the first view inside that takes one
+            var inner = t.Item is Item it && it.View == t.El ? Descendants(t.El).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) : null;
+            if (inner != null) { Tap(new Target { El = inner, Text = t.Text }); return; }
             throw new CommandError("nothing takes a tap at " + t.Text);
         }
 
