@@ -196,6 +196,7 @@ namespace Valdelor.Tests
                 app.WaitFor("CheckoutOrderApprovePage");
                 Approve(app);
                 app.WaitFor("CreditCardResultPage");
+                Assert.Contains("== BasketPage", app.Do("tap btnTryAgain")); // this app runs the old web service flow: card data cleared, back to the root
             }
             finally { Srv.Print = print; }
         }
