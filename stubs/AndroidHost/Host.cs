@@ -102,6 +102,7 @@ namespace AndroidHost
                     case "say": Ui(() => AndroidStandIn.Host.Say(rest)); break;
                     case "scan": Ui(() => Scan(rest)); break;
                     case "network": Ui(() => Xamarin.Essentials.Connectivity.SetNetworkAccess(rest == "off" ? Xamarin.Essentials.NetworkAccess.None : Xamarin.Essentials.NetworkAccess.Internet)); break;
+                    case "install": Ui(() => AndroidStandIn.Host.InstalledPackages.Add(rest)); break;
                     case "sleep": Ui(() => app?.SendSleep()); break;
                     case "resume": Ui(() => app?.SendResume()); break;
                     case "quit": Ui(() => app?.SendSleep()); Finished = true; return Output(false);

@@ -118,6 +118,8 @@ namespace Valdelor.Tests
             using var app = Registered("sil" + Guid.NewGuid().ToString("N")[..6] + "@shop.example");
             app.Do("tap btnRegistredUserProfile");
             Has(app, "tap Profil Bilgileri", "\"Ayşe\"");
+            Has(app, "tap contractsLabel", "WebViwer: Üyelik sözleşmesi metni.");
+            app.Do("back");
             app.Do("type #3 Ayşegül");
             app.Do("pick DateTimePickerView 1990-05-01");
             Has(app, "tap btnSaveCustomer", "Bilgileriniz kaydedildi.");

@@ -247,7 +247,8 @@ namespace Valdelor.Tests
             app.Do("answer Haftalık");
             app.WaitFor("Haftalık · 0 ürün");
             app.Do("tab Ana Sayfa");
-            app.Do("select cwContent 1");
+            app.Do("tap barcode_scan");
+            app.Do("scan 2000000001019");
             Assert.Contains("toast Ürün alışveriş listesine eklendi", app.Do("tap Alışveriş Listesine Ekle"));
             app.Do("back");
             app.Do("tap btnRegistredUserProfile");

@@ -283,7 +283,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     // A single list needs no choice, so the product is added to it directly.
                     if (shoppingList.Count == 1)
                     {
-                        await ShoppingListHelper.AddProductShoppingList(this, shoppingList[0].Id, CurrentProductId);
+                        await ShoppingListHelper.AddProductShoppingList(this, shoppingList[0].Id, CurrentProduct.Id);
                     }
                     else
                     {
@@ -299,7 +299,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                             if (selectedShoppingListId > 0)
                             {
-                                await ShoppingListHelper.AddProductShoppingList(this, selectedShoppingListId, CurrentProductId);
+                                await ShoppingListHelper.AddProductShoppingList(this, selectedShoppingListId, CurrentProduct.Id);
                             }
                         }
                     }

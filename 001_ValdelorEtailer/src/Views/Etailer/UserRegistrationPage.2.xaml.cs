@@ -463,7 +463,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         /// <summary>
         /// Each contract handler opens its HTML text only when customerModel is set and the guarded
-        /// body is not null. The texts come from registerInfoResponse.
+        /// body is not null. The texts come from registerInfoResponse, which the profile edit fills too.
         /// </summary>
         private async void PrivacyContract_Tapped(object sender, EventArgs e)
         {

@@ -165,7 +165,7 @@ namespace Valdelor.Etailer.Views.Etailer
       var result = await WebApiService.GetCustomerInfo();
       if (result.IsSucceed)
       {
-        customerInfoResponse = (RegisterInfoResponseModel)result.Data;
+        registerInfoResponse = customerInfoResponse = (RegisterInfoResponseModel)result.Data;
 
         // From here on customerModel is the server copy; the empty model made in the constructor
         // is replaced.
