@@ -17,19 +17,12 @@ namespace Valdelor.Etailer.Converters
             long productId = System.Convert.ToInt64(value);
             CheckProductModel productModel = new Models.CheckProductModel();
 
-            Task.Factory.StartNew(async () =>
-            {
-                productModel = await ShoppingCartHelper.GetInstance.IsProductInShoppingCart(productId, false);
-            })
-            .ContinueWith((task) =>
-            {
-                if (productModel.InBasket == true)
-                    return true;
-                else
-                    return false;
+            productModel = Task.Run(() => ShoppingCartHelper.GetInstance.IsProductInShoppingCart(productId, false)).Result;
 
-            }, TaskScheduler.FromCurrentSynchronizationContext());
-            return false;
+            if (productModel.InBasket == true)
+                return true;
+            else
+                return false;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
