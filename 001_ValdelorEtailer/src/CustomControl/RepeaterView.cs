@@ -57,7 +57,11 @@ namespace Valdelor.Etailer.CustomControl
 
             foreach (var item in collection)
             {
-                repeater.Children.Add(repeater.ViewFor(item));
+                var view = repeater.ViewFor(item);
+                if (view != null)
+                {
+                    repeater.Children.Add(view);
+                }
             }
         }
     }
