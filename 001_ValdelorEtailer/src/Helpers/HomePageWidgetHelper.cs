@@ -50,7 +50,7 @@ namespace Valdelor.Etailer.Helpers
         /// Requests four widget zones side by side, one per container. The cache is cleared first,
         /// so products from an earlier load stop receiving cart updates.
         /// </summary>
-        internal void GetAllWidgets(
+        internal async void GetAllWidgets(
             ContentPage page,
             ActivityIndicator headerIndicator,
             StackLayout headerWidgetContainer,
@@ -62,7 +62,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 AllContents.Clear();
 
-                Task.WhenAll(
+                await Task.WhenAll(
                     GetWidgetContentAsync(page, headerIndicator, headerWidgetContainer, "mobile_body_start_html_tag_after"),
                     GetWidgetContentAsync(page, headerIndicator, topWidgetContainer, "mobile_home_page_top"),
                     GetWidgetContentAsync(page, headerIndicator, middleWidgetContainer, "mobile_home_page_middle"),
@@ -71,6 +71,10 @@ namespace Valdelor.Etailer.Helpers
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                Device.BeginInvokeOnMainThread(() => headerIndicator.IsRunning = false);
             }
         }
 
@@ -111,7 +115,6 @@ namespace Valdelor.Etailer.Helpers
                         }
                     }
                 }
-                Device.BeginInvokeOnMainThread(() => headerIndicator.IsRunning = false);
             }
             else if (response.ShowError)
             {
@@ -119,6 +122,7 @@ namespace Valdelor.Etailer.Helpers
                 // the container.
                 await page.DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));
             }
+            Device.BeginInvokeOnMainThread(() => headerIndicator.IsRunning = false);
         }
 
         /// <summary>
