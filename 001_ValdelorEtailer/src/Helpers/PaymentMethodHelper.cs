@@ -213,6 +213,10 @@ namespace Valdelor.Etailer.Helpers
                             OnCheckMasterPassResult?.Invoke(null, null);
                         }
                     }
+                    else
+                    {
+                        OnCheckMasterPassResult?.Invoke(null, null);
+                    }
                 }
             }
         }
@@ -263,6 +267,10 @@ namespace Valdelor.Etailer.Helpers
                         {
                             OnRegisterMasterPassResult?.Invoke(null, null);
                         }
+                    }
+                    else
+                    {
+                        OnRegisterMasterPassResult?.Invoke(null, null);
                     }
                 }
             }
@@ -337,6 +345,10 @@ namespace Valdelor.Etailer.Helpers
                             OnMasterPassOTPResult?.Invoke(null, null);
                         }
                     }
+                    else
+                    {
+                        OnMasterPassOTPResult?.Invoke(null, null);
+                    }
                 }
             }
         }
@@ -387,6 +399,10 @@ namespace Valdelor.Etailer.Helpers
                         {
                             OnCardLinkMasterPassResult?.Invoke(null, null);
                         }
+                    }
+                    else
+                    {
+                        OnCardLinkMasterPassResult?.Invoke(null, null);
                     }
                 }
             }
@@ -439,6 +455,10 @@ namespace Valdelor.Etailer.Helpers
                             OnCardListMasterPassResult?.Invoke(null, null);
                         }
                     }
+                    else
+                    {
+                        OnCardListMasterPassResult?.Invoke(null, null);
+                    }
                 }
             }
         }
@@ -489,6 +509,10 @@ namespace Valdelor.Etailer.Helpers
                         {
                             OnCardRemovedFromMasterPassResult?.Invoke(null, null);
                         }
+                    }
+                    else
+                    {
+                        OnCardRemovedFromMasterPassResult?.Invoke(null, null);
                     }
                 }
             }
@@ -615,6 +639,10 @@ namespace Valdelor.Etailer.Helpers
                         {
                             OnUpdateUserMobilPhoneMasterPassResult?.Invoke(null, null);
                         }
+                    }
+                    else
+                    {
+                        OnUpdateUserMobilPhoneMasterPassResult?.Invoke(null, null);
                     }
                 }
             }
