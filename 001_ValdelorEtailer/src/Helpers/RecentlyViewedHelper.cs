@@ -130,7 +130,7 @@ namespace Valdelor.Etailer.Helpers
         /// An id of -1 refreshes every stored product. Any other id refreshes only the product with
         /// that Id.
         /// </summary>
-        internal void ShoppingCartUpdated(int id = -1)
+        internal async void ShoppingCartUpdated(int id = -1)
         {
             var Products = GetAllRecentlyViewedProducts(false);
             if (Products != null && Products.Count > 0)
@@ -150,6 +150,7 @@ namespace Valdelor.Etailer.Helpers
                         item.ShoppingCartUpdated();
                     }
                 }
+                await Utils.SaveStringPreferences(Constants.keyRecentlyViewed, JsonConvert.SerializeObject(Products));
             }
         }
         /// <summary>
