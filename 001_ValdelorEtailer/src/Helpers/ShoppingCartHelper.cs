@@ -48,7 +48,7 @@ namespace Valdelor.Etailer.Helpers
                 if (!string.IsNullOrEmpty(TotalAmount))
                     MessagingCenter.Send(page, "ChangeBadge", new string[] { "2", TotalProductCount.ToString(), TotalAmount });
                 else
-                    MessagingCenter.Send(page, "ChangeBadge", new string[] { "2", "0", LocalizationHelper.GetString("MyCart") });
+                    MessagingCenter.Send(page, "ChangeBadge", new string[] { "2", TotalProductCount.ToString(), LocalizationHelper.GetString("MyCart") });
             }
             else
             {
@@ -140,9 +140,8 @@ namespace Valdelor.Etailer.Helpers
             page = page ?? new ContentPage();
             if (shoppingCartResponseModel != null)
             {
-                // Cart is dereferenced here before the null check on the next line, so a response
-                // with a null Cart throws at this point.
-                await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
+                if (shoppingCartResponseModel.Cart != null)
+                    await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
                 if (shoppingCartResponseModel.Cart != null && shoppingCartResponseModel.Cart.Items != null && shoppingCartResponseModel.Cart.Items.Count > 0)
                 {
                     if (!string.IsNullOrEmpty(shoppingCartResponseModel.Cart.FormattedSubTotal))
@@ -218,7 +217,8 @@ namespace Valdelor.Etailer.Helpers
                     if (response.IsSucceed)
                     {
                         shoppingCartResponseModel = (ShoppingCartResponseModel)response.Data;
-                        await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
+                        if (shoppingCartResponseModel.Cart != null)
+                            await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
                     }
                     else
                     {
@@ -250,7 +250,8 @@ namespace Valdelor.Etailer.Helpers
                 if (response.IsSucceed)
                 {
                     shoppingCartResponseModel = (ShoppingCartResponseModel)response.Data;
-                    await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
+                    if (shoppingCartResponseModel.Cart != null)
+                        await Utils.SaveBoolPreferences(SharedPreferancesHelper.GUEST_ADDTOCART_ENABLED, shoppingCartResponseModel.Cart.GuestAddToCartEnable);
                 }
                 else
                 {
