@@ -79,6 +79,7 @@ namespace Valdelor.Etailer.Helpers
             }
             catch (Exception ex)
             {
+                Utils.ShowToast(LocalizationHelper.GetString("Info"), LocalizationHelper.GetString("NotAllowedToUseMicrophone"), ToastNotificationType.Error);
                 //Saved preferences for don't ask again
                 await Utils.SaveBoolPreferences(Constants.keyAskManualMicrophonePermission, true);
             }
