@@ -242,7 +242,7 @@ namespace Valdelor.Etailer.Models
                 jObjectAddress.Add("Address1", model.Address1);
                 jObjectAddress.Add("Address2", model.Address2);
                 jObjectAddress.Add("ZipPostalCode", model.ZipPostalCode);
-                jObjectAddress.Add("PhoneNumber", model.PhoneCode);
+                jObjectAddress.Add("PhoneNumber", model.PhoneNumber);
                 jObjectAddress.Add("FaxNumber", model.FaxNumber);
                 jObjectAddress.Add("CountyId", model.CountyId);
                 jObjectAddress.Add("DistrictId", model.DistrictId);
