@@ -63,7 +63,7 @@ namespace Valdelor.Etailer.Models
                 if (_FormattedWarnings != value)
                 {
                     _FormattedWarnings = value;
-                    OnPropertyChanged("FormattedMessage");
+                    OnPropertyChanged("FormattedWarnings");
                 }
             }
         }
