@@ -123,9 +123,8 @@ namespace Valdelor.Etailer.ViewModels
 
         internal void ClearSelected()
         {
-            // Clears only the cards currently in Cards; cards hidden by the filter keep their
-            // IsSelected flag.
-            _Cards.ToList().ForEach(cc => cc.IsSelected = false);
+            // Clears every card, including cards hidden by the filter.
+            MainSource.ToList().ForEach(cc => cc.IsSelected = false);
             OnPropertyChanged("IsSelected");
 
         }
