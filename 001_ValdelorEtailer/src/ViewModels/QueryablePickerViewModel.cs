@@ -368,14 +368,19 @@ namespace Valdelor.Etailer.ViewModels
             var replaceIndex = -1;
             try
             {
-                // Only the displayed Products list is searched and changed. MainSource keeps the
-                // earlier instance, and the next filter rebuilds Products from MainSource.
+                // Only the displayed Products list is searched. MainSource gets the same
+                // replacement, so the next filter rebuilds Products with the new instance.
                 var prd = Products.FirstOrDefault(x => x.Id == arg.Id);
                 replaceIndex = Products.IndexOf(prd);
                 // Removing and then inserting at the same index keeps the item's position in the
                 // list. Items after it do not move.
                 Products.RemoveAt(replaceIndex);
                 Products.Insert(replaceIndex, arg);
+                var sourceIndex = MainSource.IndexOf(prd);
+                if (sourceIndex >= 0)
+                {
+                    MainSource[sourceIndex] = arg;
+                }
             }
             catch { }
             return replaceIndex;
