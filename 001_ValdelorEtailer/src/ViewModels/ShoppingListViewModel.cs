@@ -172,7 +172,7 @@ namespace Valdelor.Etailer.ViewModels
         {
             // The counter starts at 1 and goes up only after the message is built, so the first
             // pick reads "Selection 1: " followed by the Id, the next "Selection 2: ".
-            SelectedShoppingListMessage = $"Selection {selectionCount}: {SelectedShoppingList.Id}";
+            SelectedShoppingListMessage = $"Selection {selectionCount}: {SelectedShoppingList?.Id}";
             
             // The message has no notifying setter, so the view learns of the change only through
             // this explicit call.
