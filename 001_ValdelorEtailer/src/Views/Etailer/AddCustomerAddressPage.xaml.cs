@@ -373,7 +373,7 @@ namespace Valdelor.Etailer.Views.Etailer
             updateModel.Email = EmailEntry.Text;
             // The mask characters are stripped, so only the raw characters of the phone and mobile
             // numbers are sent.
-            updateModel.PhoneCode = Utils.RemoveSpecialCharacters(PhoneEntry.Text);
+            updateModel.PhoneNumber = Utils.RemoveSpecialCharacters(PhoneEntry.Text);
             updateModel.FaxNumber = Utils.RemoveSpecialCharacters(MobilePhoneEntry.Text);
             updateModel.Address1 = AddressEntry.Text;
             updateModel.Address2 = Address2Entry.Text;
