@@ -28,8 +28,9 @@ namespace Valdelor.Etailer.Views.Etailer
         int CurrentPageIndex = 0;
         private int CurrentPageItemsLayoutSpan = 2;
         bool BusyWithLoadFromBuffer;
-        int FirstVisibleItemIndex = 1;
+        int FirstVisibleItemIndex = 0;
         bool AutoLoadStopped = false;
+        bool AutoLoadRunning;
         int CurrentCarouselId = 0;
         string WidgetZone = "";
 
@@ -44,9 +45,11 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             base.OnAppearing();
             // Yields before clearing the stop flag, so the clear happens after the base appearing
-            // logic has run.
+            // logic has run. Loading halted while hidden resumes from the buffered pages.
             await Task.Yield();
             AutoLoadStopped = false;
+            if (widgetContentByCarouselIdResponseModel != null && ProductListBuffer.Count < widgetContentByCarouselIdResponseModel.TotalCount)
+                StartAutoLoad();
         }
 
         protected override void OnDisappearing()
@@ -96,7 +99,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             ProductListView.ItemsLayout = new GridItemsLayout(CurrentPageItemsLayoutSpan, ItemsLayoutOrientation.Vertical);
 
-            // With a single product the only valid index is 0, while the field starts at 1.
+            // With a single product the only valid index is 0.
             if (ViewModel.Products.Count == 1)
                 FirstVisibleItemIndex = 0;
 
@@ -191,10 +194,11 @@ namespace Valdelor.Etailer.Views.Etailer
 
         async void StartAutoLoad()
         {
-            if (widgetContentByCarouselIdResponseModel != null)
+            if (widgetContentByCarouselIdResponseModel != null && !AutoLoadRunning)
             {
                 AutoLoadStopped = false;
-                int AutoloadCurrentPage = CurrentPageIndex;
+                AutoLoadRunning = true;
+                int AutoloadCurrentPage = Math.Max(CurrentPageIndex, ProductListBuffer.Count / Constants.SearchPageSize - 1);
                 // Counts products as pages times page size, so the loop fetches pages until that
                 // product count reaches TotalCount. Example: TotalCount 45 with page size 20
                 // fetches pages 1 and 2, then 60 stops the loop.
@@ -211,6 +215,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     await LoadMoreSearchResultsAsync(AutoloadCurrentPage, CurrentCarouselId);
                     CurrentTotalCount = AutoloadCurrentPage * Constants.SearchPageSize;
                 }
+                AutoLoadRunning = false;
             }
         }
 
@@ -272,13 +277,13 @@ namespace Valdelor.Etailer.Views.Etailer
             ProductListView.Footer = Resources["CollectionFooterIndicatorView"];
             await Task.Delay(500);
 
-            // The batch runs on a background task, so adds to the bound collection and the reset
-            // of BusyWithLoadFromBuffer happen off the calling thread.
-            Task.Factory.StartNew(async () =>
+            // The batch runs on the main thread, so adds to the bound collection and the reset
+            // of BusyWithLoadFromBuffer happen on the same thread as the buffer writes.
+            Device.BeginInvokeOnMainThread(() =>
             {
-                // Starts one before the current count, so each batch copies again the last product
-                // already shown. Example: with 20 shown, GetRange begins at buffer index 19.
-                int CurrentTotalCount = ViewModel.Products.Count - 1;
+                // Starts at the current count, so each batch begins after the last product
+                // already shown. Example: with 20 shown, GetRange begins at buffer index 20.
+                int CurrentTotalCount = ViewModel.Products.Count;
                 int countPageSize = Constants.SearchPageSize;
                 Device.OnPlatform(
                   iOS: () =>
