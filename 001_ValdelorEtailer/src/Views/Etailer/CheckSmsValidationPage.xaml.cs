@@ -234,6 +234,8 @@ namespace Valdelor.Etailer.Views.Etailer
 
 		async void btnClose_Clicked(object sender, EventArgs eventArgs)
 		{
+			StopCountDown();
+
 			DependencyService.Get<IKeyboardHelper>().HideKeyboard();
 
 			await Shell.Current.Navigation.PopModalAsync();
