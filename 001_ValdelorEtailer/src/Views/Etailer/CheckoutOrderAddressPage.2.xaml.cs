@@ -347,6 +347,7 @@ namespace Valdelor.Etailer.Views.Etailer
             if (response != null && response.IsSuccess)
             {
                 checkoutOrderResponse = response.Data;
+                this.BindingContext = checkoutOrderResponse;
             }
 
             ((CheckoutOrderModel)this.BindingContext).Addresses[((CheckoutOrderModel)this.BindingContext).DeliveryAddressSelectedIndex].IsSeleceted = true;
