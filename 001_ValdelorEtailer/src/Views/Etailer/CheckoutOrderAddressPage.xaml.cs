@@ -182,7 +182,8 @@ namespace Valdelor.Etailer.Views.Etailer
                 else
                 {
                     DeliveryViewModel = new AddressViewModel(new List<AddressModel>());
-                    BindingContext = DeliveryViewModel;
+                    DeliveryAddressList.BindingContext = DeliveryViewModel;
+                    FastDeliveryGrid.BindingContext = DeliveryViewModel;
 
                     if (response.ShowError)
                     {
@@ -311,7 +312,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 else
                 {
                     InvoiceViewModel = new AddressViewModel(new List<AddressModel>());
-                    BindingContext = DeliveryViewModel;
+                    InvoiceAddressList.BindingContext = InvoiceViewModel;
 
                     if (response.ShowError)
                     {
@@ -582,6 +583,15 @@ namespace Valdelor.Etailer.Views.Etailer
 
                 HandleAddressListNeedsToBeRefreshed();
                 await Shell.Current.Navigation.PushAsync(new AddCustomerAddressPage(0, AddressTypeEnum.Invoice));
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    indicator.IsRunning = false;
+                });
+
+                await DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));
             }
 
 
