@@ -93,6 +93,10 @@ namespace Valdelor.Etailer.Views.Etailer
                         }
                         else
                         {
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                indicator.IsRunning = false;
+                            });
                             if (result.ShowError) await DisplayAlert(LocalizationHelper.GetString("Info"), result.Message, LocalizationHelper.GetString("Ok"));
                         }
                         break;
