@@ -99,7 +99,7 @@ namespace Valdelor.Etailer.Views.Etailer
              else
              {
                 ViewModel = new PaymentMethodViewModel(new List<PaymentMethodModel>());
-                BindingContext = ViewModel;
+                payment_method_list.BindingContext = ViewModel;
                 if (response.ShowError)
                 {
                     await DisplayAlert(LocalizationHelper.GetString("Info"), response.Message, LocalizationHelper.GetString("Ok"));
