@@ -36,6 +36,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             indicator.IsVisible = IsLoading;
             indicator.IsEnabled = IsLoading;
+            indicator.IsRunning = IsLoading;
         }
 
 #if LEFT_OUT // another app's handlers; the main file's build
@@ -168,7 +169,6 @@ namespace Valdelor.Etailer.Views.Etailer
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 FontFamily = semiBoldFont,
                 FontSize = 20,
-                Text = Translate("SendEmailToCustomerService"),
                 TextColor = mainColor
             };
 
@@ -234,7 +234,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
             list_zoneInfo = new CollectionView
             {
-                SelectionMode = SelectionMode.None,
+                SelectionMode = SelectionMode.Single,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             list_zoneInfo.SetBinding(ItemsView.ItemsSourceProperty, "Zones");
