@@ -262,6 +262,7 @@ namespace Valdelor.Tests
             Assert.Matches("1. Kadıköy Şubesi .*Teslimat mağazanız", app.Screen);
             Has(app, "tap Müşteri Hizmetlerine E-posta Gönder", "[email ");
             Has(app, "tap #6/location", "Map: Dornetec Kadıköy Şubesi");
+            Assert.DoesNotContain("Kadıköy Şubesi (", app.Do("tap #7/location"));
             Has(app, "tap #6/outgoing_call", "Bu numarayı aramak istiyor musunuz?");
             Has(app, "answer Tamam", "[dial 02161234567]");
         }

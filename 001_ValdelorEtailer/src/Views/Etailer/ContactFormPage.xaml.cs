@@ -197,8 +197,8 @@ namespace Valdelor.Etailer.Views.Etailer
                 string subject = LocalizationHelper.GetString("CustomerServiceInfoMailSubject");
                 string name = LocalizationHelper.GetString("UserName") + ": " + UserHelper.GetInstance.GetFullName();
                 string email = LocalizationHelper.GetString("Email") + ": " + UserHelper.GetInstance.GetUserEmail();
-                string phoneMobile = LocalizationHelper.GetString("Phone") + ": " + UserHelper.GetInstance.GetUserMobilePhone();
-                string phone = LocalizationHelper.GetString("MobilePhone") + ": " + UserHelper.GetInstance.GetUserPhone();
+                string phoneMobile = LocalizationHelper.GetString("MobilePhone") + ": " + UserHelper.GetInstance.GetUserMobilePhone();
+                string phone = LocalizationHelper.GetString("Phone") + ": " + UserHelper.GetInstance.GetUserPhone();
                 string customerId = LocalizationHelper.GetString("CustomerId") + ": " + UserHelper.GetInstance.GetUserCustomerId();
                 string deviceManufacturer = LocalizationHelper.GetString("DeviceManufacturer") + ": " + DeviceInfo.Manufacturer;
                 string deviceModel = LocalizationHelper.GetString("DeviceModel") + ": " + DeviceInfo.Model;
@@ -238,8 +238,8 @@ namespace Valdelor.Etailer.Views.Etailer
                     Type = PinType.Place,
                     Position = position
                 };
-                // Each tap adds another pin and none are removed, so pins from earlier zones stay
-                // on the map.
+                // Pins from earlier zones are removed, so only the selected zone is pinned.
+                map.Pins.Clear();
                 map.Pins.Add(pin);
                 ZoneDetailPopUpView.IsVisible = true;
             }
@@ -297,6 +297,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     Type = PinType.Place,
                     Position = position
                 };
+                map.Pins.Clear();
                 map.Pins.Add(pin);
                 ZoneDetailPopUpView.IsVisible = true;
             }
