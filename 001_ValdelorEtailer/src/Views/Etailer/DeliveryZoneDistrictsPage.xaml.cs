@@ -18,6 +18,8 @@ namespace Valdelor.Etailer.Views.Etailer
 
         BaseItemModel selectedCounty;
 
+        bool isDistrictSelectionRunning;
+
         public DeliveryZoneDistrictPage(BaseItemModel selectedItem)
         {
             InitializeComponent();
@@ -77,8 +79,9 @@ namespace Valdelor.Etailer.Views.Etailer
         async void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             BaseItemModel selectedItem = (BaseItemModel)listView.SelectedItem;
-            if (listView.SelectionMode == SelectionMode.Single && selectedItem != null)
+            if (listView.SelectionMode == SelectionMode.Single && selectedItem != null && !isDistrictSelectionRunning)
             {
+                isDistrictSelectionRunning = true;
                 // The district goes only into the temp keys. It is copied to the real user
                 // settings only after a delivery zone is found. If the lookup fails, the saved
                 // address stays as it was.
@@ -119,6 +122,7 @@ namespace Valdelor.Etailer.Views.Etailer
             await GetDeliveryZoneAsync();
 
             listView.SelectionMode = SelectionMode.Single;
+            isDistrictSelectionRunning = false;
 
             Device.BeginInvokeOnMainThread(() =>
             {
