@@ -5,6 +5,7 @@ using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 using Xamarin.Forms.Xaml;
@@ -81,6 +82,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     exp.Log(this.GetType().Name);
                     //Exception
                     await DisplayAlert(LocalText.message_error, LocalText.message_server_error, LocalText.ok);
+                    return;
                 }
 
                 if (string.IsNullOrEmpty(authResponse))
@@ -127,9 +129,9 @@ namespace Valdelor.Etailer.Views.Etailer
                             App.Current.Properties["loggedInUserFirstName"] = loginResponse.FirstName;
                             App.Current.Properties["loggedInUserLastName"] = loginResponse.LastName;
                             App.Current.MainPage = new AppShell();
+                            App.Current.Properties.Remove(AppConstants.LATEST_TOKEN);
+                            App.Current.Properties.Add(AppConstants.LATEST_TOKEN, loginResponse.token);
                         }
-                        App.Current.Properties.Remove(AppConstants.LATEST_TOKEN);
-                        App.Current.Properties.Add(AppConstants.LATEST_TOKEN, loginResponse.token);
                     }
                 }
             }
@@ -173,7 +175,10 @@ namespace Valdelor.Etailer.Views.Etailer
         async void ForgetPasswordClicked(System.Object sender, System.EventArgs e)
         {
             ShowLoading(true);
-            RetryCount = 0;
+            if (sender != null)
+            {
+                RetryCount = 0;
+            }
             try
             {
                 bool resetEmail = false;
@@ -199,11 +204,19 @@ namespace Valdelor.Etailer.Views.Etailer
                     resetEmail = userValue;
                     if (resetEmail == true && email != "")
                     {
-                        loginBL.PostResetPasswordRequest(new ForgotPasswordRequest
+                        try
                         {
-                            Username = email,
-                            ClientSecret = Xamarin.Essentials.DeviceInfo.Version.ToString()
-                        });
+                            await loginBL.PostResetPasswordRequest(new ForgotPasswordRequest
+                            {
+                                Username = email,
+                                ClientSecret = Xamarin.Essentials.DeviceInfo.Version.ToString()
+                            });
+                        }
+                        catch (Exception resetExp)
+                        {
+                            await ShowResetPasswordFailure(resetExp);
+                            return;
+                        }
                         ShowLoading(false);
                         switch (Application.Current.Properties["Language"])
                         {
@@ -278,6 +291,34 @@ namespace Valdelor.Etailer.Views.Etailer
             else
             {
                 RetryCount = 0;
+            }
+        }
+        private async Task ShowResetPasswordFailure(Exception exp)
+        {
+            ShowLoading(false);
+            exp.Log(this.GetType().Name);
+            string text;
+            Action<bool> action;
+            if (RetryCount < MaxRetries)
+            {
+                RetryCount += 1;
+                text = LocalText.exception_reset_password + " " + (MaxRetries - RetryCount) + " " + LocalText.exception_reset_password_1;
+                action = SetPopResult;
+            }
+            else
+            {
+                text = LocalText.exception_max_reset_password;
+                action = SetPopResult2;
+            }
+            switch (Application.Current.Properties["Language"])
+            {
+                case "En":
+                case "ar":
+                    await PopupNavigation.PushAsync(new Pop_Up(text, action, false, true), true);
+                    break;
+                case "he":
+                    await PopupNavigation.PushAsync(new Pop_Up(text, action, false, true, "Custom_Popup_hebrew"), true);
+                    break;
             }
         }
         void SetPopResult2(bool popResult)
