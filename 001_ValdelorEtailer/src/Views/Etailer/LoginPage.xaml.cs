@@ -123,9 +123,11 @@ namespace Valdelor.Etailer.Views.Etailer
                         await DisplayAlert(LocalizationHelper.GetString("Info"), result.Message, LocalizationHelper.GetString("Ok"));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await UserHelper.GetInstance.UnRegisterUser();
                 NotifyLoginComleted(false);
+                await DisplayAlert(LocalizationHelper.GetString("Info"), ex.Message, LocalizationHelper.GetString("Ok"));
             }
         }
         private async Task GetCustomerInfo(CheckUserResponseModel checkUserResponseModel)
@@ -140,6 +142,9 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 customerModel = ((RegisterInfoResponseModel)result.Data).CustomerInfo;
             }
+
+            if (customerModel == null)
+                throw new InvalidOperationException(result.Message);
 
             await UserHelper.GetInstance.RegisterUser
                         (checkUserResponseModel.UserID,
