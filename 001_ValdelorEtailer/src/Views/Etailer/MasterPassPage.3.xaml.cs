@@ -422,10 +422,11 @@ namespace Valdelor.Etailer.Views.Etailer
             if (vm.RegisterMasterPassCardRequest.PhoneNumberPrefix == null)
                 vm.RegisterMasterPassCardRequest.PhoneNumberPrefix = vm.SelectedPhoneLabel;
 
+            // Empty, non-digit or out-of-range phone text sends nothing and leaves the popups open.
+            if (!Int32.TryParse(CardLinkPhoneTxt.Text, out var phoneNumber))
+                return;
             setCompleted = true;
-            // Int32.Parse throws on empty or non-digit phone text, and that exception is not
-            // caught here.
-            vm.SetMasterPassCardLink(Int32.Parse(CardLinkPhoneTxt.Text),
+            vm.SetMasterPassCardLink(phoneNumber,
                                          GetBankCode(),
                                          PrepPhoneTxt.Text, vm.FromOrderPayment);
 
@@ -488,10 +489,9 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 // A default card is deselected, so the next check sends the shopper to the payment
                 // type popup instead.
-                if (vm.IsDefaultMasterPass(masterPassCardList.SelectedItems.FirstOrDefault()))
+                if (vm.IsDefaultMasterPass(masterPassCardList.SelectedItem))
                 {
-                    IEnumerable<object> theemptycollections = new List<MasterPassCard>();
-                    masterPassCardList.SelectedItems = theemptycollections.ToList();
+                    masterPassCardList.SelectedItem = null;
                 }
             }
             if (masterPassCardList.SelectedItem == null)
@@ -500,7 +500,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             else
             {
-                var selectedCard = masterPassCardList.SelectedItems.FirstOrDefault();
+                var selectedCard = masterPassCardList.SelectedItem;
                 var isDefault = vm.IsDefaultMasterPass(selectedCard);
                 // For a default card the pay command is never run.
                 if (!isDefault)
@@ -538,7 +538,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     // Any failure in this splitting, such as a number that is too short, ends in
                     // the catch below and leaves the later steps undone.
                     var prefixDelimetered = SelectedMsisdn.Delimit(3, " ");
-                    var prefixPart = prefixDelimetered.Substring(0, 3).Split(' ')[2];
+                    var prefixPart = prefixDelimetered.Substring(0, 3).Split(' ')[0];
                     var numberPart = prefixDelimetered.Substring(4);
                     vm.SelectedPhoneLabel = prefixPart;
                     vm.SelectedPhoneText = numberPart;
