@@ -126,6 +126,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async void btnClose_Clicked(object sender, EventArgs eventArgs)
         {
+            StopCountDown();
             DependencyService.Get<IKeyboardHelper>().HideKeyboard();
             await Shell.Current.Navigation.PopModalAsync();
         }
