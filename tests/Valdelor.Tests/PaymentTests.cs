@@ -248,7 +248,7 @@ namespace Valdelor.Tests
             foreach (var (command, refusal) in new[] {
                 ("", "Lütfen kart sahibinin adını girin."), ("type #12 Deniz", "Lütfen kart numarasını girin."),
                 ("type #14 4111111111111112", "Kart numarası geçersiz."), ("type #14 4111111111111111", "AA/YY biçiminde"),
-                ("type AA/YY 0124", "Kartın son kullanma tarihi geçmiş."), ("type AA/YY 1330", "AA/YY biçiminde"), ("type AA/YY 0830", "Lütfen CVV kodunu girin.") })
+                ("type AA/YY 0124", "Kartın son kullanma tarihi geçmiş."), ("type AA/YY 1330", "AA/YY biçiminde"), ("type AA/YY 0030", "AA/YY biçiminde"), ("type AA/YY 0830", "Lütfen CVV kodunu girin.") })
             {
                 if (command != "") app.Do(command);
                 Assert.Contains(refusal, app.Do("tap ContinueButton"));

@@ -34,7 +34,7 @@ namespace Valdelor.Etailer.Helpers
             }
         }
 
-        public static async void GetRewardAmount(ContentPage page,string selectedPaymentMethod, string ccType, string ccName, string ccNumber, string ccMonth, string ccYear, string cCV)
+        public static async Task GetRewardAmount(ContentPage page,string selectedPaymentMethod, string ccType, string ccName, string ccNumber, string ccMonth, string ccYear, string cCV)
         {
             TaskResponse taskResponse = await WebApiService.GetRewardAmount(SetRewardAmountObject(ccType, ccName, ccNumber, ccMonth, ccYear, cCV));
             if (taskResponse.IsSucceed)

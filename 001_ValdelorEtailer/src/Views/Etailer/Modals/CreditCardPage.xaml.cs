@@ -98,12 +98,14 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
                     // Set before handing off, so that when this page disappears for the next step,
                     // OnDisappearing keeps the entered card data.
                     OnlinePaymentSaved = true;
-                    PaymentMethodHelper.GetRewardAmount(this, pmm.PaymentMethodSystemName, "", CreditCartModel.OwnerName, CreditCartModel.CreditCardNo,
+                    await PaymentMethodHelper.GetRewardAmount(this, pmm.PaymentMethodSystemName, "", CreditCartModel.OwnerName, CreditCartModel.CreditCardNo,
                         CreditCartModel.ExpireMouth.ToString(), CreditCartModel.ExpireYear.ToString(), CreditCartModel.Cvc);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    OnlinePaymentSaved = false;
+                    await DisplayAlert(LocalizationHelper.GetString(nameof(AppResources.Info)), ex.Message, LocalizationHelper.GetString(nameof(AppResources.Ok)));
+                    EnableToggle((View)sender);
                 }
             }
             else
@@ -181,9 +183,9 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             {
                 return LocalizationHelper.GetString(nameof(AppResources.CardExpDateFormatWarning));
             }
-            // The month is only checked against its upper bound here. Non-numeric text has already
+            // The month is checked against both bounds here. Non-numeric text has already
             // been rejected by the parse above.
-            if (month > 12)
+            if (month < 1 || month > 12)
             {
                 return LocalizationHelper.GetString(nameof(AppResources.CardExpDateFormatWarning));
             }
