@@ -73,13 +73,13 @@ namespace Valdelor.Etailer.Views.Etailer
                     {
                         var itemListStates = (System.Collections.Generic.List<BaseItemModel>)responseStates.Data;
 
-                        // A count of zero also falls into the else branch, where itemListStates[0]
-                        // throws.
+                        // A count of zero shows an error alert instead of reading
+                        // itemListStates[0].
                         if (itemListStates.Count > 1)
                         {
                             await Navigation.PushAsync(new DeliveryZoneStatePage(itemList[0]));
                         }
-                        else
+                        else if (itemListStates.Count == 1)
                         {
                             await Utils.SaveIntPreferences(Constants.keyUserStateTemp, itemListStates[0].Id);
 
@@ -95,7 +95,7 @@ namespace Valdelor.Etailer.Views.Etailer
                                 {
                                     await Navigation.PushAsync(new DeliveryZoneCountyPage(itemListStates[0]));
                                 }
-                                else
+                                else if (itemListCounties.Count == 1)
                                 {
                                     await Utils.SaveIntPreferences(Constants.keyUserCountyTemp, itemListCounties[0].Id);
 
@@ -103,7 +103,19 @@ namespace Valdelor.Etailer.Views.Etailer
 
                                     await Navigation.PushAsync(new DeliveryZoneDistrictPage(itemListCounties[0]));
                                 }
+                                else
+                                {
+                                    await DisplayAlert(LocalizationHelper.GetString("Error"),
+                                        LocalizationHelper.GetString("systemexception"),
+                                        LocalizationHelper.GetString("Ok"));
+                                }
                             }
+                        }
+                        else
+                        {
+                            await DisplayAlert(LocalizationHelper.GetString("Error"),
+                                LocalizationHelper.GetString("systemexception"),
+                                LocalizationHelper.GetString("Ok"));
                         }
                     }
                 }
