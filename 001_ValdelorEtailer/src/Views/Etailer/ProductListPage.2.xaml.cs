@@ -133,9 +133,9 @@ namespace Valdelor.Etailer.Views.Etailer
                         {
                             if (SubCategoriesViewModel.Categories == null || SubCategoriesViewModel.Categories.Count == 0)
                             {
-                                // This branch runs when Categories is null or empty, and ToList()
-                                // throws on null.
-                                await Shell.Current.Navigation.PushAsync(new ProductListPage(new List<int>() { selectedItem.Id }, SubCategoriesViewModel.Categories.ToList(), selectedItem.Name, selectedItem));
+                                // This branch runs when Categories is null or empty, and a null
+                                // list is passed on as an empty one.
+                                await Shell.Current.Navigation.PushAsync(new ProductListPage(new List<int>() { selectedItem.Id }, SubCategoriesViewModel.Categories?.ToList() ?? new List<CategoryModel>(), selectedItem.Name, selectedItem));
                                 return;
                             }
 
@@ -149,6 +149,7 @@ namespace Valdelor.Etailer.Views.Etailer
                                 ProductListBuffer.Clear();
                             });
                             filterGroup.SelectedCategoryIds = new List<int>() { selectedItem.Id };
+                            AutoLoadStopped = true;
                             GetSearchResults(searchText, CurrentPage, -1);
 
                             // This capitalises the first letter, so "shoes" becomes "Shoes".
