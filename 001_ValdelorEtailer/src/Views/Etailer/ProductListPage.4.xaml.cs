@@ -91,7 +91,7 @@ namespace Valdelor.Etailer.Views.Etailer {
         /// </summary>
         private void Image_Clicked(object sender, EventArgs e) {
             try {
-                Image Img = (Image)sender;
+                CachedImage Img = (CachedImage)sender;
             } catch (Exception ex) {
             }
         }
