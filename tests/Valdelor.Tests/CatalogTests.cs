@@ -106,6 +106,13 @@ namespace Valdelor.Tests
             Assert.DoesNotContain("RecentlyViewedProductListView", app.Do("tap Temizle"));
             Assert.Contains("Süzme Yoğurt 1 kg", Go(app, "tap PromotionsListViewSeeAll", "TotalResultLabel: 9 ürün"));
             app.Do("back");
+            // A brand's list keeps the brand as its heading when the filters are cleared.
+            Go(app, "tap ova.jpg", "10 ürün");
+            app.Do("tap filter");
+            app.Do("toggle chkPromotion_Selection");
+            app.Do("toggle chkPromotion_Selection");
+            Assert.Contains("Label: Ova süt\n", Go(app, "tap ShowProdutcsButton", "10 ürün"));
+            app.Do("back");
             foreach (var (target, page) in new[] { ("btnUnregistredUserProfile", "ProfilePage"), ("lblDeliveryZone", "PreDeliveryZonePage"), ("Teslimat Seçeneği Seçin", "DeliveryTimeSummaryPage"), ("notification", "NotificationListViewPage") })
             {
                 Assert.Contains("== " + page, app.Do("tap " + target));

@@ -28,6 +28,7 @@ namespace Valdelor.Etailer.Views.Etailer
         private List<ProductModel> ProductListBuffer = new List<ProductModel>();
         private bool BusyWithLoadFromBuffer = false;
         private bool AutoLoadStopped;
+        private int AutoLoadGeneration = 0;
         private CategoryViewModel SubCategoriesViewModel;
         private CategoryModel ParentCategoryModel;
         private BaseItemViewModel DescriptionImagesViewModel = new BaseItemViewModel(new List<BaseItemModel>());
@@ -44,7 +45,7 @@ namespace Valdelor.Etailer.Views.Etailer
         /// <summary>
         /// Index into ViewModel.Products of the first visible item. It is updated on every scroll.
         /// </summary>
-        private int FirstVisibleItemIndex = 1;
+        private int FirstVisibleItemIndex = 0;
 
         public ProductListPage()
         {
@@ -60,6 +61,9 @@ namespace Valdelor.Etailer.Views.Etailer
             // runs.
             await Task.Yield();
             AutoLoadStopped = false;
+            // An empty buffer means page 1 of a new search is still loading; it starts the loop.
+            if (ProductListBuffer.Count > 0)
+                StartAutoLoad();
             ResetLayout();
             SetDescriptionInfos();
         }
@@ -224,10 +228,10 @@ namespace Valdelor.Etailer.Views.Etailer
             else
             {
                 BadgeView.BadgeVisible = false;
-                // When no filter is active, the label is reset from the page Title.
+                // When no filter is active, the label is reset from the manufacturer name.
                 if (!string.IsNullOrEmpty(currentManufacturerName))
                 {
-                    SearchTextLabel.Text = Title.Substring(0, 1).ToUpperInvariant() + Title.Substring(1);
+                    SearchTextLabel.Text = currentManufacturerName.Substring(0, 1).ToUpperInvariant() + currentManufacturerName.Substring(1);
                 }
             }
         }
@@ -262,9 +266,9 @@ namespace Valdelor.Etailer.Views.Etailer
             ProductListView.ItemsLayout = new GridItemsLayout(CurrentPageItemsLayoutSpan, ItemsLayoutOrientation.Vertical);
 
 
-            // With a single product the only valid index is 0. A stale FirstVisibleItemIndex of 1
-            // would be out of range for Products.
-            if (ViewModel.Products.Count == 1)
+            // A stale FirstVisibleItemIndex from a longer list would be out of range for
+            // Products, so the scroll then goes to the first item.
+            if (FirstVisibleItemIndex >= ViewModel.Products.Count)
             {
                 FirstVisibleItemIndex = 0;
             }
@@ -475,9 +479,11 @@ namespace Valdelor.Etailer.Views.Etailer
             if (searchResponseModel != null)
             {
                 // Any restart clears the stop flag that FilterList or ReSortList set. A loop that
-                // was already running sees the flag cleared too, once its request returns.
+                // was already running ends on its next check, because the generation has moved on.
                 AutoLoadStopped = false;
-                int AutoloadCurrentPage = CurrentPage;
+                int generation = ++AutoLoadGeneration;
+                // Paging resumes after the pages already in ProductListBuffer.
+                int AutoloadCurrentPage = Math.Max(CurrentPage, (ProductListBuffer.Count + Constants.SearchPageSize - 1) / Constants.SearchPageSize);
                 // totalPageCount counts items covered by the pages fetched so far. For example,
                 // page 3 × size 20 = 60. If TotalRecord is 75, page 4 is fetched, and then 80 ends
                 // the loop.
@@ -486,7 +492,7 @@ namespace Valdelor.Etailer.Views.Etailer
                 {
                     // Checked on every page, so leaving the page, filtering or re-sorting ends the
                     // loop before the next request.
-                    if (AutoLoadStopped)
+                    if (AutoLoadStopped || generation != AutoLoadGeneration)
                         break;
 
                     AutoloadCurrentPage += 1;
@@ -500,15 +506,15 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async Task LoadMoreSearchResultsAsync(string text, int pageNumber, int categoryId)
         {
+            int generation = AutoLoadGeneration;
             var result = await WebApiService.SearchProductByText(text, pageNumber, ShowJustPromotions, filterGroup.SelectedPriceMin, filterGroup.SelectedPriceMax, (int)CurrentSortType, categoryId, filterGroup.SelectedCategoryIds, filterGroup.SelectedManufacturerIds);
             if (result.IsSucceed)
             {
-                searchResponseModel = (SearchProductResponseModel)result.Data;
-
-                // Pages that arrive after a stop are dropped, so results from an old query don't
-                // mix into the new buffer.
-                if (!AutoLoadStopped)
+                // Pages that arrive after a stop or restart are dropped, so results from an old
+                // query don't mix into the new buffer.
+                if (!AutoLoadStopped && generation == AutoLoadGeneration)
                 {
+                    searchResponseModel = (SearchProductResponseModel)result.Data;
                     foreach (var item in searchResponseModel.Products)
                     {
                         ProductListBuffer.Add(item);
@@ -597,7 +603,7 @@ namespace Valdelor.Etailer.Views.Etailer
             // The pause keeps the footer indicator visible before items are appended.
             await Task.Delay(500);
 
-            Task.Factory.StartNew(async () =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 int lastIndex = ViewModel.Products.Count;
                 int pageCount = Constants.SearchPageSize;
