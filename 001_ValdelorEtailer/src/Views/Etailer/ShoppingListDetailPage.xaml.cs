@@ -135,6 +135,24 @@ namespace Valdelor.Etailer.Views.Etailer
             SwipeViewPopUp.IsVisible = false;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Restarts the swipe loop while the tutorial popup is still shown; Stop() first ends
+            // any loop already running so only one runs at a time.
+            if (timer != null && SwipeViewPopUp.IsVisible)
+            {
+                timer.Stop();
+                timer.Start();
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            timer?.Stop();
+        }
+
         private async void GetShoppingListDetail()
         {
             Device.BeginInvokeOnMainThread(() => { indicator.IsRunning = true; });
