@@ -125,6 +125,20 @@ namespace Valdelor.Etailer.Views.Etailer
             // Runs on every appearance, including a return from the detail page, so the lists are
             // reloaded each time.
             GetShoppingList();
+            if (timer != null && SwipeViewPopUp.IsVisible)
+            {
+                timer.Stop();
+                timer.Start();
+            }
+        }
+
+        /// <summary>
+        /// Pauses the tutorial animation when page disappears
+        /// </summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            timer?.Stop();
         }
 
         /// <summary>
