@@ -183,6 +183,11 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private void TryAgainButton_Clicked(object sender, EventArgs e)
         {
+            MessagingCenter.Unsubscribe<ISpeechResultSender, string>(this, "SpeechRecognition");
+            MessagingCenter.Subscribe<Interfaces.ISpeechResultSender, string>(this, "SpeechRecognition", (s, a) =>
+            {
+                SpeechToTextFinalResultRecieved(a);
+            });
             StartRecognition();
         }
 
@@ -217,6 +222,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async void btnClose_Clicked(object sender, EventArgs eventArgs)
         {
+            _speechRecongnitionInstance?.StopSpeechToText();
             await Shell.Current.Navigation.PopModalAsync();
         }
 
