@@ -13,6 +13,8 @@ namespace Valdelor.Etailer.Views.Etailer
     {
         private bool settingsReceived = false;
         private bool videoShowcaseEnded = false;
+        private bool firstPageOpened = false;
+        private readonly object launchLock = new object();
 
         public SplashScreenPage()
         {
@@ -85,13 +87,19 @@ namespace Valdelor.Etailer.Views.Etailer
                 await SettingsHelper.GetInstance.GeAllSettings(null);
                 // Set before the check so MediaEnded, if the video finishes later, can see that
                 // settings have arrived.
-                settingsReceived = true;
+                bool openFirstPage;
+                lock (launchLock)
+                {
+                    settingsReceived = true;
+                    openFirstPage = settingsReceived && videoShowcaseEnded && !firstPageOpened;
+                    firstPageOpened |= openFirstPage;
+                }
 
                 if (ConstantHelper.SplashScreenType == SplashScreenTypeEnum.Mp4)
                 {
                     // Both this path and MediaEnded test both flags, so whichever of settings
                     // loading or video playback finishes last opens the first page.
-                    if (settingsReceived && videoShowcaseEnded)
+                    if (openFirstPage)
                     {
                         // Navigation touches the UI, so it is sent back to the main thread.
                         Device.BeginInvokeOnMainThread(async () => 
@@ -114,11 +122,17 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             // Set before the check so the settings path can open the first page if it finishes
             // after the video.
-            videoShowcaseEnded = true;
+            bool openFirstPage;
+            lock (launchLock)
+            {
+                videoShowcaseEnded = true;
+                openFirstPage = settingsReceived && videoShowcaseEnded && !firstPageOpened;
+                firstPageOpened |= openFirstPage;
+            }
 
             if (ConstantHelper.SplashScreenType == SplashScreenTypeEnum.Mp4)
             {
-                if (settingsReceived && videoShowcaseEnded)
+                if (openFirstPage)
                 {
                      Device.BeginInvokeOnMainThread(async () =>
                      {
