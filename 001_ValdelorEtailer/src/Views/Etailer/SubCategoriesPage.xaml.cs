@@ -79,6 +79,8 @@ namespace Valdelor.Etailer.Views.Etailer
         private async System.Threading.Tasks.Task GetSubCategoriesAsync(int subCategoriesParentId)
         {
             var categories = await CategoryHelper.GetInstance.GetSubCategories(subCategoriesParentId);
+            if (subCategoriesParentId != SubCategoriesParentId)
+                return;
             if (categories != null)
             {
                 
