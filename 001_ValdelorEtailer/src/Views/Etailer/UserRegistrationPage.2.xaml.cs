@@ -424,13 +424,12 @@ namespace Valdelor.Etailer.Views.Etailer
             await UserHelper.GetInstance.SetUserCustomerId(UserID);
             TaskResponse infoResponse = await WebApiService.GetCustomerInfo();
 
-            CustomerModel customerModel = null;
+            CustomerModel customerModel = this.customerModel;
             if (infoResponse.IsSucceed)
             {
                 customerModel = ((RegisterInfoResponseModel)infoResponse.Data).CustomerInfo;
             }
-            // customerModel is null here when the info request failed, so reading its members
-            // would throw. The method then ends before the shopping cart is reloaded.
+            // When the info request failed, the data from the form is used instead.
             await UserHelper.GetInstance.RegisterUser(UserID, customerModel.FirstName, customerModel.LastName, customerModel.Phone, customerModel.Fax, customerModel.Email, customerModel.Username, customerModel.ElitCustomer);
             await ShoppingCartHelper.GetInstance.GetShoppingCart(this, 0, false);
         }
@@ -484,7 +483,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (customerModel != null)
             {
-                if (registerInfoResponse.AcceptPrivacyPolicyBody != null)
+                if (registerInfoResponse.AcceptMemberShipContractBody != null)
                 {
                     HtmlWebViewSource htmlSource = new HtmlWebViewSource
                     {
@@ -499,7 +498,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (customerModel != null)
             {
-                if (registerInfoResponse.AcceptPrivacyPolicyBody != null)
+                if (registerInfoResponse.AcceptPrivacyNoticeBody != null)
                 {
                     HtmlWebViewSource htmlSource = new HtmlWebViewSource
                     {
@@ -514,7 +513,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (customerModel != null)
             {
-                if (registerInfoResponse.AcceptPrivacyPolicyBody != null)
+                if (registerInfoResponse.AcceptExplicitConsentBody != null)
                 {
                     HtmlWebViewSource htmlSource = new HtmlWebViewSource
                     {
@@ -529,7 +528,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (customerModel != null)
             {
-                if (registerInfoResponse.AcceptPrivacyPolicyBody != null)
+                if (registerInfoResponse.AcceptCommercialMessagePermissionBody != null)
                 {
                     HtmlWebViewSource htmlSource = new HtmlWebViewSource
                     {
