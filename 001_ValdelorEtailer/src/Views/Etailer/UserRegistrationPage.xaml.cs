@@ -59,7 +59,7 @@ namespace Valdelor.Etailer.Views.Etailer
       await GetCustomerSettingAsync();
     }
     /// <summary>
-    /// On failure the spinner keeps running and the form stays hidden, because SetVisibility is
+    /// On failure the spinner is stopped and the form stays hidden, because SetVisibility is
     /// reached only on success.
     /// </summary>
     internal async Task GetCustomerSettingAsync()
@@ -72,6 +72,10 @@ namespace Valdelor.Etailer.Views.Etailer
       }
       else
       {
+        Device.BeginInvokeOnMainThread(() =>
+        {
+          indicator.IsRunning = false;
+        });
         if (result.ShowError)
         {
           await DisplayAlert(LocalizationHelper.GetString("Info"), result.Message, LocalizationHelper.GetString("Ok"));
