@@ -38,6 +38,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         async void btnClose_Clicked(object sender, EventArgs eventArgs)
         {
+            MessagingCenter.Unsubscribe<object>(this, "CheckOrder");
             if (Shell.Current != null)
                 await Shell.Current.Navigation.PopModalAsync();
             else
@@ -51,6 +52,7 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         public async Task CheckOrderAsync()
         {
+            MessagingCenter.Unsubscribe<object>(this, "CheckOrder");
             string orderNo = Utils.GetStringPreferences(Constants.GarantiOrderNumber);
             TaskResponse CheckOrderResult = await WebApiService.CheckOrder(orderNo);
 
