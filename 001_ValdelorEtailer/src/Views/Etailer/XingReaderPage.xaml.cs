@@ -13,6 +13,7 @@ namespace Valdelor.Etailer.Views.Etailer
         string scanKey;
         bool continuously;
         int counter;
+        bool scanHandled;
         public XingReaderPage(string _scanKey, bool _continuously)
         {
             InitializeComponent();
@@ -44,6 +45,9 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 if (!continuously)
                 {
+                    if (scanHandled)
+                        return;
+                    scanHandled = true;
                     zxing.IsAnalyzing = false;
                     zxing.IsScanning = false;
                 }
