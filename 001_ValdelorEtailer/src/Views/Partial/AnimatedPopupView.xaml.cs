@@ -223,11 +223,12 @@ namespace Valdelor.Etailer.Views.Partial
             CloseAnimation();
         }
 
-        void CloseAnimation()
+        async void CloseAnimation()
         {
             pcContainer.TranslationY = 0;
-            pcContainer.TranslateTo(0, 500, 500, Easing.SinInOut);
-            pcContainer.IsVisible = false;
+            // A Show during the slide cancels it (TranslateTo returns true); the sheet then stays.
+            if (!await pcContainer.TranslateTo(0, 500, 500, Easing.SinInOut))
+                pcContainer.IsVisible = false;
         }
     }
 }
