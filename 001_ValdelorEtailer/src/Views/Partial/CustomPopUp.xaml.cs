@@ -89,7 +89,7 @@ namespace Valdelor.Etailer.Views.Partial
 
             });
 
-        static HtmlWebViewSource htmlSource = new HtmlWebViewSource();
+        HtmlWebViewSource htmlSource = new HtmlWebViewSource();
 
 
         public static BindableProperty HTMLWebViewAreaHtmlSourceProperty
@@ -564,6 +564,11 @@ namespace Valdelor.Etailer.Views.Partial
         {
             if (willClose)
             {
+                // Handlers are detached before the pop starts. From then on the buttons no
+                // longer raise the caller's events.
+                positiveButton.Clicked -= PositiveButton_Clicked;
+                negativeButton.Clicked -= NegativeButton_Clicked;
+                neutralButton.Clicked -= NeutralButton_Clicked;
 
                 // Without Shell, the popup is popped from the main page's modal stack, so it must
                 // have been pushed modally there.
@@ -575,11 +580,6 @@ namespace Valdelor.Etailer.Views.Partial
                 {
                     await Application.Current.MainPage.Navigation.PopModalAsync();
                 }
-                // Handlers are detached only after the pop completes. From then on the buttons no
-                // longer raise the caller's events.
-                positiveButton.Clicked -= PositiveButton_Clicked;
-                negativeButton.Clicked -= NegativeButton_Clicked;
-                neutralButton.Clicked -= NeutralButton_Clicked;
             }
         }
         public LayoutOptions ButtonsLayout { get => (LayoutOptions)GetValue(ButtonsLayoutProperty); set => SetValue(ButtonsLayoutProperty, value); }
