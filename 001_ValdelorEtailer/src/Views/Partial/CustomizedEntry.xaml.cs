@@ -135,9 +135,8 @@ namespace Valdelor.Etailer.Views.Partial
         {
             if (await NullOrEmptyValidatetion() == true)
             {
-                // When the field is optional and empty, the format check still runs on the empty
-                // text, so the result depends on Utils.isEmailAddress for an empty string.
-                if (!Utils.isEmailAddress(Text))
+                // When the field is optional and empty, the format check is skipped.
+                if (!string.IsNullOrEmpty(Text) && !Utils.isEmailAddress(Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), this.Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2, null, true);
                     ShowErrorFrame();
@@ -357,7 +356,7 @@ namespace Valdelor.Etailer.Views.Partial
                 {
                     // An empty optional field returns true here without calling HideErrorFrame, so
                     // a previous red border stays until another check clears it.
-                    if (Text.Length == 0)
+                    if (string.IsNullOrEmpty(Text))
                     {
                         return true;
                     }
@@ -393,7 +392,7 @@ namespace Valdelor.Etailer.Views.Partial
                 if (!string.IsNullOrEmpty(entry.Text))
                     if (!(entry.Text.All(chr => char.IsLetter(chr))))
                     {
-                        string lastText = entry.Text.Remove(entry.Text.Length - 1);
+                        string lastText = new string(entry.Text.Where(chr => char.IsLetter(chr)).ToArray());
                         entry.Text = lastText;
                     }
             }
