@@ -182,10 +182,10 @@ namespace Valdelor.Etailer.Views.Partial
         internal async Task<bool> EmailValidation()
         {
             // The format check runs only when the required check passes. A non-required field with
-            // empty text also passes that check, so it still goes through the e-mail test.
+            // empty text also passes that check and skips the e-mail test.
             if (await this.NullOrEmptyValidatetion())
             {
-                if (!Utils.isEmailAddress(this.Text))
+                if (!string.IsNullOrEmpty(this.Text) && !Utils.isEmailAddress(this.Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), this.Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2, null, true);
 
@@ -377,13 +377,11 @@ namespace Valdelor.Etailer.Views.Partial
                     // check fails as long as one non-letter remains anywhere.
                     bool alphaNumeric = entry.Text.All(chr => char.IsLetter(chr));
 
-                    // Only the last character is dropped per pass. Setting entry.Text raises
-                    // TextChanged again, so the check repeats until every character is a letter or
-                    // the text is empty. Example: "a1b" becomes "a1", then "a".
+                    // Every non-letter is dropped, wherever it was typed. Example: "a1b" becomes "ab".
                     if (!alphaNumeric)
                     {
-                        // Remove last character
-                        string str = entry.Text.Remove(entry.Text.Length - 1);
+                        // Remove the non-letter characters
+                        string str = new string(entry.Text.Where(chr => char.IsLetter(chr)).ToArray());
 
                         // Set the Old value
                         entry.Text = str;
