@@ -89,7 +89,7 @@ namespace Valdelor.Etailer.Views.Partial
             var nullOrEmptyStatus = await NullOrEmptyValidatetion();
             if (nullOrEmptyStatus)
             {
-                if (!Utils.isEmailAddress(Text))
+                if (!string.IsNullOrEmpty(Text) && !Utils.isEmailAddress(Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2);
                     ShowErrorFrame();
@@ -110,7 +110,7 @@ namespace Valdelor.Etailer.Views.Partial
             var nullOrEmptyStatus = await NullOrEmptyValidatetion();
             if (nullOrEmptyStatus)
             {
-                if (!Utils.isNumericString(Text))
+                if (!string.IsNullOrEmpty(Text) && !Utils.isNumericString(Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2);
                     ShowErrorFrame();
@@ -131,7 +131,7 @@ namespace Valdelor.Etailer.Views.Partial
             var nullOrEmptyStatus = await NullOrEmptyValidatetion();
             if (nullOrEmptyStatus)
             {
-                if (!Utils.isLetterString(Text))
+                if (!string.IsNullOrEmpty(Text) && !Utils.isLetterString(Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2);
                     ShowErrorFrame();
@@ -299,7 +299,7 @@ namespace Valdelor.Etailer.Views.Partial
                 {
                     // An optional field left empty passes; only partly filled optional text is
                     // held to MinLength.
-                    if (Text.Length == 0)
+                    if (string.IsNullOrEmpty(Text))
                     {
                         return true;
                     }
@@ -343,10 +343,10 @@ namespace Valdelor.Etailer.Views.Partial
                     var processed = entry.Text.All(chr => char.IsLetter(chr));
                     if (!processed)
                     {
-                        // Removes only the last character, on the assumption that it was the one
-                        // just typed. Setting entry.Text raises TextChanged again, which re-runs
-                        // this check on the shorter text.
-                        string r = entry.Text.Remove(entry.Text.Length - 1);
+                        // Removes every non-letter character, wherever it was typed. Setting
+                        // entry.Text raises TextChanged again, which re-runs this check on the
+                        // cleaned text.
+                        string r = new string(entry.Text.Where(chr => char.IsLetter(chr)).ToArray());
                         entry.Text = r;
                     }
                 }
