@@ -47,7 +47,15 @@ namespace Valdelor.Etailer.Views.Partial
             }
         }
 
-        public static readonly BindableProperty CurrentInfoProperty = BindableProperty.Create(nameof(CurrentInfo), typeof(CurrentInfos), typeof(RibbonView), default(CurrentInfos), BindingMode.TwoWay);
+        public static readonly BindableProperty CurrentInfoProperty = BindableProperty.Create(nameof(CurrentInfo), typeof(CurrentInfos), typeof(RibbonView), default(CurrentInfos), BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) =>
+            {
+                var view = (RibbonView)bindable;
+                if (newValue != null)
+                    view.SetRibbons();
+                else
+                    view.ClearRibbons();
+            });
 
         public ProductModel CurrentProduct
         {
@@ -75,7 +83,21 @@ namespace Valdelor.Etailer.Views.Partial
             }
         }
 
-        public static readonly BindableProperty CurrentProductProperty = BindableProperty.Create(nameof(CurrentProduct), typeof(ProductModel), typeof(RibbonView), default(ProductModel), BindingMode.TwoWay);
+        public static readonly BindableProperty CurrentProductProperty = BindableProperty.Create(nameof(CurrentProduct), typeof(ProductModel), typeof(RibbonView), default(ProductModel), BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) =>
+            {
+                var view = (RibbonView)bindable;
+                if (newValue != null)
+                {
+                    var infos = new CurrentInfos();
+                    infos.CurrentProduct = (ProductModel)newValue;
+                    view.CurrentInfo = infos;
+                }
+                else
+                {
+                    view.ClearRibbons();
+                }
+            });
         #endregion
 
         #region Methods
