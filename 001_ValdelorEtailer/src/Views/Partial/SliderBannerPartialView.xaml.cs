@@ -73,18 +73,19 @@ namespace Valdelor.Etailer.Views.Partial
             {
                 Device.BeginInvokeOnMainThread(async () =>
                    {
+                       if (!SliderEnabled) return;
                        // ClassId is bound to the slide's Alt text, which carries the link.
                        var url = ((CachedImage)sender).ClassId;
 
                        if (!string.IsNullOrEmpty(url))
                        {
-                           // Lowercasing makes every parsed value lowercase too, including a
-                           // search key or external URL.
-                           url = url.ToLowerInvariant();
+                           // A lowercased copy is used for the checks; the link keeps the case of
+                           // an external address.
+                           var lowerUrl = url.ToLowerInvariant();
 
                            // Only links containing "entityname" are handled; any other tap does
                            // nothing.
-                           if (url.Contains("entityname"))
+                           if (lowerUrl.Contains("entityname"))
                            {
                                // Blocks further taps until this navigation finishes or fails;
                                // every exit path below sets it back to true.
@@ -94,7 +95,7 @@ namespace Valdelor.Etailer.Views.Partial
                                {
                                    Uri localUri = new Uri(ConstantHelper.RestUrl);
 
-                                   if (url.Contains("https") || url.Contains("http"))
+                                   if (lowerUrl.StartsWith("http"))
                                    {
                                        url = url.Replace("#", "");
                                        localUri = new Uri(url);
@@ -107,11 +108,13 @@ namespace Valdelor.Etailer.Views.Partial
                                        localUri = new Uri(ConstantHelper.RestUrl + "?" + url);
                                    }
 
-                                   string entityname = HttpUtility.ParseQueryString(localUri.Query).Get("entityname");
+                                   string entityname = HttpUtility.ParseQueryString(localUri.Query).Get("entityname")?.ToLowerInvariant();
 
                                    string id = HttpUtility.ParseQueryString(localUri.Query).Get("id");
                                    string entityid = HttpUtility.ParseQueryString(localUri.Query).Get("entityid");
                                    string key = HttpUtility.ParseQueryString(localUri.Query).Get("key");
+                                   // Only an external address keeps its case; search and brand keys stay lowercased.
+                                   if (entityname != "externalurl") key = key?.ToLowerInvariant();
 
                                    if (!string.IsNullOrEmpty(entityname))
                                    {
@@ -250,6 +253,23 @@ namespace Valdelor.Etailer.Views.Partial
             }
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+
+            if (Timer == null)
+            {
+                return;
+            }
+
+            // Stops the countdown while the banner is off a page and restarts it when placed again.
+            StopCountDown();
+            if (Parent != null)
+            {
+                StartCountDown();
+            }
+        }
+
         void StartCountDown()
         {
             RemainingTime = 3;
@@ -283,11 +303,14 @@ namespace Valdelor.Etailer.Views.Partial
 
                 // Wraps to the first slide after the last, e.g. with 3 slides positions run 1, 2,
                 // 0.
-                if (SlidePosition == slides.Count)
+                if (SlidePosition >= slides.Count)
                 {
                     SlidePosition = 0;
                 }
-                CarouselView.Position = SlidePosition;
+                if (slides.Count > 0)
+                {
+                    CarouselView.Position = SlidePosition;
+                }
             }
             else
             {
