@@ -117,15 +117,16 @@ namespace Valdelor.Etailer.Views.Partial
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    if (!SliderEnabled) return;
                     // ClassId is bound to the slide's Alt text. That text carries either a full
                     // URL or a bare query string.
                     var lastSlider = ((CachedImage)sender).ClassId;
                     if (!string.IsNullOrEmpty(lastSlider))
                     {
-                        // Lowercased so the lowercase query keys below match. This also lowercases
-                        // the values, including "key".
-                        lastSlider = lastSlider.ToLowerInvariant();
-                        if (lastSlider.Contains("entityname"))
+                        // A lowercased copy is used so the lowercase checks below match. The
+                        // original keeps the case of an external address in "key".
+                        var lowerSlider = lastSlider.ToLowerInvariant();
+                        if (lowerSlider.Contains("entityname"))
                         {
                             // Blocks further taps while one is being handled. Every exit path
                             // below, including the catch, sets it back to true.
@@ -133,7 +134,7 @@ namespace Valdelor.Etailer.Views.Partial
                             try
                             {
                                 Uri RequestUri = new Uri(ConstantHelper.RestUrl);
-                                if (lastSlider.Contains("https") || lastSlider.Contains("http"))
+                                if (lowerSlider.StartsWith("https") || lowerSlider.StartsWith("http"))
                                 {
                                     // '#' is stripped so a fragment marker does not hide the query
                                     // part from RequestUri.Query.
@@ -146,10 +147,12 @@ namespace Valdelor.Etailer.Views.Partial
                                     // forms can be parsed the same way through Uri.Query.
                                     RequestUri = new Uri(ConstantHelper.RestUrl + "?" + lastSlider);
                                 }
-                                string slot = System.Web.HttpUtility.ParseQueryString(RequestUri.Query).Get("entityname");
+                                string slot = System.Web.HttpUtility.ParseQueryString(RequestUri.Query).Get("entityname")?.ToLowerInvariant();
                                 string id = System.Web.HttpUtility.ParseQueryString(RequestUri.Query).Get("id");
                                 string slotId = System.Web.HttpUtility.ParseQueryString(RequestUri.Query).Get("entityid");
                                 string keyword = System.Web.HttpUtility.ParseQueryString(RequestUri.Query).Get("key");
+                                // Only an external address keeps its case; search and brand keys stay lowercased.
+                                if (slot != "externalurl") keyword = keyword?.ToLowerInvariant();
                                 if (!string.IsNullOrEmpty(slot))
                                 {
                                     if (slot.Equals("product"))
@@ -229,6 +232,23 @@ namespace Valdelor.Etailer.Views.Partial
             }
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+
+            if (Timer == null)
+            {
+                return;
+            }
+
+            // Stops the countdown while the slider is off a page and restarts it when placed again.
+            StopCountDown();
+            if (Parent != null)
+            {
+                StartCountDown();
+            }
+        }
+
         private void StartCountDown()
         {
             RemainingTime = 3;
@@ -263,7 +283,7 @@ namespace Valdelor.Etailer.Views.Partial
                 SlidePosition += 1;
                 // Wraps past the last slide back to the first. With 5 slides, position 4 + 1 = 5
                 // becomes 0.
-                if (SlidePosition == slides.Count)
+                if (SlidePosition >= slides.Count)
                 {
                     SlidePosition = 0;
                 }
