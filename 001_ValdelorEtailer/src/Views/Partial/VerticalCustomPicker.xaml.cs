@@ -178,8 +178,14 @@ namespace Valdelor.Etailer.Views.Partial
         {
             get
             {
-                // The date is read from the vertical layout's date picker. A null result means no
-                // date is chosen.
+                // The date is read from the date picker of the layout chosen by the app-wide
+                // converter's current style. A null result means no date is chosen.
+                Application.Current.Resources.TryGetValue("PickerConverter", out var data);
+                CustomEntryConverter pickerConverter = (CustomEntryConverter)data;
+                if (pickerConverter.TypeEnumValue == EntryTypeEnum.OutLined)
+                {
+                    return DateTimePickerViewO.NullableDate;
+                }
                 return DateTimePickerView.NullableDate;
             }
         }
