@@ -15,7 +15,7 @@ namespace Valdelor.Etailer.Views.Partial
             BindableProperty.Create(
                 propertyName: nameof(CurrentProduct),
                 returnType: typeof(ProductModel),
-                declaringType: typeof(WidgetContentPartialView),
+                declaringType: typeof(WidgetContentPartialView2),
                 defaultValue: default(ProductModel),
                 defaultBindingMode: BindingMode.TwoWay);
     }
