@@ -77,6 +77,22 @@ namespace Valdelor.Etailer.Views.Partial
             WCPartialViewHelper.GetInstance.CountDownStopped += OnCountDownStopped;
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            WCPartialViewHelper.GetInstance.CountDownStarted -= OnCountDownStart;
+            WCPartialViewHelper.GetInstance.CountDownStopped -= OnCountDownStopped;
+            if (Parent != null)
+            {
+                WCPartialViewHelper.GetInstance.CountDownStarted += OnCountDownStart;
+                WCPartialViewHelper.GetInstance.CountDownStopped += OnCountDownStopped;
+            }
+            else
+            {
+                DependencyService.Get<ITabBarManager>().OnTabBarItemChanged -= OnTabBarItemChanged;
+            }
+        }
+
         private void OnCountDownStopped(object sender, EventArgs e)
         {
             var tabbar = DependencyService.Get<ITabBarManager>();
@@ -123,7 +139,7 @@ namespace Valdelor.Etailer.Views.Partial
             BindableProperty.Create(
                 "CurrentProduct",
                 returnType: typeof(ProductModel),
-                declaringType: typeof(WidgetContentPartialView), propertyChanged: null);
+                declaringType: typeof(WidgetContentPartialView3), propertyChanged: null);
 
         private void BindingContext_Changed(object sender, EventArgs e)
         {
