@@ -68,6 +68,22 @@ namespace Valdelor.Etailer.Views.Partial
             WCPartialViewHelper.GetInstance.CountDownStopped += OnCountDownStopped;
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            WCPartialViewHelper.GetInstance.CountDownStarted -= OnCountDownStart;
+            WCPartialViewHelper.GetInstance.CountDownStopped -= OnCountDownStopped;
+            if (Parent != null)
+            {
+                WCPartialViewHelper.GetInstance.CountDownStarted += OnCountDownStart;
+                WCPartialViewHelper.GetInstance.CountDownStopped += OnCountDownStopped;
+            }
+            else
+            {
+                DependencyService.Get<ITabBarManager>().OnTabBarItemChanged -= OnTabBarItemChanged;
+            }
+        }
+
         private void OnCountDownStopped(object sender, EventArgs e)
         {
             DependencyService.Get<ITabBarManager>().OnTabBarItemChanged -= OnTabBarItemChanged;
