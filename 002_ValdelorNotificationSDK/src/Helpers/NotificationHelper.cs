@@ -36,6 +36,11 @@ namespace Valdelor.NotificationSDK.Helpers
                 NotificationApiModel notification =
                 JsonConvert.DeserializeObject<NotificationApiModel>(data);
 
+                if (notification == null)
+                {
+                    return;
+                }
+
                 ShowNotification(navigation, notification);
                 //SetBadge
                 SetBadge();
