@@ -82,8 +82,9 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                 var notificationManager = NotificationManagerCompat.From(context);
                 notificationManager.Notify(messageId, notificationBuilder.Build());
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Android.Util.Log.Error(nameof(InteractiveNotification), ex.ToString());
             }
         }
     }
