@@ -25,8 +25,9 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                 NotificationCompat.Builder notificationBuilder = new NotificationCompat.Builder(context, CHANNEL_ID);
 
                 int defaultAppIcon = context.Resources.GetIdentifier("ic_launcher", "mipmap", context.PackageName);
-                // This is a resource id, not a colour value, yet it is passed to SetColor below.
-                int smallIconColor = context.Resources.GetIdentifier("colorPrimary", "styles", context.PackageName);
+                // Resolved from the colour resource id to a colour value; 0 keeps the system default.
+                int smallIconColor = context.Resources.GetIdentifier("colorPrimary", "color", context.PackageName);
+                if (smallIconColor != 0) smallIconColor = AndroidX.Core.Content.ContextCompat.GetColor(context, smallIconColor);
                 if (string.IsNullOrEmpty(push.IconDrawable))
                 {
                     notificationBuilder.SetSmallIcon(defaultAppIcon);
@@ -101,8 +102,9 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                 var notificationManager = NotificationManagerCompat.From(context);
                 notificationManager.Notify(messageId, notificationBuilder.Build());
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                Android.Util.Log.Error(nameof(SimpleNotification), ex.ToString());
             }
         }
     }
