@@ -141,9 +141,9 @@ namespace MelnoBex.Droid
         }
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            // Results are forwarded only for a single granted permission; denials and
-            // multi-permission requests reach no handler.
-            if (grantResults != null && grantResults.Length == 1 && grantResults[0] == Permission.Granted)
+            // Results, granted or denied and for any number of permissions, are forwarded to
+            // each plugin that may be awaiting them.
+            if (grantResults != null)
             {
                 global::ZXing.Net.Mobile.Android.PermissionsHandler.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
