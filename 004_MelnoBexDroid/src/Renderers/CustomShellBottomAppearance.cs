@@ -89,6 +89,7 @@ namespace MelnoBex.Droid.Renderers
             var item = (BottomNavigationItemView)_bottomNavigationMenuView.GetChildAt(2);
             // Payload: args[0] tab index, args[1] count, args[2] title; both numbers must parse as
             // integers.
+            MessagingCenter.Unsubscribe<ContentPage, string[]>(this, "ChangeBadge");
             MessagingCenter.Subscribe<ContentPage, string[]>(this, "ChangeBadge", (sender, args) =>
             {
                 ChangeBadge(_bottomNavigationMenuView, Convert.ToInt32(args[0]), Convert.ToInt32(args[1]), args[2]);
@@ -112,6 +113,13 @@ namespace MelnoBex.Droid.Renderers
             {
                 item.SetTitle("");
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                MessagingCenter.Unsubscribe<ContentPage, string[]>(this, "ChangeBadge");
+            base.Dispose(disposing);
         }
     }
 }

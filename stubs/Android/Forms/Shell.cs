@@ -18,7 +18,7 @@ namespace Xamarin.Forms.Platform.Android
         ShellItem ShellItem { get; set; }
     }
 
-    public interface IShellBottomNavViewAppearanceTracker
+    public interface IShellBottomNavViewAppearanceTracker : System.IDisposable
     {
         void SetAppearance(BottomNavigationView bottomView, IShellAppearanceElement appearance);
     }
@@ -90,5 +90,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         public ShellBottomNavViewAppearanceTracker(IShellContext shellContext, ShellItem shellItem) { }
         public virtual void SetAppearance(BottomNavigationView bottomView, IShellAppearanceElement appearance) { }
+        public void Dispose() => Dispose(true);
+        protected virtual void Dispose(bool disposing) { }
     }
 }
