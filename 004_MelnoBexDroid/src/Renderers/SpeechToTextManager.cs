@@ -12,6 +12,7 @@ namespace MelnoBex.Droid.Renderers
     public class SpeechToTextManager : ISpeechToText
     {
         private Activity _activity;
+        private CustomSpeechRecognizer _recognizer;
         public SpeechToTextManager()
         {
             // The activity is captured once here; later requests use it even if another activity
@@ -23,12 +24,14 @@ namespace MelnoBex.Droid.Renderers
              // A new recognizer is created for every request.
              var speechRecognizer= new CustomSpeechRecognizer(_activity, LanguageCulture);
              speechRecognizer.StartListening();
+             _recognizer = speechRecognizer;
         }
 
 
         public void StopSpeechToText()
         {
-            
+            _recognizer?.StopListening();
+            _recognizer = null;
         }
     }
 }
