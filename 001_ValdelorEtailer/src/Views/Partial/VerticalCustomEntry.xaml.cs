@@ -151,7 +151,7 @@ namespace Valdelor.Etailer.Views.Partial
         {
             if (await NullOrEmptyValidatetion())
             {
-                if (!Utils.isEmailAddress(Text))
+                if (!string.IsNullOrEmpty(Text) && !Utils.isEmailAddress(Text))
                 {
                     Utils.ShowToast(LocalizationHelper.GetString("Info"), Title + ". " + LocalizationHelper.GetString("FormatError"), ToastNotificationType.Error, 2);
                     ShowErrorFrame();
