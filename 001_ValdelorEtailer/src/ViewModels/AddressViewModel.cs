@@ -171,13 +171,12 @@ namespace Valdelor.Etailer.ViewModels
         }
 
         /// <summary>
-        /// Clears only the entries currently in Addresses. Entries hidden by the filter keep their
-        /// flag. The change event is raised under the name "IsSelected", not under a property of
+        /// Clears every entry, including entries hidden by the filter. The change event is raised under the name "IsSelected", not under a property of
         /// this class.
         /// </summary>
         internal void ClearSelected()
         {
-            Addresses.ToList().ForEach(cc => { cc.IsSelected = false; });
+            MainSource.ToList().ForEach(cc => { cc.IsSelected = false; });
             OnPropertyChanged("IsSelected");
         }
 
