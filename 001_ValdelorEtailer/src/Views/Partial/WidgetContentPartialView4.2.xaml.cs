@@ -13,6 +13,6 @@ namespace Valdelor.Etailer.Views.Partial
         /// One-way binding: updates flow from the binding source into this view, and changes made
         /// on the view never flow back.
         /// </summary>
-        public static readonly BindableProperty CurrentProductProperty = BindableProperty.Create("CurrentProduct", typeof(ProductModel), typeof(WidgetContentPartialView), default(ProductModel), BindingMode.OneWay);
+        public static readonly BindableProperty CurrentProductProperty = BindableProperty.Create("CurrentProduct", typeof(ProductModel), typeof(WidgetContentPartialView4), default(ProductModel), BindingMode.OneWay);
     }
 }
