@@ -402,7 +402,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         #endregion
 
-#if LEFT_OUT // another app's handlers; the main file's and .2's build
+#if LEFT_OUT // another app's handlers; the main file's and MasterPassPage.MasterPassResults's build
         #region CardLinkPopupView
 
         void CardLinkPopUpviewClose_Clicked(System.Object sender, System.EventArgs e)

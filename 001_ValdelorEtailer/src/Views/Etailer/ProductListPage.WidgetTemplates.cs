@@ -84,7 +84,7 @@ namespace Valdelor.Etailer.Views.Etailer {
         });
         #endregion
 
-#if LEFT_OUT // built from .2
+#if LEFT_OUT // built from ProductListPage.CartAndSubCategories
         #region Image clicked
         /// <summary>
         /// Any exception inside is swallowed, so a tap never surfaces an error to the page.
