@@ -57,7 +57,7 @@ namespace Valdelor.Etailer.Helpers
             var firstFilter = All.FirstOrDefault(f => f.MinPrice <= minPrice && f.MaxPrice >= minPrice);
             var lastFilter = All.FirstOrDefault(f => f.MinPrice <= maxPrice && f.MaxPrice >= maxPrice);
 
-            return All.Where(m => m.Id >= firstFilter.Id && m.Id <= lastFilter.Id).ToList() as List<PriceRangeFilterModel>;
+            return All.Where(m => m.Id >= firstFilter.Id && m.Id <= lastFilter.Id).ToList();
         }
         /// <summary>
         /// The lowest selected Id gives the lower bound, so ids {3, 5} gives 50. A null or empty

@@ -210,8 +210,7 @@ namespace Valdelor.Etailer.ViewModels
         /// </summary>
         internal AddressModel GetSelectedItem()
         {
-            var SelectedItem = MainSource.Where(cc => cc.IsSelected).FirstOrDefault();
-            return (SelectedItem);
+            return MainSource.Where(cc => cc.IsSelected).FirstOrDefault();
         }
     }
 }

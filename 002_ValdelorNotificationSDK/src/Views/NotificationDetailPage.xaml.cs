@@ -166,8 +166,7 @@ namespace Valdelor.NotificationSDK.Views
             };
             try
             {
-                var notificationDetail = JsonConvert.DeserializeObject<NotificationApiModel>(data);
-                this.model = notificationDetail;
+                this.model = JsonConvert.DeserializeObject<NotificationApiModel>(data);
                 ProcessTheNotification();
             }
             catch (Exception)

@@ -49,8 +49,7 @@ namespace MelnoBex.Droid.Helper
             {
                 // Any URI scheme is accepted; when no app handles it, false is returned. Other
                 // exceptions propagate.
-                var turl = Android.Net.Uri.Parse(uri.ToString());
-                Intent i = new Intent(Intent.ActionView, turl);
+                Intent i = new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString()));
 
                 Xamarin.Forms.Forms.Context.StartActivity(i);
                 result = true;

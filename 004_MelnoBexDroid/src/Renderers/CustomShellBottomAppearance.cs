@@ -57,7 +57,7 @@ namespace MelnoBex.Droid.Renderers
                 // Read by SetAppearance to keep the tab title blank after restyling.
                 AppShellWithCampaign.IsCartAdded = true;
 
-                TV.Text = Convert.ToInt32(badgeCount).ToString();
+                TV.Text = badgeCount.ToString();
                 TV2.Text = itemText;
 
                 TV.SetBackgroundResource(Resource.Drawable.Badge_Shape);

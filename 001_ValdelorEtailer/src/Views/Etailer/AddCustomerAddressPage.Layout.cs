@@ -356,7 +356,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private static string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static object FindResource(string key)

@@ -32,7 +32,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async Task GetCustomerInfo()
         {
-            TaskResponse data = await WebApiService.GetCustomerInfo();
+            await WebApiService.GetCustomerInfo();
         }
 
         private async void GetShoppingCartInfo()

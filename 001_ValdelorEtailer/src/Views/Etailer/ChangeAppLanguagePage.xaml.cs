@@ -66,9 +66,7 @@ namespace Valdelor.Etailer.Views.Etailer
             if (response.IsSucceed)
             {
                 var card = (LanguageResponseModel)response.Data;
-                var getLanguages = card.Languages;
-
-                this.listView.ItemsSource = getLanguages;
+                this.listView.ItemsSource = card.Languages;
             }
             else if (response.ShowError)
             {

@@ -45,7 +45,7 @@ namespace Valdelor.Etailer.Views.Etailer
         private static string Translate(string key)
         {
             // Looks up the text for a key through the same TranslateExtension the markup uses.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private static T AppResource<T>(string key)

@@ -371,7 +371,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             // ProvideValue is called with a null service provider, so this works only while
             // TranslateExtension never reads it.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
     }
 }

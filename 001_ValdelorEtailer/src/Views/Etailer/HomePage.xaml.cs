@@ -171,8 +171,7 @@ namespace Valdelor.Etailer.Views.Etailer
             var response = await WebApiService.SearchProductByText(text, pageNumber, IsPromotions, 0, 0, 5, categoryId, new List<int>(), new List<int>(), isFavorite, isPurchased, isFeatured);
             if (response.IsSucceed)
             {
-                var model = (SearchProductResponseModel)response.Data;
-                return model;
+                return (SearchProductResponseModel)response.Data;
             }
             else if (response.ShowError)
             {

@@ -365,7 +365,7 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         private string Translate(string key)
         {
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private void InitializeComponent()

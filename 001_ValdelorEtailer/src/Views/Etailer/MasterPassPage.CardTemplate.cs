@@ -46,7 +46,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                 var removeItem = new SwipeItem
                 {
-                    Text = (string)((IMarkupExtension)new TranslateExtension { Text = "Remove" }).ProvideValue(null),
+                    Text = (string)new TranslateExtension { Text = "Remove" }.ProvideValue(null),
                     BackgroundColor = Color.Red
                 };
                 // Every row wires the same handler; the swiped card reaches OnDelete through the

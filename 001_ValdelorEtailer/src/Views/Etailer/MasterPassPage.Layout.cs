@@ -382,7 +382,7 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             // Runs the translate markup extension directly with no service provider, so the same
             // resource text can be used from code.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         static T StaticResource<T>(string key)

@@ -145,7 +145,7 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 var result = (ProductInfoResponseModel)taskResponse.Data;
 
-                CurrentProduct = result.Product as ProductModel;
+                CurrentProduct = result.Product;
 
                 DependencyService.Get<IFirebaseAnalyticsService>()?.LogEvent(EventName.ViewItem, new Dictionary<object, object>
                 {
@@ -224,7 +224,7 @@ namespace Valdelor.Etailer.Views.Etailer
                     // equals the chosen title wins.
                     var selectedItemId = AlternativeProductOptionsHelper.All.Where(a => a.ItemName.Equals(args.Title)).FirstOrDefault().ItemId;
                     CurrentAlternativeProductOption = (AlternativeProductOptions)Enum.ToObject(typeof(AlternativeProductOptions), selectedItemId);
-                    AlternativeProductOptionsButton.Text = AlternativeProductOptionsHelper.GetItemName((AlternativeProductOptions)CurrentAlternativeProductOption);
+                    AlternativeProductOptionsButton.Text = AlternativeProductOptionsHelper.GetItemName(CurrentAlternativeProductOption);
                 }
                 else
                 {

@@ -38,7 +38,7 @@ namespace Valdelor.Etailer.Views.Etailer
         private void InitializeComponent()
         {
             object StaticResource(string key) => Application.Current.Resources[key] is OnPlatform<string> font ? (string)font : Application.Current.Resources[key];
-            string Translate(string text) => (string)((IMarkupExtension)new TranslateExtension { Text = text }).ProvideValue(null);
+            string Translate(string text) => (string)new TranslateExtension { Text = text }.ProvideValue(null);
 
             var resources = new ResourceDictionary();
             Resources = resources;

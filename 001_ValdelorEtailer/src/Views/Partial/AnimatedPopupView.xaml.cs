@@ -182,7 +182,7 @@ namespace Valdelor.Etailer.Views.Partial
                         LastSelected = null;
                         // Subscribers to "CustomPopupSelection" with sender type StackLayout get
                         // null when the choice is cleared, otherwise the chosen model.
-                        MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", (PopupModel)null);
+                        MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", null);
                     }
                     else {
                         MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", CurrentSelected);
@@ -214,7 +214,7 @@ namespace Valdelor.Etailer.Views.Partial
             // In AutoClose the tap handler has already sent the result, so Done only closes.
             if (PopupSelectionMode == PopupSelectionModes.CloseWithButton) {
                 if (CurrentSelected == null) {
-                    MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", (PopupModel)null);
+                    MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", null);
                 }
                 else {
                     MessagingCenter.Send<StackLayout, PopupModel>(this, "CustomPopupSelection", CurrentSelected);
