@@ -29,9 +29,9 @@ namespace Valdelor.Etailer.Helpers
                 if (_allItems == null)
                 {
                     _allItems = new List<AlternativeProductOptionsHelper>() {
-                        new AlternativeProductOptionsHelper() { ItemId = 1, ItemName = GetItemName(AlternativeProductOptions.ReplaceWithSimilar)},
-                        new AlternativeProductOptionsHelper() { ItemId = 2, ItemName = GetItemName(AlternativeProductOptions.CallMe)},
-                        new AlternativeProductOptionsHelper() { ItemId = 3, ItemName = GetItemName(AlternativeProductOptions.RemoveProduct)}
+                        new AlternativeProductOptionsHelper() { ItemId = (int)AlternativeProductOptions.ReplaceWithSimilar, ItemName = GetItemName(AlternativeProductOptions.ReplaceWithSimilar)},
+                        new AlternativeProductOptionsHelper() { ItemId = (int)AlternativeProductOptions.CallMe, ItemName = GetItemName(AlternativeProductOptions.CallMe)},
+                        new AlternativeProductOptionsHelper() { ItemId = (int)AlternativeProductOptions.RemoveProduct, ItemName = GetItemName(AlternativeProductOptions.RemoveProduct)}
                     };
                 }
                 return _allItems;

@@ -18,16 +18,16 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (_allItems == null)
                 {
-                    // The ItemId values are not consecutive (0, 5, 6, 10, 11, 15, 20); they are
-                    // kept apart from the enum order, so each pairing must stay as it is.
+                    // The ItemId values are not consecutive (0, 5, 6, 10, 11, 15, 20); each is the
+                    // value of the SortType named on its line.
                     _allItems = new List<SortHelper>() {
-                        new SortHelper() { ItemId = 0, ItemName = GetItemName(SortType.Position)},
-                        new SortHelper() { ItemId = 5, ItemName = GetItemName(SortType.SortAZ)},
-                        new SortHelper() { ItemId = 6, ItemName = GetItemName(SortType.SortZA)},
-                        new SortHelper() { ItemId = 10, ItemName = GetItemName(SortType.SortPriceIncreasing)},
-                        new SortHelper() { ItemId = 11, ItemName = GetItemName(SortType.SortPriceDecreasing)},
-                        new SortHelper() { ItemId = 15, ItemName = GetItemName(SortType.CreatedOn)},
-                        new SortHelper() { ItemId = 20, ItemName = GetItemName(SortType.DiscountDesc)}
+                        new SortHelper() { ItemId = (int)SortType.Position, ItemName = GetItemName(SortType.Position)},
+                        new SortHelper() { ItemId = (int)SortType.SortAZ, ItemName = GetItemName(SortType.SortAZ)},
+                        new SortHelper() { ItemId = (int)SortType.SortZA, ItemName = GetItemName(SortType.SortZA)},
+                        new SortHelper() { ItemId = (int)SortType.SortPriceIncreasing, ItemName = GetItemName(SortType.SortPriceIncreasing)},
+                        new SortHelper() { ItemId = (int)SortType.SortPriceDecreasing, ItemName = GetItemName(SortType.SortPriceDecreasing)},
+                        new SortHelper() { ItemId = (int)SortType.CreatedOn, ItemName = GetItemName(SortType.CreatedOn)},
+                        new SortHelper() { ItemId = (int)SortType.DiscountDesc, ItemName = GetItemName(SortType.DiscountDesc)}
                     };
                 }
                 return _allItems;

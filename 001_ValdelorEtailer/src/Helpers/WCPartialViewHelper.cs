@@ -123,7 +123,7 @@ namespace Valdelor.Etailer.Helpers
             // The alternative-product option of the current cart is sent with the update; it stays
             // 0 when no cart is loaded.
             var shoppingCart = await ShoppingCartHelper.GetInstance.GetShoppingCart(null);
-            int op = 0;
+            int op = (int)AlternativeProductOptions.None;
             if (shoppingCart != null && shoppingCart.Cart != null)
             {
                 op = shoppingCart.Cart.AlternativeProductOptions.OBAlternativeProductOption;

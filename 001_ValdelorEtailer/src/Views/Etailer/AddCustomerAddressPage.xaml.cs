@@ -268,7 +268,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             catch
             {
-                CustomerTypeViewModel.PositionSelected = 1;
+                CustomerTypeViewModel.PositionSelected = Convert.ToInt32(CustomerType.Personal);
             }
 
             // The personal/company switch is only offered for invoice addresses, and never for the

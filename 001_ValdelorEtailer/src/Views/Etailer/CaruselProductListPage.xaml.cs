@@ -383,7 +383,7 @@ namespace Valdelor.Etailer.Views.Etailer
         async Task AddToCartAsync(ProductModel product)
         {
             ShoppingCartResponseModel cartResponse = await ShoppingCartHelper.GetInstance.GetShoppingCart(null, false, false);
-            int selectedAlternativeProductOption = 0;
+            int selectedAlternativeProductOption = (int)AlternativeProductOptions.None;
 
             // Without a cart, 0 is sent as the alternative product option.
             if (cartResponse != null && cartResponse.Cart != null)

@@ -166,9 +166,9 @@ namespace Valdelor.Etailer.Views.Etailer
         private async Task<SearchProductResponseModel> GetSearchResultsAsync(string text, int pageNumber, int categoryId, bool? IsPromotions, bool? isFavorite, bool? isPurchased, bool? isFeatured)
         {
 
-            // Each call requests pages of 5 items. The zero arguments and empty id lists are
+            // Results are sorted by name, A to Z. The zero arguments and empty id lists are
             // passed on unchanged as the remaining search filters.
-            var response = await WebApiService.SearchProductByText(text, pageNumber, IsPromotions, 0, 0, 5, categoryId, new List<int>(), new List<int>(), isFavorite, isPurchased, isFeatured);
+            var response = await WebApiService.SearchProductByText(text, pageNumber, IsPromotions, 0, 0, (int)SortType.SortAZ, categoryId, new List<int>(), new List<int>(), isFavorite, isPurchased, isFeatured);
             if (response.IsSucceed)
             {
                 return (SearchProductResponseModel)response.Data;
