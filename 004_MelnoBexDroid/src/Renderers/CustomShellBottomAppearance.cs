@@ -33,23 +33,23 @@ namespace MelnoBex.Droid.Renderers
         /// Shows badgeCount and itemText in custom views on the tab at itemIndex. A count of zero
         /// or less restores the native title and removes the badge views.
         /// </summary>
-        private void ChangeBadge(BottomNavigationMenuView _bottomNavigationMenuView, int itemIndex, int badgeCount, string itemText)
+        private void ChangeBadge(BottomNavigationMenuView menuView, int itemIndex, int badgeCount, string itemText)
         {
-            var item = (BottomNavigationItemView)_bottomNavigationMenuView.GetChildAt(itemIndex);
-            TextView TV = item.FindViewById<TextView>(Resource.Id.notificationsBadgeTextView);
-            TextView TV2 = item.FindViewById<TextView>(Resource.Id.tvCartText);
+            var item = (BottomNavigationItemView)menuView.GetChildAt(itemIndex);
+            TextView badgeTextView = item.FindViewById<TextView>(Resource.Id.notificationsBadgeTextView);
+            TextView titleTextView = item.FindViewById<TextView>(Resource.Id.tvCartText);
 
             if (badgeCount > 0)
             {
                 // Badge and title views are inflated once per tab and reused on later updates.
-                if (TV == null && TV2 == null)
+                if (badgeTextView == null && titleTextView == null)
                 {
-                    var BadgeLayout = LayoutInflater.From(CrossCurrentActivity.Current.Activity).Inflate(Resource.Layout.BottomShellBadge, _bottomNavigationMenuView, false);
-                    var TitleLayout = LayoutInflater.From(CrossCurrentActivity.Current.Activity).Inflate(Resource.Layout.BottomShellTitle, _bottomNavigationMenuView, false);
+                    var BadgeLayout = LayoutInflater.From(CrossCurrentActivity.Current.Activity).Inflate(Resource.Layout.BottomShellBadge, menuView, false);
+                    var TitleLayout = LayoutInflater.From(CrossCurrentActivity.Current.Activity).Inflate(Resource.Layout.BottomShellTitle, menuView, false);
                     item.AddView(BadgeLayout);
                     item.AddView(TitleLayout);
-                    TV = item.FindViewById<TextView>(Resource.Id.notificationsBadgeTextView);
-                    TV2 = item.FindViewById<TextView>(Resource.Id.tvCartText);
+                    badgeTextView = item.FindViewById<TextView>(Resource.Id.notificationsBadgeTextView);
+                    titleTextView = item.FindViewById<TextView>(Resource.Id.tvCartText);
                 }
 
                 // The native title is blanked so it does not show alongside the custom title view.
@@ -57,23 +57,23 @@ namespace MelnoBex.Droid.Renderers
                 // Read by SetAppearance to keep the tab title blank after restyling.
                 AppShellWithCampaign.IsCartAdded = true;
 
-                TV.Text = badgeCount.ToString();
-                TV2.Text = itemText;
+                badgeTextView.Text = badgeCount.ToString();
+                titleTextView.Text = itemText;
 
-                TV.SetBackgroundResource(Resource.Drawable.Badge_Shape);
+                badgeTextView.SetBackgroundResource(Resource.Drawable.Badge_Shape);
                 return;
             }
 
             item.SetTitle(itemText);
 
-            FrameLayout notificationView = item.FindViewById<FrameLayout>(Resource.Id.notificationsBadgeView);
-            FrameLayout notificationView2 = item.FindViewById<FrameLayout>(Resource.Id.cartBadgeView);
+            FrameLayout badgeView = item.FindViewById<FrameLayout>(Resource.Id.notificationsBadgeView);
+            FrameLayout titleView = item.FindViewById<FrameLayout>(Resource.Id.cartBadgeView);
 
-            if (notificationView != null && notificationView2 != null)
+            if (badgeView != null && titleView != null)
             {
-                item.RemoveView(notificationView);
+                item.RemoveView(badgeView);
             }
-            item.RemoveView(notificationView2);
+            item.RemoveView(titleView);
 
             AppShellWithCampaign.IsCartAdded = false;
         }

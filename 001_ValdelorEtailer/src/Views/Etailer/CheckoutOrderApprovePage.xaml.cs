@@ -166,8 +166,8 @@ namespace Valdelor.Etailer.Views.Etailer
                 if (!string.IsNullOrEmpty(orderSummary.sellingAgreement))
                 {
                     DistanceSellingContract.IsVisible = true;
-                    HtmlWebViewSource wehViewSrc = new HtmlWebViewSource() { Html = orderSummary.sellingAgreement };
-                    wvSellingAgreement.Source = wehViewSrc;
+                    HtmlWebViewSource sellingAgreementSource = new HtmlWebViewSource() { Html = orderSummary.sellingAgreement };
+                    wvSellingAgreement.Source = sellingAgreementSource;
                 }
                 else
                 {
@@ -176,8 +176,8 @@ namespace Valdelor.Etailer.Views.Etailer
                 if (!string.IsNullOrEmpty(orderSummary.disclosureForm))
                 {
                     DisclosureFormContract.IsVisible = true;
-                    HtmlWebViewSource wehView = new HtmlWebViewSource() { Html = orderSummary.disclosureForm };
-                    wvDisclosureForm.Source = wehView;
+                    HtmlWebViewSource disclosureFormSource = new HtmlWebViewSource() { Html = orderSummary.disclosureForm };
+                    wvDisclosureForm.Source = disclosureFormSource;
                 }
                 else
                 {

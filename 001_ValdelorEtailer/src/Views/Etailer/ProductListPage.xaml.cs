@@ -326,8 +326,8 @@ namespace Valdelor.Etailer.Views.Etailer
         private void ToggleListActionsContainer(ItemsViewScrolledEventArgs e)
         {
             int topYValue = System.Convert.ToInt32(ListActionsContainer.TranslationY);
-            const int translationInPixel = 200;
-            const int opacityValue = 200;
+            const int translateDurationMs = 200;
+            const int fadeDurationMs = 200;
             // A TranslationY of 0 means the toolbar is shown. Scrolling down by more than 5 hides
             // it, and scrolling up by more than 5 brings it back. Smaller deltas are ignored so
             // jitter doesn't toggle it.
@@ -335,15 +335,15 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 // The animations are started and not awaited, so the scroll handler never blocks.
                 Task.WhenAll(
-                    ListActionsContainer.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translationInPixel, Easing.CubicIn),
-                    ListActionsContainer.FadeTo(0.25, opacityValue)
+                    ListActionsContainer.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translateDurationMs, Easing.CubicIn),
+                    ListActionsContainer.FadeTo(0.25, fadeDurationMs)
                     );
             }
             else if (topYValue != 0 && (e.VerticalDelta < 0) && (Math.Abs(e.VerticalDelta) > 5))
             {
                 Task.WhenAll(
-                    ListActionsContainer.TranslateTo(0, 0, translationInPixel, Easing.CubicOut),
-                    ListActionsContainer.FadeTo(1, opacityValue)
+                    ListActionsContainer.TranslateTo(0, 0, translateDurationMs, Easing.CubicOut),
+                    ListActionsContainer.FadeTo(1, fadeDurationMs)
                     );
             }
         }
@@ -351,24 +351,24 @@ namespace Valdelor.Etailer.Views.Etailer
         private void MoveProductListView(ItemsViewScrolledEventArgs e)
         {
             int topYValue = System.Convert.ToInt32(ProductListView.TranslationY);
-            const int translationInPixel = 200;
-            const int opacityValue = 200;
+            const int translateDurationMs = 200;
+            const int fadeDurationMs = 200;
             // The list reacts only to larger deltas than the toolbar does (15 down, 10 up). This
             // lets the toolbar start moving first.
             if (topYValue==0 && (e.VerticalDelta > 15))
             {
                 Task.WhenAll(
-                 ProductListView.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translationInPixel, Easing.CubicIn),
-                 ProductListView.FadeTo(1, opacityValue),
-                 ProductListView.LayoutTo(new Rectangle(ProductListView.Bounds.X, ProductListView.Bounds.Y, ProductListView.Bounds.Width, InitialProductListViewHeight + InitialActionsContainerViewHeight), translationInPixel, Easing.CubicIn)
+                 ProductListView.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translateDurationMs, Easing.CubicIn),
+                 ProductListView.FadeTo(1, fadeDurationMs),
+                 ProductListView.LayoutTo(new Rectangle(ProductListView.Bounds.X, ProductListView.Bounds.Y, ProductListView.Bounds.Width, InitialProductListViewHeight + InitialActionsContainerViewHeight), translateDurationMs, Easing.CubicIn)
                  );
             }
             else if (topYValue != 0 && (e.VerticalDelta < 0) && (Math.Abs(e.VerticalDelta) > 10))
             {
                 Task.WhenAll(
-                 ProductListView.TranslateTo(0, 0, translationInPixel, Easing.CubicOut),
-                 ProductListView.FadeTo(1, opacityValue),
-                 ProductListView.LayoutTo(new Rectangle(ProductListView.Bounds.X, ProductListView.Bounds.Y, ProductListView.Bounds.Width, InitialProductListViewHeight), translationInPixel, Easing.CubicIn)
+                 ProductListView.TranslateTo(0, 0, translateDurationMs, Easing.CubicOut),
+                 ProductListView.FadeTo(1, fadeDurationMs),
+                 ProductListView.LayoutTo(new Rectangle(ProductListView.Bounds.X, ProductListView.Bounds.Y, ProductListView.Bounds.Width, InitialProductListViewHeight), translateDurationMs, Easing.CubicIn)
                  );
             }
         }
@@ -380,20 +380,20 @@ namespace Valdelor.Etailer.Views.Etailer
         private void MoveContainer(ItemsViewScrolledEventArgs e, View view)
         {
             int topYValue = System.Convert.ToInt32(view.TranslationY);
-            const int translationInPixel = 200;
-            const int opacityValue = 200;
+            const int translateDurationMs = 200;
+            const int fadeDurationMs = 200;
             if (topYValue == 0 && (e.VerticalDelta > 15))
             {
                 Task.WhenAll(
-                 view.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translationInPixel, Easing.CubicIn),
-                 view.FadeTo(1, opacityValue)
+                 view.TranslateTo(0, -(InitialActionsContainerViewHeight + safeInsets.Top), translateDurationMs, Easing.CubicIn),
+                 view.FadeTo(1, fadeDurationMs)
                  );
             }
             else if (topYValue != 0 && (e.VerticalDelta < 0) && (Math.Abs(e.VerticalDelta) > 10))
             {
                 Task.WhenAll(
-                 view.TranslateTo(0, 0, translationInPixel, Easing.CubicOut),
-                 view.FadeTo(1, opacityValue)
+                 view.TranslateTo(0, 0, translateDurationMs, Easing.CubicOut),
+                 view.FadeTo(1, fadeDurationMs)
                  );
             }
         }
