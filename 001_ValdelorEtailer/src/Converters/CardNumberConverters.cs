@@ -23,14 +23,14 @@ namespace Valdelor.Etailer.Converters
         public static CardBrand GetBrand(string number)
         {
             string digits = new string((number ?? string.Empty).Where(char.IsDigit).ToArray());
-            int two = digits.Length >= 2 ? int.Parse(digits.Substring(0, 2)) : -1;
-            int four = digits.Length >= 4 ? int.Parse(digits.Substring(0, 4)) : -1;
+            int firstTwoDigits = digits.Length >= 2 ? int.Parse(digits.Substring(0, 2)) : -1;
+            int firstFourDigits = digits.Length >= 4 ? int.Parse(digits.Substring(0, 4)) : -1;
             if (digits.StartsWith("4")) return CardBrand.Visa;
-            if ((two >= 51 && two <= 55) || (four >= 2221 && four <= 2720)) return CardBrand.MasterCard;
-            if (two == 34 || two == 37) return CardBrand.Amex;
-            if (two == 36 || two == 38 || (four >= 3000 && four <= 3059)) return CardBrand.Dinners;
-            if (two == 65 || four == 6011 || (four >= 6440 && four <= 6499)) return CardBrand.Discover;
-            if (two == 35) return CardBrand.JCB;
+            if ((firstTwoDigits >= 51 && firstTwoDigits <= 55) || (firstFourDigits >= 2221 && firstFourDigits <= 2720)) return CardBrand.MasterCard;
+            if (firstTwoDigits == 34 || firstTwoDigits == 37) return CardBrand.Amex;
+            if (firstTwoDigits == 36 || firstTwoDigits == 38 || (firstFourDigits >= 3000 && firstFourDigits <= 3059)) return CardBrand.Dinners;
+            if (firstTwoDigits == 65 || firstFourDigits == 6011 || (firstFourDigits >= 6440 && firstFourDigits <= 6499)) return CardBrand.Discover;
+            if (firstTwoDigits == 35) return CardBrand.JCB;
             return CardBrand.NotRecognized;
         }
 

@@ -56,7 +56,7 @@ namespace Valdelor.Etailer.Helpers
             StackLayout headerWidgetContainer,
             StackLayout topWidgetContainer,
             StackLayout middleWidgetContainer,
-            StackLayout buttomWidgetContainer)
+            StackLayout bottomWidgetContainer)
         {
             try
             {
@@ -66,7 +66,7 @@ namespace Valdelor.Etailer.Helpers
                     GetWidgetContentAsync(page, headerIndicator, headerWidgetContainer, "mobile_body_start_html_tag_after"),
                     GetWidgetContentAsync(page, headerIndicator, topWidgetContainer, "mobile_home_page_top"),
                     GetWidgetContentAsync(page, headerIndicator, middleWidgetContainer, "mobile_home_page_middle"),
-                    GetWidgetContentAsync(page, headerIndicator, buttomWidgetContainer, "mobile_home_page_bottom")
+                    GetWidgetContentAsync(page, headerIndicator, bottomWidgetContainer, "mobile_home_page_bottom")
                     );
             }
             catch (Exception)

@@ -171,18 +171,18 @@ namespace Valdelor.Etailer.Helpers
             {
                 _phoneAsText = _cellPhone;
             }
-            string getTypeUrl = WebApiUrl.CheckMasterPass + "?CellPhone=" + _phoneAsText + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty)+"&IsCellPhoneOld="+ IsCellPhoneOld.ToString();
+            string masterPassPageUrl = WebApiUrl.CheckMasterPass + "?CellPhone=" + _phoneAsText + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty)+"&IsCellPhoneOld="+ IsCellPhoneOld.ToString();
             UpdateMasterpassLocalVariables = UpdateLocalVariables;
-            MasterPassPaymentWebViewPage(layout, getTypeUrl);
+            MasterPassPaymentWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void MasterPassPaymentWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_CheckMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
        
@@ -193,7 +193,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -227,17 +227,17 @@ namespace Valdelor.Etailer.Helpers
             OnRegisterMasterPassResult += eventHandler;
             string _cellPhone = cellPhone.Replace(" ", string.Empty);
             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
-            string getTypeUrl = WebApiUrl.RegisterMasterPass + "?CellPhone=" + CryptionHelper.Encrypt(_cellPhone) + "&cardHolderName=" + cardHolderName + "&cardName=" + cardName + "&cardNumber=" + cardNumber + "&cvc=" + cvc + "&expiryDate=" + expiryDate + "&referenceNo=" + CryptionHelper.Encrypt(referenceNo) + "&tlvToken=" + CryptionHelper.Encrypt(tlvToken) + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-            MasterPassPaymentRegisterWebViewPage(layout, getTypeUrl);
+            string masterPassPageUrl = WebApiUrl.RegisterMasterPass + "?CellPhone=" + CryptionHelper.Encrypt(_cellPhone) + "&cardHolderName=" + cardHolderName + "&cardName=" + cardName + "&cardNumber=" + cardNumber + "&cvc=" + cvc + "&expiryDate=" + expiryDate + "&referenceNo=" + CryptionHelper.Encrypt(referenceNo) + "&tlvToken=" + CryptionHelper.Encrypt(tlvToken) + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+            MasterPassPaymentRegisterWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void MasterPassPaymentRegisterWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentRegisterWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_RegisterMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -247,7 +247,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -300,8 +300,8 @@ namespace Valdelor.Etailer.Helpers
                         {
                             string _cellPhone = cellPhone.Replace(" ", string.Empty);
                             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
-                            string getTypeUrl = WebApiUrl.OtpFormMasterPass + "?CellPhone=" + _cellPhone + "&validationCode=" + args + "&referenceNo=" + referenceNo + "&token=" + token + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-                            MasterPassPaymentOTPWebViewPage(layout, getTypeUrl);
+                            string masterPassPageUrl = WebApiUrl.OtpFormMasterPass + "?CellPhone=" + _cellPhone + "&validationCode=" + args + "&referenceNo=" + referenceNo + "&token=" + token + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+                            MasterPassPaymentOTPWebViewPage(layout, masterPassPageUrl);
                         });
                     }
                 }
@@ -309,13 +309,13 @@ namespace Valdelor.Etailer.Helpers
             await Shell.Current.Navigation.PushModalAsync(new MasterPassSmsValidationPage(new SmsSettingsModel { SmsValidationEnable = true, CustomerGuid = "", SmsValidityTime = 180, Phone = UserHelper.GetInstance.GetUserMobilePhone() }, "MasterPassOTP"));
         }
 
-        private static void MasterPassPaymentOTPWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentOTPWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_OtpMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -325,7 +325,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -359,17 +359,17 @@ namespace Valdelor.Etailer.Helpers
             string _cellPhone = cellPhone.Replace(" ", string.Empty);
             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
 
-            string getTypeUrl = WebApiUrl.CardLinkMasterpass + "?CellPhone=" + _cellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-            MasterPassPaymentCardLinkWebViewPage(layout, getTypeUrl);
+            string masterPassPageUrl = WebApiUrl.CardLinkMasterpass + "?CellPhone=" + _cellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+            MasterPassPaymentCardLinkWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void MasterPassPaymentCardLinkWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentCardLinkWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_CardLinkMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -379,7 +379,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -414,17 +414,17 @@ namespace Valdelor.Etailer.Helpers
             string _cellPhone = cellPhone.Replace(" ", string.Empty);
             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
 
-            string getTypeUrl = WebApiUrl.CardListMasterpass + "?CellPhone=" + _cellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-            MasterPassPaymentCardListWebViewPage(layout, getTypeUrl);
+            string masterPassPageUrl = WebApiUrl.CardListMasterpass + "?CellPhone=" + _cellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+            MasterPassPaymentCardListWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void MasterPassPaymentCardListWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentCardListWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_CardListMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -434,7 +434,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -469,17 +469,17 @@ namespace Valdelor.Etailer.Helpers
             string _cellPhone = cellPhone.Replace(" ", string.Empty);
             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
 
-            string getTypeUrl = WebApiUrl.DeleteCardFromMasterpass + "?CellPhone=" + CryptionHelper.Encrypt(_cellPhone) + "&cardName=" + CryptionHelper.Encrypt(cardName) + "&referenceNo=" + CryptionHelper.Encrypt(referenceNo) + "&tlvToken=" + CryptionHelper.Encrypt(tlvToken) + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-            MasterPassPaymentRemoveCardWebViewPage(layout, getTypeUrl);
+            string masterPassPageUrl = WebApiUrl.DeleteCardFromMasterpass + "?CellPhone=" + CryptionHelper.Encrypt(_cellPhone) + "&cardName=" + CryptionHelper.Encrypt(cardName) + "&referenceNo=" + CryptionHelper.Encrypt(referenceNo) + "&tlvToken=" + CryptionHelper.Encrypt(tlvToken) + "&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+            MasterPassPaymentRemoveCardWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void MasterPassPaymentRemoveCardWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void MasterPassPaymentRemoveCardWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_RemoveCardFromMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -489,7 +489,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {
@@ -575,7 +575,7 @@ namespace Valdelor.Etailer.Helpers
            
         }
 
-        private static async Task<string> GetOutherHtml(object sender)
+        private static async Task<string> GetOuterHtml(object sender)
         {
             string result = string.Empty;
             if (sender != null)
@@ -600,17 +600,17 @@ namespace Valdelor.Etailer.Helpers
             string _oldCellPhone = oldCellPhone.Replace(" ", string.Empty);
             int _customerId = UserHelper.GetInstance.IsRegister ? UserHelper.GetInstance.GetUserCustomerId() : Utils.GetIntPreferences(Constants.keyCurrentCustomerId);
 
-            string getTypeUrl = WebApiUrl.UpdateUserMasterpassMobilePhone + "?CellPhone=" + _oldCellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&OldValue="+_oldCellPhone+"&TheNewValue="+ _cellPhone+ "&ValueType=MSISDN&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
-            UpdateUserMobilePhoneOnMasterPassWebViewPage(layout, getTypeUrl);
+            string masterPassPageUrl = WebApiUrl.UpdateUserMasterpassMobilePhone + "?CellPhone=" + _oldCellPhone + "&referenceNo=" + referenceNo + "&tlvToken=" + tlvToken +"&OldValue="+_oldCellPhone+"&TheNewValue="+ _cellPhone+ "&ValueType=MSISDN&CustomerId=" + CryptionHelper.Encrypt(_customerId + string.Empty);
+            UpdateUserMobilePhoneOnMasterPassWebViewPage(layout, masterPassPageUrl);
         }
 
-        private static void UpdateUserMobilePhoneOnMasterPassWebViewPage(StackLayout layout, string getTypeUrl)
+        private static void UpdateUserMobilePhoneOnMasterPassWebViewPage(StackLayout layout, string masterPassPageUrl)
         {
             WebView iFrame = new WebView();
             iFrame.IsVisible = true;
             iFrame.Navigating += webView_Navigating;
             iFrame.Navigated += new EventHandler<WebNavigatedEventArgs>(webView_UpdateUserMobilePhoneOnMasterPassNavigated);
-            iFrame.Source = getTypeUrl;
+            iFrame.Source = masterPassPageUrl;
             layout.Children.Add(iFrame);
         }
 
@@ -620,7 +620,7 @@ namespace Valdelor.Etailer.Helpers
             {
                 if (e.Url.ToLowerInvariant().Contains("masterpassmobileresult") && !e.Url.ToLowerInvariant().Contains("error"))
                 {
-                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOutherHtml(sender));
+                    TaskResponse taskResponse = await ParseAndGetResponseFromHTML<CheckMasterPassResponseModel>(await GetOuterHtml(sender));
 
                     if (taskResponse.IsSucceed)
                     {

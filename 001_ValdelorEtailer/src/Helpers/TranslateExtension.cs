@@ -41,9 +41,9 @@ namespace Valdelor.Etailer.Helpers
 
         }
 
-        public static string getTranslationByKey(string _vl)
+        public static string getTranslationByKey(string key)
         {
-            return resmgr.Value.GetString(_vl, CI);
+            return resmgr.Value.GetString(key, CI);
         }
 
         public static void setAppResourse(string culture)

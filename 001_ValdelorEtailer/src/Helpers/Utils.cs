@@ -292,15 +292,15 @@ namespace Valdelor.Etailer.Helpers
                 return;
             }
 
-            Dictionary<int, char> _arrMask = new Dictionary<int, char>();
+            Dictionary<int, char> literalPositions = new Dictionary<int, char>();
             for (int i = 0; i < Mask.Length; i++)
             {
                 if (Mask[i] != 'X')
                 {
-                    _arrMask.Add(i, Mask[i]);
+                    literalPositions.Add(i, Mask[i]);
                 }
             }
-            _positions = _arrMask;
+            _positions = literalPositions;
         }
 
         internal static string ApplyMask(string Value, string Mask)

@@ -123,12 +123,12 @@ namespace Valdelor.Etailer.Helpers
             // The alternative-product option of the current cart is sent with the update; it stays
             // 0 when no cart is loaded.
             var shoppingCart = await ShoppingCartHelper.GetInstance.GetShoppingCart(null);
-            int op = (int)AlternativeProductOptions.None;
+            int alternativeProductOption = (int)AlternativeProductOptions.None;
             if (shoppingCart != null && shoppingCart.Cart != null)
             {
-                op = shoppingCart.Cart.AlternativeProductOptions.OBAlternativeProductOption;
+                alternativeProductOption = shoppingCart.Cart.AlternativeProductOptions.OBAlternativeProductOption;
             }
-            var addProductResponse = await WebApiService.UpdateProductInCart(currentInfos.CurrentProduct.Name, currentInfos.CurrentProduct.Id, currentInfos.CurrentAmount, op, UpdateTheQuantity);
+            var addProductResponse = await WebApiService.UpdateProductInCart(currentInfos.CurrentProduct.Name, currentInfos.CurrentProduct.Id, currentInfos.CurrentAmount, alternativeProductOption, UpdateTheQuantity);
             if (addProductResponse.IsSucceed)
             {
                 var addCartResponse = (AddToCartResponseModel)addProductResponse.Data;

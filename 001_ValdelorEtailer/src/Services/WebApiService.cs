@@ -546,7 +546,7 @@ namespace Valdelor.Etailer.Services
                 // The cart lookup happens before the request because both the current quantity and
                 // the cart reference are needed to build the parameters.
                 var productInBasket = await ShoppingCartHelper.GetInstance.IsProductInShoppingCart(productId, false);
-                var currentHeadershoppingCart = productInBasket.InBasket;
+                var isAlreadyInCart = productInBasket.InBasket;
 
                 // By default the given quantity is added to what is already in the cart. For
                 // example, 2 added to 3 in the cart sends 5. Pass updateQuantity false to send an
@@ -571,7 +571,7 @@ namespace Valdelor.Etailer.Services
                 }
 
 
-                var parameters = Utils.CreateUpdateCartProductsParams(productId, quantity, alternativeProductOption, currentHeadershoppingCart, productNote);
+                var parameters = Utils.CreateUpdateCartProductsParams(productId, quantity, alternativeProductOption, isAlreadyInCart, productNote);
 
                 var response = await RequestByUrlWithPostType(WebApiUrl.AddToCartURL, parameters);
 
@@ -670,7 +670,7 @@ new Dictionary<object, object> { { ParameterName.ItemId, productId.ToString() },
             return result;
         }
 
-        internal static async Task<TaskResponse> ApplyDiscountCoupon(string currenetDiscountCoupon)
+        internal static async Task<TaskResponse> ApplyDiscountCoupon(string couponCode)
         {
             var result = new TaskResponse();
 
@@ -681,7 +681,7 @@ new Dictionary<object, object> { { ParameterName.ItemId, productId.ToString() },
                 JObject parameters = new JObject();
                 try
                 {
-                    parameters.Add("DiscountCouponCode", currenetDiscountCoupon);
+                    parameters.Add("DiscountCouponCode", couponCode);
                 }
                 catch (Exception) { }
 
@@ -1679,9 +1679,9 @@ new Dictionary<object, object> { { ParameterName.ItemId, productId.ToString() },
                     // TaskResponse is returned.
                     if (string.IsNullOrEmpty(districtToken.ToString())) return result;
 
-                    var initObject = JsonConvert.DeserializeObject<List<BaseItemModel>>(districtToken.ToString());
+                    var districts = JsonConvert.DeserializeObject<List<BaseItemModel>>(districtToken.ToString());
 
-                    result = new TaskResponse(true, initObject, msgShown: true);
+                    result = new TaskResponse(true, districts, msgShown: true);
                     return result;
 
                 }

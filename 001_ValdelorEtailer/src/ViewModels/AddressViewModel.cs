@@ -150,7 +150,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.Address1.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Address1.ToLower().Contains(filter.ToLower())).ToList();
         }
         public ICommand CountingSelectionChangedCommand => new Command(CountingSelectionChanged);
         int selectionCount = 1;

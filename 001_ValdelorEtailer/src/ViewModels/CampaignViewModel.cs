@@ -123,7 +123,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.EntityName.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.EntityName.ToLower().Contains(filter.ToLower())).ToList();
         }
 
         int selectionCount = 1;

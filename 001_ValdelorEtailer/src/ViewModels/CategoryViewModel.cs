@@ -119,7 +119,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.Name.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Name.ToLower().Contains(filter.ToLower())).ToList();
         }
         public ICommand CountingSelectionChangedCommand => new Command(CountingSelectionChanged);
         int selectionCount = 1;

@@ -126,7 +126,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.Date.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Date.ToLower().Contains(filter.ToLower())).ToList();
         }
         public ICommand CountingSelectionChangedCommand => new Command(CountingSelectionChanged);
         int selectionCount = 1;

@@ -143,7 +143,7 @@ namespace Valdelor.Etailer.ViewModels
 
             // Matching is a case-insensitive substring test on Address; a null or empty filter
             // matches every zone, so clearing the search restores the full list.
-            return MainSource.Where(duty => duty.Address.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Address.ToLower().Contains(filter.ToLower())).ToList();
         }
 
 

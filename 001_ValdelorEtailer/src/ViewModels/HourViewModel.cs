@@ -126,7 +126,7 @@ namespace Valdelor.Etailer.ViewModels
 
             // Case-insensitive substring match on TimePeriod; a null or empty filter returns every
             // slot.
-            return MainSource.Where(duty => duty.TimePeriod.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.TimePeriod.ToLower().Contains(filter.ToLower())).ToList();
         }
 
 

@@ -189,7 +189,7 @@ namespace Valdelor.Etailer.ViewModels
             }
             // ToLower on both sides makes the match ignore case and find the text anywhere in the
             // name. For example, "ard" matches "Credit Card".
-            return MainSource.Where(duty => duty.Name.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Name.ToLower().Contains(filter.ToLower())).ToList();
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.Name.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Name.ToLower().Contains(filter.ToLower())).ToList();
         }
 
         void CountingSelectionChanged()
@@ -525,7 +525,7 @@ namespace Valdelor.Etailer.ViewModels
             {
                 filter = string.Empty;
             }
-            return MainSource.Where(duty => duty.Name.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Name.ToLower().Contains(filter.ToLower())).ToList();
         }
 
         /// <summary>
@@ -748,7 +748,7 @@ namespace Valdelor.Etailer.ViewModels
             }
             // Matching is on ProductName, ignoring case, with the text allowed anywhere in the
             // name.
-            return MainSource.Where(duty => duty.ProductName.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.ProductName.ToLower().Contains(filter.ToLower())).ToList();
         }
 
 
@@ -911,7 +911,7 @@ namespace Valdelor.Etailer.ViewModels
             }
             // Matching is on ProductName, ignoring case, with the text allowed anywhere in the
             // name.
-            return MainSource.Where(duty => duty.ProductName.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.ProductName.ToLower().Contains(filter.ToLower())).ToList();
         }
 
         /// <summary>

@@ -124,9 +124,9 @@ namespace Valdelor.Etailer.ViewModels
 
         private void CreateCollection(List<ShoppingListModel> list)
         {
-            foreach (ShoppingListModel duty in list)
+            foreach (ShoppingListModel item in list)
             {
-                MainSource.Add(duty);
+                MainSource.Add(item);
             }
 
             ShoppingLists = new ObservableCollection<ShoppingListModel>(MainSource);
@@ -196,7 +196,7 @@ namespace Valdelor.Etailer.ViewModels
 
             // Matching ignores case because both sides are lowered. With an empty filter every
             // description contains it, so the whole source comes back in its original order.
-            return MainSource.Where(duty => duty.Description.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Description.ToLower().Contains(filter.ToLower())).ToList();
         }
     }
 }

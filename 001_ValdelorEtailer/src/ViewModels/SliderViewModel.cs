@@ -122,9 +122,9 @@ namespace Valdelor.Etailer.ViewModels
 
         private void CreateCollection(List<SliderModel> list)
         {
-            foreach (SliderModel duty in list)
+            foreach (SliderModel item in list)
             {
-                MainSource.Add(duty);
+                MainSource.Add(item);
             }
 
             Tutorials = new ObservableCollection<SliderModel>(MainSource);
@@ -193,7 +193,7 @@ namespace Valdelor.Etailer.ViewModels
 
             // Matching on Name ignores case because both sides are lowered. An empty filter
             // matches every slide, keeping their original order.
-            return MainSource.Where(duty => duty.Name.ToLower().Contains(filter.ToLower())).ToList();
+            return MainSource.Where(item => item.Name.ToLower().Contains(filter.ToLower())).ToList();
         }
     }
 }

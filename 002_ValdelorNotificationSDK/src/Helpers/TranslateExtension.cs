@@ -40,9 +40,9 @@ namespace Valdelor.NotificationSDK.Helpers
         }
 
 
-        public static string getTranslationByKey(string _vl)
+        public static string getTranslationByKey(string key)
         {
-            string translation = resmgr.Value.GetString(_vl, CI);
+            string translation = resmgr.Value.GetString(key, CI);
             return translation;
         }
 

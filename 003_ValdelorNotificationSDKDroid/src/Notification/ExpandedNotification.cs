@@ -65,7 +65,7 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                 }
 
 
-                string jsonConvert = JsonConvert.SerializeObject(push);
+                string pushJson = JsonConvert.SerializeObject(push);
                 Intent intent = new Intent(context, activity);
 
                 // ClearTop brings an already running instance of the activity to the front instead
@@ -73,7 +73,7 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                 intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
                 // The receiving activity reads the whole model back as JSON from the
                 // "Notification" extra.
-                intent.PutExtra("Notification", jsonConvert);
+                intent.PutExtra("Notification", pushJson);
 
                 // From Android 12 a PendingIntent must state its mutability, or creating it
                 // throws.

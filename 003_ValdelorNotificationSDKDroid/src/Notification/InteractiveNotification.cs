@@ -52,11 +52,11 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                     notificationBuilder.SetColor(push.IconColor);
                 }
 
-                string jsonConvert = JsonConvert.SerializeObject(push);
+                string pushJson = JsonConvert.SerializeObject(push);
                 Intent intent = new Intent(context, activity);
 
                 intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
-                intent.PutExtra("Notification", jsonConvert);
+                intent.PutExtra("Notification", pushJson);
 
                 // Android 12 and later reject a PendingIntent without a mutability flag.
                 var flag = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Mutable | PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent : PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent;

@@ -70,13 +70,13 @@ namespace Valdelor.NotificationSDK.Droid.Notification
                     notificationBuilder.SetColor(push.IconColor);
                 }
 
-                string jsonConvert = JsonConvert.SerializeObject(push);
+                string pushJson = JsonConvert.SerializeObject(push);
                 Intent intent = new Intent(context, activity);
 
                 intent.AddFlags(Android.Content.ActivityFlags.ClearTop);
                 // The activity gets the full model serialized as JSON under the "Notification"
                 // extra.
-                intent.PutExtra("Notification", jsonConvert);
+                intent.PutExtra("Notification", pushJson);
 
                 // Android 12 and later need an explicit mutability flag.
                 var flag = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Mutable | PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent: PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent;
