@@ -321,7 +321,7 @@ namespace Valdelor.Etailer
                     {
                         // A value that is not a number throws here. The empty catch swallows it,
                         // so base.OnAppLinkRequestReceived still runs.
-                        int PNo = Convert.ToInt32(pNoPart);
+                        int productId = Convert.ToInt32(pNoPart);
                         // The wait gives the startup page time to show before the push. It is
                         // longer when a splash screen is shown first.
                         if (ConstantHelper.ShowSplashScreenPage)
@@ -334,7 +334,7 @@ namespace Valdelor.Etailer
                         }
                         // If the Shell is not up by now, the link is dropped rather than retried.
                         if (Shell.Current != null)
-                            await Shell.Current.Navigation.PushAsync(new ProductDetailPage(PNo));
+                            await Shell.Current.Navigation.PushAsync(new ProductDetailPage(productId));
                     }
                 }
             }

@@ -12,9 +12,9 @@ namespace Valdelor.NotificationSDK.Views
     {
         ViewModels.NotificationItemViewModel ViewModel;
 
-        public NotificationListViewPage(System.Globalization.CultureInfo cl)
+        public NotificationListViewPage(System.Globalization.CultureInfo culture)
         {
-            Helpers.TranslateExtension.CI = cl;
+            Helpers.TranslateExtension.CI = culture;
             InitializeComponent();
             this.Title = Helpers.NotificationLocalizationHelper.GetString("Notifications");
         }

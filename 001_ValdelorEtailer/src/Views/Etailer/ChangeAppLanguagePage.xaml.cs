@@ -65,8 +65,8 @@ namespace Valdelor.Etailer.Views.Etailer
             // empty.
             if (response.IsSucceed)
             {
-                var card = (LanguageResponseModel)response.Data;
-                this.listView.ItemsSource = card.Languages;
+                var languageResponse = (LanguageResponseModel)response.Data;
+                this.listView.ItemsSource = languageResponse.Languages;
             }
             else if (response.ShowError)
             {

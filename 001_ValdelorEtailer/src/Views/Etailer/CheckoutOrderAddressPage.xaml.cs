@@ -541,7 +541,7 @@ namespace Valdelor.Etailer.Views.Etailer
             });
 
             TaskResponse response = await WebApiService.GetCustomerInfo();
-            var personelmInfo = ((RegisterInfoResponseModel)response.Data);
+            var customerInfo = ((RegisterInfoResponseModel)response.Data);
 
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -572,9 +572,9 @@ namespace Valdelor.Etailer.Views.Etailer
             });
 
             TaskResponse response = await WebApiService.GetCustomerInfo();
-            var personelmInfo = ((RegisterInfoResponseModel)response.Data);
+            var customerInfo = ((RegisterInfoResponseModel)response.Data);
 
-            if (personelmInfo != null)
+            if (customerInfo != null)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {

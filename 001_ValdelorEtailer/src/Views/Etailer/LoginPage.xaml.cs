@@ -169,11 +169,11 @@ namespace Valdelor.Etailer.Views.Etailer
             }, null);
         }
 
-        private async void NotifyLoginComleted(bool v)
+        private async void NotifyLoginComleted(bool succeeded)
         {
-            MessagingCenter.Send<LoginPage, bool>(this, "LoginCompleted", v);
+            MessagingCenter.Send<LoginPage, bool>(this, "LoginCompleted", succeeded);
 
-            if (v)
+            if (succeeded)
             {
                 DependencyService.Get<IFirebaseAnalyticsService>()?.SetUserId(UserHelper.GetInstance.GetUserCustomerId().ToString());
                 if (Application.Current.MainPage.Navigation.NavigationStack.Count > 1)

@@ -137,8 +137,8 @@ namespace Valdelor.Etailer.Views.Etailer
                         return;
 
                     // The popup numbers its lines from 1 in the options' order.
-                    var Rule = phoneOptions[args.Index - 1];
-                    Utils.SaveStringPreferences(Constants.keyGuestSelectedMobilePhone, Rule);
+                    var selectedPhone = phoneOptions[args.Index - 1];
+                    Utils.SaveStringPreferences(Constants.keyGuestSelectedMobilePhone, selectedPhone);
 
                     CheckMasterpass();
 

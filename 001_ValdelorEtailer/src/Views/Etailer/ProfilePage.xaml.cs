@@ -269,10 +269,10 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 UserIcon.Source = ImageSource.FromFile("elite_icon");
 
-                // TryGetValue leaves myColor null when the key is absent, and the unboxing cast
+                // TryGetValue leaves iconColor null when the key is absent, and the unboxing cast
                 // then throws. Both theme dictionaries therefore need these color keys.
-                Application.Current.Resources.TryGetValue("EliteUserIconColor", out var myColor);
-                var color = (Color)myColor;
+                Application.Current.Resources.TryGetValue("EliteUserIconColor", out var iconColor);
+                var color = (Color)iconColor;
 
                 UserIconName.IsVisible = true;
                 UserIconName.Text = "(" + LocalizationHelper.GetString("ElitCustomerIconName") + ")";
@@ -281,8 +281,8 @@ namespace Valdelor.Etailer.Views.Etailer
             {
                 UserIcon.Source = ImageSource.FromFile("profile_user");
 
-                Application.Current.Resources.TryGetValue("MainColor", out var myColor);
-                var color = (Color)myColor;
+                Application.Current.Resources.TryGetValue("MainColor", out var iconColor);
+                var color = (Color)iconColor;
 
                 UserIconName.IsVisible = false;
                 UserIconName.Text = "";
@@ -320,8 +320,8 @@ namespace Valdelor.Etailer.Views.Etailer
         /// </summary>
         void themeButton_Clicked(System.Object sender, System.EventArgs e)
         {
-            var test = Utils.GetBoolPreferences("ThemeSwitchBool");
-            if (test == false)
+            var isDornetecTheme = Utils.GetBoolPreferences("ThemeSwitchBool");
+            if (isDornetecTheme == false)
             {
                 Application.Current.Resources.MergedDictionaries.Clear();
                 Application.Current.Resources.MergedDictionaries.Add(new DornetecTheme());

@@ -185,14 +185,14 @@ namespace Valdelor.Etailer.Views.Etailer
 
         public async void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var myObject = (ShoppingListDetailModel)list_shopping_list_detail.SelectedItem;
-            if ((list_shopping_list_detail.SelectionMode == SelectionMode.Single) && (myObject != null))
+            var selectedItem = (ShoppingListDetailModel)list_shopping_list_detail.SelectedItem;
+            if ((list_shopping_list_detail.SelectionMode == SelectionMode.Single) && (selectedItem != null))
             {
                 // The selected item is read before the delay, because SelectedItem is cleared
                 // afterwards.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await DelayedActionAsync(150, myObject);
+                    await DelayedActionAsync(150, selectedItem);
                 });
             }
         }
@@ -212,8 +212,8 @@ namespace Valdelor.Etailer.Views.Etailer
 
         private async void ShoppingListEdit_Clicked(object sender, EventArgs e)
         {
-            string findText = txtShoppinglistDescriptionDetail.Text;
-            string text = await DisplayPromptAsync(LocalizationHelper.GetString("ShoppingList"), LocalizationHelper.GetString("EnterShoppingListName"), LocalizationHelper.GetString("Ok"), LocalizationHelper.GetString("Cancel"), "", -1, null, findText);
+            string currentName = txtShoppinglistDescriptionDetail.Text;
+            string text = await DisplayPromptAsync(LocalizationHelper.GetString("ShoppingList"), LocalizationHelper.GetString("EnterShoppingListName"), LocalizationHelper.GetString("Ok"), LocalizationHelper.GetString("Cancel"), "", -1, null, currentName);
 
             // DisplayPromptAsync returns null on Cancel; the IsNullOrWhiteSpace check also rejects
             // empty or blank names.

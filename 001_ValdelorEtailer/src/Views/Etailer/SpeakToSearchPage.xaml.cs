@@ -125,11 +125,11 @@ namespace Valdelor.Etailer.Views.Etailer
             }
         }
 
-        private async void SpeechToTextFinalResultRecieved(string args, bool IsFinal = false)
+        private async void SpeechToTextFinalResultRecieved(string recognizedText, bool IsFinal = false)
         {
             // "NOT_RECOGNIZED" is a sentinel string from the platform sender, not recognized
             // speech; it shows the error text and the retry controls instead.
-            if (args == "NOT_RECOGNIZED")
+            if (recognizedText == "NOT_RECOGNIZED")
             {
                 ListeningAnimation.StopAnimation();                
                 lblErrResult.IsVisible = true;
@@ -139,7 +139,7 @@ namespace Valdelor.Etailer.Views.Etailer
             }
             else
             {
-                lblResult.Text = args;
+                lblResult.Text = recognizedText;
 
                 //Check if automatic search and length of text is big enough, otherwise let user try again
                 if (lblResult.Text.TrimEnd().TrimStart().Length >= Constants.MinLengthOfSearchText)
@@ -199,18 +199,18 @@ namespace Valdelor.Etailer.Views.Etailer
         private async void Search()
         {
             //Check length of search text
-            string PlaintText = lblResult.Text;
+            string searchText = lblResult.Text;
             // The search term is trimmed and lower-cased before the length check, so it is stored
             // in history and passed to ProductListPage in that form.
-            PlaintText = PlaintText.TrimEnd().TrimStart().ToLower();
-            if (PlaintText.Length >= Constants.MinLengthOfSearchText)
+            searchText = searchText.TrimEnd().TrimStart().ToLower();
+            if (searchText.Length >= Constants.MinLengthOfSearchText)
             {
                 _speechRecongnitionInstance.StopSpeechToText();
-                await Utils.AddTextToLocalHistory(PlaintText);
+                await Utils.AddTextToLocalHistory(searchText);
                 // The modal is popped first, so the product list is pushed onto the Shell's main
                 // stack and not inside the modal.
                 await Shell.Current.Navigation.PopModalAsync();
-                await Shell.Current.Navigation.PushAsync(new ProductListPage(PlaintText));
+                await Shell.Current.Navigation.PushAsync(new ProductListPage(searchText));
             }
             else
             {

@@ -440,11 +440,11 @@ namespace Valdelor.Etailer.Views.Etailer
         /// as the user name. Because this method is async void, callers go on without waiting for
         /// it.
         /// </summary>
-        private async void NotifyLoginComleted(bool v)
+        private async void NotifyLoginComleted(bool succeeded)
         {
-            if (v)
+            if (succeeded)
             {
-                MessagingCenter.Send(this, "LoginCompletedAfterRegistration", v);
+                MessagingCenter.Send(this, "LoginCompletedAfterRegistration", succeeded);
                 if (Shell.Current.Navigation.NavigationStack.Count > 1)
                 {
                     await Shell.Current.Navigation.PopAsync(false);

@@ -281,14 +281,14 @@ namespace Valdelor.Etailer.Views.Etailer
           };
           // Only the middle span is tappable; the text before and after it stays plain.
           span_commercialMessageAndInformationTextConsentFormApproval.GestureRecognizers.Add(tapCommercialMessageAndInformationTextConsentFormApproval);
-          var run2 = new Span { Text = LocalizationHelper.GetString("ReadAndAccept") };
+          var spanReadAndAccept = new Span { Text = LocalizationHelper.GetString("ReadAndAccept") };
 
-          FormattedString fs = new FormattedString();
-          fs.Spans.Add(span_forSignificantNews);
-          fs.Spans.Add(span_commercialMessageAndInformationTextConsentFormApproval);
-          fs.Spans.Add(run2);
+          FormattedString lettersText = new FormattedString();
+          lettersText.Spans.Add(span_forSignificantNews);
+          lettersText.Spans.Add(span_commercialMessageAndInformationTextConsentFormApproval);
+          lettersText.Spans.Add(spanReadAndAccept);
 
-          lattersLabel.FormattedText = fs;
+          lattersLabel.FormattedText = lettersText;
         }
         else
         {
@@ -321,15 +321,15 @@ namespace Valdelor.Etailer.Views.Etailer
 
           var spanSuffixExplicitConsent = new Span { Text = LocalizationHelper.GetString("ExplitConsentTextSuffix") };
 
-          FormattedString fs = new FormattedString();
-          fs.Spans.Add(span_membershipContract);
-          fs.Spans.Add(spanSuffix);
-          fs.Spans.Add(span_privacyNotice);
-          fs.Spans.Add(spanAnd);
-          fs.Spans.Add(span_explicitConsentText);
-          fs.Spans.Add(spanSuffixExplicitConsent);
+          FormattedString contractsText = new FormattedString();
+          contractsText.Spans.Add(span_membershipContract);
+          contractsText.Spans.Add(spanSuffix);
+          contractsText.Spans.Add(span_privacyNotice);
+          contractsText.Spans.Add(spanAnd);
+          contractsText.Spans.Add(span_explicitConsentText);
+          contractsText.Spans.Add(spanSuffixExplicitConsent);
 
-          contractsLabel.FormattedText = fs;
+          contractsLabel.FormattedText = contractsText;
         }
         else
         {

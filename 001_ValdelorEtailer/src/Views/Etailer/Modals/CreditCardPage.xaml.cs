@@ -168,8 +168,8 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             {
                 return LocalizationHelper.GetString(nameof(AppResources.CardExpDateFormatWarning));
             }
-            var YearAndMounth = viewModel.CardExpirationDate.Split('/');
-            if (YearAndMounth.Length != 2)
+            var monthAndYear = viewModel.CardExpirationDate.Split('/');
+            if (monthAndYear.Length != 2)
             {
                 return LocalizationHelper.GetString(nameof(AppResources.CardExpDateFormatWarning));
             }
@@ -177,7 +177,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             int month = 0;
             try
             {
-                month = int.Parse(YearAndMounth[0]);
+                month = int.Parse(monthAndYear[0]);
             }
             catch (Exception)
             {
@@ -193,7 +193,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals
             int year = 0;
             try
             {
-                year = int.Parse(YearAndMounth[1]);
+                year = int.Parse(monthAndYear[1]);
             }
             catch (Exception)
             {

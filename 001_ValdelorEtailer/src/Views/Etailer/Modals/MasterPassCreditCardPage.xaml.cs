@@ -119,9 +119,9 @@ namespace Valdelor.Etailer.Views.Etailer.Modals {
                 return LocalizationHelper.GetString("CardExpDateFormatWarning");
             }
                 
-            int mouth = 0;
+            int month = 0;
             try {
-                mouth = Int32.Parse(dates[0]);
+                month = Int32.Parse(dates[0]);
             }
             catch(Exception) {
                 return LocalizationHelper.GetString("CardExpDateFormatWarning");
@@ -129,7 +129,7 @@ namespace Valdelor.Etailer.Views.Etailer.Modals {
             
             // Only the upper bound is checked here; the month and year range is otherwise left to
             // IsExpDateExpired.
-            if(mouth > 12) {
+            if(month > 12) {
                 return LocalizationHelper.GetString("CardExpDateFormatWarning");
             }
             
@@ -141,15 +141,15 @@ namespace Valdelor.Etailer.Views.Etailer.Modals {
                 return LocalizationHelper.GetString("CardExpDateFormatWarning");
             }
             
-            if(CreditCardDigitHelper.IsExpDateExpired(mouth, year) == false) {
+            if(CreditCardDigitHelper.IsExpDateExpired(month, year) == false) {
                 return LocalizationHelper.GetString("CardExpDateExpired");
             }
             // Pads the month to two digits, so 3 is stored as "03" and 11 as "11".
-            if(mouth < 10) {
-                CreditCartModel.ExpireMouth = CryptionHelper.Encrypt("0" + mouth.ToString());
+            if(month < 10) {
+                CreditCartModel.ExpireMouth = CryptionHelper.Encrypt("0" + month.ToString());
             }
             else {
-                CreditCartModel.ExpireMouth = CryptionHelper.Encrypt(mouth.ToString());
+                CreditCartModel.ExpireMouth = CryptionHelper.Encrypt(month.ToString());
             }
                 
             CreditCartModel.ExpireYear = CryptionHelper.Encrypt(year.ToString());
@@ -159,19 +159,19 @@ namespace Valdelor.Etailer.Views.Etailer.Modals {
             }
                 
             CreditCartModel.Cvc = CryptionHelper.Encrypt(viewModel.CardCvv);
-            CreditCartModel.ExpireYearAndMouth = CryptionHelper.Encrypt(year.ToString() + mouth.ToString("00"));
+            CreditCartModel.ExpireYearAndMouth = CryptionHelper.Encrypt(year.ToString() + month.ToString("00"));
             return "";
         }
         
         void CardNumberEntry_TextChanged(object sender, TextChangedEventArgs e) {
             
-            BorderlessEntry be = (BorderlessEntry)sender;
+            BorderlessEntry cardNumberEntry = (BorderlessEntry)sender;
             // Caps input at the longest card length allowed for the typed prefix plus the
             // separator characters, so formatting dashes do not cut off digits.
-            be.MaxLength = CreditCardDigitHelper.CardNumberLengths( be.Text ).Max() + CreditCardDigitHelper.SeperetorLength;
+            cardNumberEntry.MaxLength = CreditCardDigitHelper.CardNumberLengths( cardNumberEntry.Text ).Max() + CreditCardDigitHelper.SeperetorLength;
             // The CVV limit follows the card number because the allowed code length depends on the
             // card prefix.
-            CVVEntry.MaxLength = CreditCardDigitHelper.CVVNumberLengths( be.Text ).Max();
+            CVVEntry.MaxLength = CreditCardDigitHelper.CVVNumberLengths( cardNumberEntry.Text ).Max();
         }
         
         async void CancelButton_Clicked(object sender, EventArgs e) {
