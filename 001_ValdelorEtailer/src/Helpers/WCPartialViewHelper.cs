@@ -390,6 +390,25 @@ namespace Valdelor.Etailer.Helpers
 
         public event EventHandler CountDownStopped;
 
+        /// <summary>
+        /// A widget view hears the countdown only while it is on a page. Taken off, it leaves both
+        /// events and its stopped handler runs, so it lets go of what the start handler took.
+        /// </summary>
+        internal void FollowCountDown(bool onPage, EventHandler started, EventHandler stopped)
+        {
+            CountDownStarted -= started;
+            CountDownStopped -= stopped;
+            if (onPage)
+            {
+                CountDownStarted += started;
+                CountDownStopped += stopped;
+            }
+            else
+            {
+                stopped(null, EventArgs.Empty);
+            }
+        }
+
         private void StartCountDown(CurrentInfos currentInfos)
         {
             // Restarting only resets the remaining time; the timer already running keeps ticking.

@@ -83,19 +83,7 @@ namespace Valdelor.Etailer.Views.Partial
         protected override void OnParentSet()
         {
             base.OnParentSet();
-
-            WCPartialViewHelper.GetInstance.CountDownStarted -= OnCountDownStart;
-            WCPartialViewHelper.GetInstance.CountDownStopped -= OnCountDownStopped;
-
-            if (Parent != null)
-            {
-                WCPartialViewHelper.GetInstance.CountDownStarted += OnCountDownStart;
-                WCPartialViewHelper.GetInstance.CountDownStopped += OnCountDownStopped;
-            }
-            else
-            {
-                DependencyService.Get<ITabBarManager>().OnTabBarItemChanged -= OnTabBarItemChanged;
-            }
+            WCPartialViewHelper.GetInstance.FollowCountDown(Parent != null, OnCountDownStart, OnCountDownStopped);
         }
 
         private void OnCountDownStopped(object sender, EventArgs e)
