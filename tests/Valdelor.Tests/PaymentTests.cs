@@ -121,12 +121,11 @@ namespace Valdelor.Tests
                 installed.Clear();
                 Approve(app);
                 app.WaitFor("[Tamam]");
-                app.Do("answer Tamam");
+                Assert.DoesNotContain("indicator: running", app.Do("answer Tamam"));
                 installed.Add("com.garanti.bonusapp");
-                HourAgain(app, "GarantiPay");
-                app.Do("select payment_method_list 5");
-                app.WaitFor("lblPaymentMethod: GarantiPay");
-                Approve(app);
+                app.Do("tap btnApprove");
+                app.WaitFor("[Devam Et]");
+                app.Do("answer Devam Et");
                 app.WaitFor("WaitingForPaymentPage");
                 Func<string> kept = () => { string n = null; AndroidStandIn.UiThread.Send(() => n = Valdelor.Etailer.Helpers.Utils.GetStringPreferences("GarantiOrderNumber")); return n; };
                 Assert.NotEmpty(kept());

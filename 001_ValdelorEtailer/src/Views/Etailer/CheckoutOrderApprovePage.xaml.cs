@@ -273,12 +273,11 @@ namespace Valdelor.Etailer.Views.Etailer
 
         async void btnApprove_Clicked(object sender, EventArgs e)
         {
-            // Customer info is refreshed before the button is toggled, so a second tap during this
-            // await is still accepted.
-            await GetCustomerInfo();
-            // The button is disabled here. Each path that stops without checking out re-enables it
-            // with a second toggle.
+            // The button is disabled before customer info is refreshed, so a second tap during this
+            // await is not accepted. Each path that stops without checking out re-enables it with a
+            // second toggle.
             EnableToggle((View)sender);
+            await GetCustomerInfo();
             if (enableAggreament)
             {
                 // Each box is required only when its contract section is visible. The selling
@@ -363,15 +362,16 @@ namespace Valdelor.Etailer.Views.Etailer
                     if (!string.IsNullOrEmpty(responseModel.GPID))
                     {
                         var installed = true;
-                        // If the bank app is missing, the method returns before the spinner is
-                        // stopped at the end. The approve button is not re-enabled on this path
-                        // either.
+                        // If the bank app is missing, the spinner is stopped and the approve button
+                        // re-enabled before the method returns.
                         if (Device.RuntimePlatform == "Android")
                         {
                             installed = Utils.checkAppIsInstalled(PaymentMethodModel.GarantiPayPackageName);
                             if (!installed)
                             {
                                 await DisplayAlert(LocalizationHelper.GetString("Info"), LocalizationHelper.GetString("WarningBonusFlasNotInstalled"), LocalizationHelper.GetString("Ok"));
+                                indicator.IsRunning = false;
+                                EnableToggle(btnApprove);
                                 return;
                             }
                         }
@@ -381,6 +381,8 @@ namespace Valdelor.Etailer.Views.Etailer
                             if (!installed)
                             {
                                 await DisplayAlert(LocalizationHelper.GetString("Info"), LocalizationHelper.GetString("WarningBonusFlasNotInstalled"), LocalizationHelper.GetString("Ok"));
+                                indicator.IsRunning = false;
+                                EnableToggle(btnApprove);
                                 return;
                             }
                         }
