@@ -166,6 +166,8 @@ namespace Valdelor.Tests
             Assert.Contains("alert \"Bu ürün en az 2 adet alınabilir.\"", app.Do("tap #9/-"));
             Assert.Contains("[toast Ürün sepetinizden çıkarıldı.]", app.Do("answer Evet"));
             Assert.Contains("Tam Buğday Unu 1 kg · Değirmen · 42,90 ₺ · Sepete Ekle", app.Screen);
+            app.Do("select #7 2");
+            Assert.Contains("Label: 2\n", app.WaitFor("CartProgressButton: Sepete Ekle"));
         }
 
         [Fact]

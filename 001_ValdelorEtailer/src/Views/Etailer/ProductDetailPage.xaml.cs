@@ -176,9 +176,6 @@ namespace Valdelor.Etailer.Views.Etailer
         {
             if (CurrentProduct != null)
             {
-                SetCartProgress();
-
-
                 if (ShoppingCartHelper.GetInstance.IsProductInShoppingCart(CurrentProduct.Id).Qty == 0)
                 {
                     CurrentProduct.FastQuantity = 1;
@@ -189,6 +186,9 @@ namespace Valdelor.Etailer.Views.Etailer
                     CurrentProduct.FastQuantity = ShoppingCartHelper.GetInstance.IsProductInShoppingCart(CurrentProduct.Id).Qty;
                     CurrentAmount = CurrentProduct.FastQuantity;
                 }
+
+                // After the defaults above, so an order minimum above one is what the selector starts from.
+                SetCartProgress();
 
                 BindingContext = CurrentProduct;
 
