@@ -20,6 +20,7 @@ namespace Valdelor.Etailer.Views.Etailer
         /// <summary>
         /// This handles the result of a code check started in update mode. It differs from
         /// OnMasterPassOTPResult only in the "0000" case, which first deletes the stored attribute.
+        /// Each further code request registers this same method, so a retry stays in update mode.
         /// </summary>
         public async void OnMasterPassOTPResultForUpdate(object sender, MasterPassEventArgs args)
         {
@@ -75,7 +76,7 @@ namespace Valdelor.Etailer.Views.Etailer
                             indicator.IsRunning = true;
                         });
 
-                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResult, UserHelper.GetInstance.GetUserMobilePhone(), args.response.Data.ReferanceNumber, args.response.Data.Token, true);
+                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResultForUpdate, UserHelper.GetInstance.GetUserMobilePhone(), args.response.Data.ReferanceNumber, args.response.Data.Token, true);
 
                         break;
 
@@ -89,7 +90,7 @@ namespace Valdelor.Etailer.Views.Etailer
 
                         // "5008" passes TLVToken and does not save it, so a later "1409" retry
                         // still uses the values saved by the last "5001".
-                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResult, UserHelper.GetInstance.GetUserMobilePhone(), args.response.Data.ReferanceNumber, args.response.Data.TLVToken, true);
+                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResultForUpdate, UserHelper.GetInstance.GetUserMobilePhone(), args.response.Data.ReferanceNumber, args.response.Data.TLVToken, true);
 
                         break;
 
@@ -108,7 +109,7 @@ namespace Valdelor.Etailer.Views.Etailer
                         // This reuses the reference and token saved by the last "5001" result. If
                         // no "5001" has arrived yet, they still hold whatever value they had
                         // before.
-                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResult, UserHelper.GetInstance.GetUserMobilePhone(), LastReferanceNumberForOTP, LastTLVTokenForOTP, true);
+                        PaymentMethodHelper.ValidateMasterPassOTPCode(this, MainStackLayout, OnMasterPassOTPResultForUpdate, UserHelper.GetInstance.GetUserMobilePhone(), LastReferanceNumberForOTP, LastTLVTokenForOTP, true);
                         break;
 
                     default:
