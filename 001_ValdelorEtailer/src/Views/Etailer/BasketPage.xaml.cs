@@ -310,7 +310,8 @@ namespace Valdelor.Etailer.Views.Etailer
         private async Task UpdateCartItemAsync(ShoppingCartItemModel selectedItem, BasketUpdateModeEnum updateMode)
         {
             ShoppingCartResponseModel cart = await ShoppingCartHelper.GetInstance.GetShoppingCart(this);
-            TaskResponse response = await WebApiService.UpdateProductInCart(selectedItem.ProductName, (int)selectedItem.ProductId, selectedItem.Quantity, cart.Cart.AlternativeProductOptions.OBAlternativeProductOption, false, selectedItem.OBProductNote);
+            // A cart that could not be fetched (its alert already shown) fails the save like a refused one.
+            TaskResponse response = cart?.Cart == null ? new TaskResponse(false, string.Empty, null, false) : await WebApiService.UpdateProductInCart(selectedItem.ProductName, (int)selectedItem.ProductId, selectedItem.Quantity, cart.Cart.AlternativeProductOptions.OBAlternativeProductOption, false, selectedItem.OBProductNote);
 
             if (response.IsSucceed)
             {
@@ -381,9 +382,10 @@ namespace Valdelor.Etailer.Views.Etailer
 
             // ItemsSource has been replaced by the refresh, so the item is looked up again by Id
             // in the new cart before scrolling to it.
-            ShoppingCartItemModel shoppingCartItemModel = (await ShoppingCartHelper.GetInstance.GetShoppingCart(this)).Cart.Items.FirstOrDefault(m => m.Id == selectedItem.Id);
+            ShoppingCartItemModel shoppingCartItemModel = (await ShoppingCartHelper.GetInstance.GetShoppingCart(this))?.Cart?.Items?.FirstOrDefault(m => m.Id == selectedItem.Id);
 
-            ShoppingCartItemListView.ScrollTo(shoppingCartItemModel, null, ScrollToPosition.Center, false);
+            if (shoppingCartItemModel != null)
+                ShoppingCartItemListView.ScrollTo(shoppingCartItemModel, null, ScrollToPosition.Center, false);
         }
 
         private bool DeleteDisplayAlertIsOpen = false;
@@ -405,6 +407,12 @@ namespace Valdelor.Etailer.Views.Etailer
                     // display, so 2.5 is shown as 2. Scalable items keep their decimal value.
                     decimal orderMinimumQuantity = selectedItem.OBIsScalable ? selectedItem.OrderMinimumQuantity : (int)selectedItem.OrderMinimumQuantity;
                     string unit = selectedItem.OBProductSaleUnit == "kg" ? "kg" : LocalizationHelper.GetString("Pcs");
+                    // Stopping the pending countdown keeps a delayed save from sending the quantity
+                    // below the minimum while the delete confirmation is open.
+                    if (Timers.ContainsKey(selectedItem.ProductId))
+                    {
+                        StopCountDown(selectedItem.ProductId);
+                    }
                     // This flag stops rapid taps from stacking several delete confirmations on top
                     // of each other.
                     if (!DeleteDisplayAlertIsOpen)
