@@ -366,6 +366,7 @@ namespace Valdelor.Etailer.Views.Etailer
             if (response != null && response.IsSuccess)
             {
                 checkoutOrderResponse = response.Data;
+                this.BindingContext = checkoutOrderResponse;
             }
             indicator.IsRunning = false;
         }
